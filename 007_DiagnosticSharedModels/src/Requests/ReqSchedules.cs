@@ -1,0 +1,9 @@
+using System;
+
+namespace DiagnosticSharedModels.Requests
+{
+    [Serializable]
+    public class ReqSchedules : FrontendRequest
+    {
+    }
+}

@@ -1,0 +1,23 @@
+using System.Runtime.Serialization;
+namespace Joy.TagDefinition.Client.data
+{
+	/// <summary>
+	/// Communication state of a machine; the integer values are part of the contract.
+	/// </summary>
+	[DataContractAttribute()]
+	public enum MachineStatus
+	{
+		
+		[EnumMemberAttribute()]
+		Communicating = 0,
+		
+		[EnumMemberAttribute()]
+		Out_of_range = 1,
+		
+		[EnumMemberAttribute()]
+		No_Communication = 2,
+		
+		[EnumMemberAttribute()]
+		Disabled = 3,
+	}
+}

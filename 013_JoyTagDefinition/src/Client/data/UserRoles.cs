@@ -1,0 +1,32 @@
+using System.Runtime.Serialization;
+namespace Joy.TagDefinition.Client.data
+{
+	/// <summary>
+	/// The integer values are serialized, so changing them alters stored or transmitted roles.
+	/// </summary>
+	[DataContractAttribute()]
+	public enum UserRoles
+	{
+		
+		[EnumMemberAttribute()]
+		Admin = 0,
+		
+		[EnumMemberAttribute()]
+		JoyEngineering = 1,
+		
+		[EnumMemberAttribute()]
+		JoyService = 2,
+		
+		[EnumMemberAttribute()]
+		Joy = 3,
+		
+		[EnumMemberAttribute()]
+		Customer = 4,
+		
+		[EnumMemberAttribute()]
+		LinkMonitorUser = 5,
+		
+		[EnumMemberAttribute()]
+		FTPUser = 6,
+	}
+}
