@@ -32,7 +32,7 @@ namespace SenitnelKeyLib
             flags = 32;
             // A status of 0 means the licence was obtained; any other value leaves output
             // unchanged.
-            status = oSentinelKey.SFNTGetLicense(DeveloperID, (uint)oSentinelKeysLicense.SOFTWARE_KEY, 60771, flags);
+            status = oSentinelKey.SFNTGetLicense(DeveloperID, oSentinelKeysLicense.SOFTWARE_KEY, 60771, flags);
             if (status == 0)
             {
                 output = 1;
@@ -40,7 +40,7 @@ namespace SenitnelKeyLib
 
             DeveloperID = 3766553309;
             flags = 32;
-            status = oSentinelKeyEng.SFNTGetLicense(DeveloperID, (uint)oSentinelKeysLicenseEng.SOFTWARE_KEY, 11578, flags);
+            status = oSentinelKeyEng.SFNTGetLicense(DeveloperID, oSentinelKeysLicenseEng.SOFTWARE_KEY, 11578, flags);
             if (status == 0)
             {
                 output = 2;

@@ -31,8 +31,8 @@ namespace Joy.TagDefinition.Client.data
 			set;
 		}
 	/// <summary>
-	/// Criteria are checked in order id, alarm status, severity; the first one the base check
-	/// rejects ends the match.
+	/// Criteria are checked in order id, alarm status, severity; under AND the first one the base
+	/// check rejects ends the match, under OR every criterion is checked.
 	/// </summary>
 	public bool CompareTo(object obj)
 	{
@@ -47,13 +47,13 @@ namespace Joy.TagDefinition.Client.data
 			if(EventId!=null)
 			{
 				int res=EventId.Value.CompareTo(tEvt.Value.EventId);
-				if(!base.CompareTo(res))
+				if(!base.CompareTo(res) && FilterType==EFilterType.AND)
 				return this.Equal;	
 			}
 			if(EventAlarmStatus!=null)
 			{
 				int res=EventAlarmStatus.Value.CompareTo(tEvt.Value.EventAlarmStatus);
-				if(!base.CompareTo(res))
+				if(!base.CompareTo(res) && FilterType==EFilterType.AND)
 				{
 					return this.Equal;
 				}
@@ -61,7 +61,7 @@ namespace Joy.TagDefinition.Client.data
 			if(Severity!=null)
 			{
 				int res=Severity.Value.CompareTo(tEvt.Value.Severity);
-				if(!base.CompareTo(res))
+				if(!base.CompareTo(res) && FilterType==EFilterType.AND)
 				{
 					return this.Equal;
 				}

@@ -528,7 +528,7 @@ namespace Joy.TagDefinition.Client.data
         public bool IsLogFileValid
         {
             get { return _IsLogFileValid; }
-
+            private set { _IsLogFileValid = value; }
         }
     }
 

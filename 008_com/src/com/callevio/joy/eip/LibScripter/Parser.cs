@@ -65,7 +65,6 @@ namespace com.callevio.joy.eip.LibScripter
                                 currentToken.Clear();
                             }
                             AddToken = true;
-                            currentToken.Append(ch);
                         }
                         else if (T_Block.Contains(ch))
                         {
@@ -157,9 +156,10 @@ namespace com.callevio.joy.eip.LibScripter
                                 currentToken.Clear();
                             }
 
-                            // A shift is two characters: the second one is appended first and
-                            // skipped, then ch is appended, so "<<" gives "<<" and "<>" gives
-                            // "><". A lone '<' or '>' stays a one-character token.
+                            // A shift is two characters: ch is appended, then the second one,
+                            // which is skipped, so "<<" gives "<<" and "<>" gives "<>". A lone
+                            // '<' or '>' stays a one-character token.
+                            currentToken.Append(ch);
                             if (ch == '<' || ch == '>')
                             {
                                 // The bounds check keeps a trailing '<' or '>' at the end of the
@@ -178,7 +178,6 @@ namespace com.callevio.joy.eip.LibScripter
                                 }
                             }
                             AddToken = true;
-                            currentToken.Append(ch);
                         }
                         else if (T_Block.Contains(ch))
                         {
