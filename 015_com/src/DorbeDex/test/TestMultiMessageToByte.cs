@@ -65,17 +65,18 @@ namespace DorbeDex.test
 			rc = ms.ToByteArray(1);
 			
 			Assert.IsTrue (rc.Length >= 8); // min length
+			// Byte 0 also holds the segment header, which carries segment number 1.
 			for(int y = 0; y < 8; y++) {
 				if((y % 2) != 0)
 					Assert.AreEqual(0xFF,rc[y]);
 				else 
-					Assert.AreEqual(0x00, rc[y]);
+					Assert.AreEqual(y == 0 ? 0x01 : 0x00, rc[y]);
 				
 			}
 
 			// The untyped literal is a long, so ~ gives 0xFF00FF00FF00FF00 as a signed value. That
-			// matches odd bytes of FF read little-endian.
-			Assert.AreEqual (~0xFF00FF00FF00FF, BitConverter.ToInt64 (rc, 0));
+			// matches odd bytes of FF read little-endian, plus the segment number in bit 0.
+			Assert.AreEqual (~0xFF00FF00FF00FF | 1, BitConverter.ToInt64 (rc, 0));
 		}
 	}
 }

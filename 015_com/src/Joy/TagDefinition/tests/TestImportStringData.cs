@@ -4,7 +4,6 @@ using System;
 using System.IO;
 
 using com.callevio.joy.tag.importer;
-using Joy.TagDefinition.Client.TagDefinition;
 using com.callevio.joy.tag;
 using NUnit.Framework;
 
@@ -29,7 +28,7 @@ namespace Joy.TagDefinition.tests
 
         	// This folder differs from the tests\data folder used by the segment tests, so both
         	// must exist under the working directory.
-        	string fileToLoad = "test\\data\\TestImportString.xml";
+        	string fileToLoad = "test/data/TestImportString.xml";
 
         	Console.WriteLine("loading test file: " + fileToLoad);
 			TagDefinitionImporter importer = new TagDefinitionImporter();
@@ -124,7 +123,7 @@ namespace Joy.TagDefinition.tests
 			string location = getAssemblyThis.Location;
 			string path =Path.GetDirectoryName(location);
 
-        	string fileToLoad = "test\\data\\TestImportString.xml";
+        	string fileToLoad = "test/data/TestImportString.xml";
 
         	Console.WriteLine("loading test file: " + fileToLoad);
 			TagDefinitionImporter importer = new TagDefinitionImporter();
@@ -246,7 +245,7 @@ namespace Joy.TagDefinition.tests
 		public void TestLongerString()
 		{
 
-        	string fileToLoad = "test\\data\\TestImportString.xml";
+        	string fileToLoad = "test/data/TestImportString.xml";
 
         	Console.WriteLine("loading test file: " + fileToLoad);
 			TagDefinitionImporter importer = new TagDefinitionImporter();

@@ -14,7 +14,7 @@ namespace Joy.TagDefinition.tests
         {
             // The path is relative, so the test depends on the working directory containing
             // tests\data.
-            string filePath = @"tests\data\TestImportSimple.xml";
+            string filePath = @"tests/data/TestImportSimple.xml";
             Console.WriteLine("loading test file: " + filePath);
             TagDefinitionImporter importer = new TagDefinitionImporter();
             com.callevio.joy.tag.TagDefinition definition = importer.ImportFromFile(filePath);

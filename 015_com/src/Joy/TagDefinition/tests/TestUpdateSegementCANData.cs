@@ -1,6 +1,5 @@
 using com.callevio.joy.can;
 using System;
-using Joy.TagDefinition.Client.TagDefinition;
 using com.callevio.joy.tag;
 using com.callevio.joy.tag.importer;
 using NUnit.Framework;
@@ -17,7 +16,7 @@ namespace Joy.TagDefinition.tests {
         public void TestSegmentBoolean()
         {
             // Relative path, so it resolves against the working directory the test runner uses.
-            string filename = "tests\\data\\TestImportSegmented.xml";
+            string filename = "tests/data/TestImportSegmented.xml";
             Console.WriteLine("loading test file: " + filename);
             TagDefinitionImporter importer = new TagDefinitionImporter();
             com.callevio.joy.tag.TagDefinition tagDef = importer.ImportFromFile(filename);
@@ -64,7 +63,7 @@ namespace Joy.TagDefinition.tests {
 		[Test]
 		public void TestSegmentUint8()
         {
-            string filename = "tests\\data\\TestImportSegmented.xml";
+            string filename = "tests/data/TestImportSegmented.xml";
             Console.WriteLine("loading test file: " + filename);
             TagDefinitionImporter importer = new TagDefinitionImporter();
             com.callevio.joy.tag.TagDefinition tagDef = importer.ImportFromFile(filename);
@@ -105,7 +104,7 @@ namespace Joy.TagDefinition.tests {
 		[Test]
 		public void TestSegmentUint16()
         {
-            string filename = "tests\\data\\TestImportSegmented.xml";
+            string filename = "tests/data/TestImportSegmented.xml";
             Console.WriteLine("loading test file: " + filename);
             TagDefinitionImporter importer = new TagDefinitionImporter();
             com.callevio.joy.tag.TagDefinition tagDef = importer.ImportFromFile(filename);
@@ -147,7 +146,7 @@ namespace Joy.TagDefinition.tests {
 		[Test]
 		public void TestSegmentUint32()
         {
-            string filename = "tests\\data\\TestImportSegmented.xml";
+            string filename = "tests/data/TestImportSegmented.xml";
             Console.WriteLine("loading test file: " + filename);
             TagDefinitionImporter importer = new TagDefinitionImporter();
             com.callevio.joy.tag.TagDefinition tagDef = importer.ImportFromFile(filename);
@@ -190,7 +189,7 @@ namespace Joy.TagDefinition.tests {
 		[Test]
 		public void TestSegmentInt8()
         {
-            string filename = "tests\\data\\TestImportSegmented.xml";
+            string filename = "tests/data/TestImportSegmented.xml";
             Console.WriteLine("loading test file: " + filename);
             TagDefinitionImporter importer = new TagDefinitionImporter();
             com.callevio.joy.tag.TagDefinition tagDef = importer.ImportFromFile(filename);
@@ -231,7 +230,7 @@ namespace Joy.TagDefinition.tests {
 		[Test]
 		public void TestSegmentInt16()
         {
-            string filename = "tests\\data\\TestImportSegmented.xml";
+            string filename = "tests/data/TestImportSegmented.xml";
             Console.WriteLine("loading test file: " + filename);
             TagDefinitionImporter importer = new TagDefinitionImporter();
             com.callevio.joy.tag.TagDefinition tagDef = importer.ImportFromFile(filename);
@@ -273,7 +272,7 @@ namespace Joy.TagDefinition.tests {
 		[Test]
 		public void TestSegmentInt32()
         {
-            string filename = "tests\\data\\TestImportSegmented.xml";
+            string filename = "tests/data/TestImportSegmented.xml";
             Console.WriteLine("loading test file: " + filename);
             TagDefinitionImporter importer = new TagDefinitionImporter();
             com.callevio.joy.tag.TagDefinition tagDef = importer.ImportFromFile(filename);

@@ -177,20 +177,11 @@ namespace com.callevio.joy.can
                     UInt64 valueConverted = value << variable.VariableStartBit; /* shift bits into the correct order */
 
                     /*
-                     * This code uses some evil bit-wise operations, each one explained below
-                     * In brief, we need to basically keep whatever RawData currently holds, 
-                     *  and "SET" on the bits that we are inserting the CANInt8's bits into.
-                     *  
-                     *  But, there is a catch! In a CAN Message, there is a "Segment Header" that
-                     *  stores the address of which "Parameter/Segment" we are updating. It starts at bit 16.
-                     *  We must make sure we dont destroy that single byte when we are reading, so 
-                     *  we simply bitmask it to a "1", an insignificant value. 
+                     * Keep whatever RawData currently holds (the segment header and the other
+                     * variables) and clear only the bits we are inserting the CANInt8's bits into.
                      */
 
-                    UInt64 mask = (((UInt64)Math.Pow(2, variable.VariableStartBit)) - 1) | ((UInt64)0xF0000 << variable.VariableStartBit); /* set every bits lower than the ones we are inserting to 1, then the bits from 16-19 to 1, shifted by the start bit */
-                    // The mask keeps every bit below the start bit and four bits shifted up from
-                    // bit 16; all other bits are cleared before the new value is ORed in, so
-                    // variables placed above this one must come later in the list.
+                    UInt64 mask = ~((UInt64)0xFF << variable.VariableStartBit); /* zeroes at the bits we are inserting, ones elsewhere */
                     rawdata &= mask;
                     rawdata |= valueConverted;
                 }
@@ -206,7 +197,7 @@ namespace com.callevio.joy.can
                     Console.WriteLine("CANInt16 converted : " + String.Format("{0:X}", value));
                     UInt64 valueConverted = value << variable.VariableStartBit;
                     Console.WriteLine("CANInt16 converted : " + String.Format("{0:X}", valueConverted));
-                    UInt64 mask = (((UInt64)Math.Pow(2, variable.VariableStartBit)) - 1) | ((UInt64)0xF0000 << variable.VariableStartBit); /* set every bits lower than the ones we are inserting to 1, then the bits from 16-19 to 1, shifted by the start bit */
+                    UInt64 mask = ~((UInt64)0xFFFF << variable.VariableStartBit); /* zeroes at the bits we are inserting, ones elsewhere */
                     rawdata &= mask;
                     Console.WriteLine("mask: " + String.Format("{0:X}", mask));
                     rawdata |= valueConverted;
@@ -219,7 +210,7 @@ namespace com.callevio.joy.can
                     //we want to configure our value by masking the negative part off
                     UInt64 value = (UInt64)var.VariableValue & 0xFFFFFFFF;
                     UInt64 valueConverted = value << variable.VariableStartBit;
-                    UInt64 mask = (((UInt64)Math.Pow(2, variable.VariableStartBit)) - 1) | ((UInt64)0xF0000 << variable.VariableStartBit); /* set every bits lower than the ones we are inserting to 1, then the bits from 16-19 to 1, shifted by the start bit */
+                    UInt64 mask = ~((UInt64)0xFFFFFFFF << variable.VariableStartBit); /* zeroes at the bits we are inserting, ones elsewhere */
                     Console.WriteLine("mask: " + String.Format("{0:X}", mask));
                     rawdata &= mask;
                     rawdata |= valueConverted;
@@ -229,9 +220,10 @@ namespace com.callevio.joy.can
                 {
                     CANUInt8 var = (CANUInt8)variable.Variable;
                     Console.WriteLine("CANUInt8 value: " + var.VariableValue);
-                    UInt64 value = (UInt64)var.VariableValue & 0xFF;
+                    // The segment header carries the number of the segment being packed.
+                    UInt64 value = (variable.Variable == CANSegment.Segment) ? (UInt64)segment : (UInt64)var.VariableValue & 0xFF;
                     UInt64 valueConverted = value << variable.VariableStartBit;
-                    UInt64 mask = (((UInt64)Math.Pow(2, variable.VariableStartBit)) - 1) | ((UInt64)0xF0000 << variable.VariableStartBit); /* set every bits lower than the ones we are inserting to 1, then the bits from 16-19 to 1, shifted by the start bit */
+                    UInt64 mask = ~((UInt64)0xFF << variable.VariableStartBit); /* zeroes at the bits we are inserting, ones elsewhere */
 
                     rawdata &= mask;
                     rawdata |= valueConverted;
@@ -242,7 +234,7 @@ namespace com.callevio.joy.can
                     Console.WriteLine("CANUint16 value: " + var.VariableValue);
                     UInt64 value = (UInt64)var.VariableValue & 0xFFFF;
                     UInt64 valueConverted = value << variable.VariableStartBit;
-                    UInt64 mask = (((UInt64)Math.Pow(2, variable.VariableStartBit)) - 1) | ((UInt64)0xF0000 << variable.VariableStartBit); /* set every bits lower than the ones we are inserting to 1, then the bits from 16-19 to 1, shifted by the start bit */
+                    UInt64 mask = ~((UInt64)0xFFFF << variable.VariableStartBit); /* zeroes at the bits we are inserting, ones elsewhere */
 
                     rawdata &= mask;
                     rawdata |= valueConverted;
@@ -253,7 +245,7 @@ namespace com.callevio.joy.can
                     Console.WriteLine("CANUInt32 value: " + var.VariableValue);
                     UInt64 value = var.VariableValue & 0xFFFFFFFF;
                     UInt64 valueConverted = value << variable.VariableStartBit;
-                    UInt64 mask = (((UInt64)Math.Pow(2, variable.VariableStartBit)) - 1) | ((UInt64)0xF0000 << variable.VariableStartBit); /* set every bits lower than the ones we are inserting to 1, then the bits from 16-19 to 1, shifted by the start bit */
+                    UInt64 mask = ~((UInt64)0xFFFFFFFF << variable.VariableStartBit); /* zeroes at the bits we are inserting, ones elsewhere */
                     rawdata &= mask;
                     rawdata |= valueConverted;
                 }
@@ -261,17 +253,11 @@ namespace com.callevio.joy.can
                 {
                     CANFloat32 var = (CANFloat32)variable.Variable;
                     Console.WriteLine("CANUInt32 value: " + var.VariableValue);
-                    double tmpdble = var.VariableValue;
-                    Byte[] converttmp = BitConverter.GetBytes(tmpdble);
-                    UInt64 value = BitConverter.ToUInt64(converttmp, 0);
-                    // The 32-bit value is widened to a double here, so the upper half of the
-                    // double's bit pattern is taken rather than the single-precision bits that
-                    // ToFloat32 reads back.
-                    value >>= 32;
+                    Byte[] converttmp = BitConverter.GetBytes(var.VariableValue);
+                    UInt64 value = BitConverter.ToUInt32(converttmp, 0); /* IEEE single bits */
                     Console.WriteLine("Convert UINT32 value: " + String.Format("{0:X}",value));
                     UInt64 valueConverted = value << variable.VariableStartBit;
-                    // This mask keeps four bits shifted up from bit 32 instead of bit 16.
-                    UInt64 mask = (((UInt64)Math.Pow(2, variable.VariableStartBit)) - 1) | ((UInt64)0xF00000000 << variable.VariableStartBit); /* set every bits lower than the ones we are inserting to 1, then the bits from 32-35 to 1, shifted by the start bit */
+                    UInt64 mask = ~((UInt64)0xFFFFFFFF << variable.VariableStartBit); /* zeroes at the bits we are inserting, ones elsewhere */
                     rawdata &= mask;
                     rawdata |= valueConverted;
                 }
@@ -283,7 +269,7 @@ namespace com.callevio.joy.can
             }
             /* We only want to use as many bytes as we need to */
 
-            int highestbyte = (int)Math.Ceiling((decimal)highestbit / (decimal)8);
+            int highestbyte = highestbit / 8 + 1;
             data = new byte[highestbyte];
             Console.WriteLine("Highestbyte " + highestbyte);
             // BitConverter follows the machine byte order, which is little-endian on the usual

@@ -29,11 +29,11 @@ namespace com.callevio.joy.can
         }
 
         /// <summary>
-        /// Decoding masks. The request bit is bit 0, but the message-type mask is bit 4, while
-        /// ToByteArray writes bit 3.
+        /// Decoding masks. The request bit is bit 0 and the message-type bit is bit 3, as
+        /// ToByteArray writes them.
         /// </summary>
         private const byte MASK_PARAM_REQUEST   = 0x01;
-        private const byte MASK_PARAM_MSG_TYPE  = 0x10;
+        private const byte MASK_PARAM_MSG_TYPE  = 0x08;
 
         private List<CANParam> _MessageParams;
         [DisplayName("Parameters")]
@@ -294,11 +294,9 @@ namespace com.callevio.joy.can
                     {
                         try
                         {
-                            // This reads the bytes in a different order from ToByteArray: byte 5
-                            // as month, byte 7 as day, byte 4 added as years. Invalid values fall
-                            // back to DateTime(0).
-                            DateTime value = new DateTime(2000, data[5], data[7]);
-                            value = value.AddYears(data[4]);
+                            // Same layout as ToByteArray: byte 4 day, byte 6 month, byte 7 years
+                            // since 2000. Invalid values fall back to DateTime(0).
+                            DateTime value = new DateTime(2000 + data[7], data[6], data[4]);
                             (var.Variable as CANParamDate).VariableValue = value;
                         }
                         catch
@@ -310,9 +308,8 @@ namespace com.callevio.joy.can
                     {
                         try
                         {
-                            // Reads bytes 5..7 as hours, minutes, seconds, which is not the order
-                            // ToByteArray writes.
-                            TimeSpan value = new TimeSpan(data[5], data[6], data[7]);
+                            // Bytes 4..6 are seconds, minutes, hours, as ToByteArray writes them.
+                            TimeSpan value = new TimeSpan(data[6], data[5], data[4]);
 
                             (var.Variable as CANParamTime).VariableValue = value;
                         }
@@ -327,9 +324,9 @@ namespace com.callevio.joy.can
                         // gives byte 4.
                         int offset = var.VariableStartBit / 8;
                         UInt32 value = 0;
-                        // A BIG setting calls the default overload, while any other setting passes
-                        // BIG explicitly.
-                        if (var.Variable.VariableEndianness == CANVariable.VariableDataEndianness.BIG)
+                        // A LITTLE setting calls the default (little-endian) overload, while any
+                        // other setting passes BIG explicitly.
+                        if (var.Variable.VariableEndianness == CANVariable.VariableDataEndianness.LITTLE)
                             value = BitShuffler.ToUInt32(data, offset);
                         else
                             value = BitShuffler.ToUInt32(data, offset, BitShuffler.Endianness.BIG);

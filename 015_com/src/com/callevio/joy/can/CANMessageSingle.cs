@@ -87,9 +87,7 @@ namespace com.callevio.joy.can
             byte[] converter = null;
             
 
-            // Order matters: each numeric branch ANDs the accumulator with its mask before ORing
-            // in its own bits, so anything a mask does not keep from earlier variables can be
-            // dropped.
+            // Each numeric branch clears its own slot in the accumulator before ORing in its bits.
             foreach (CANMessageVariable variable in this.MessageVariables)
             {
 
@@ -111,12 +109,7 @@ namespace com.callevio.joy.can
                     converted = (ulong)(intVar.VariableValue & 0xFF);//Numeric part
                     shifted = converted << variable.VariableStartBit;
 
-                    // Math.Pow returns a double; for start bits up to 52 the result is exact, e.g.
-                    // start bit 8 gives 0xFF, which keeps bits 0 to 7 of earlier variables.
-                    mask = (ulong)Math.Pow(2, variable.VariableStartBit) - 1; //Create a mask with ones @ position startbit
-                    // The second term keeps bits above the slot; with start bit 8 it is 0xF000000,
-                    // so it keeps bits 24 to 27 and clears bits 8 to 23 and 28 to 63.
-                    mask |= 0xF0000UL << variable.VariableStartBit;
+                    mask = ~(0xFFUL << variable.VariableStartBit); //Zeroes at the slot, ones elsewhere
 
                     rawValue &= mask;
                     rawValue |= shifted;
@@ -134,8 +127,7 @@ namespace com.callevio.joy.can
                     Console.WriteLine("CANInt16 converted : " + string.Format("{0:X}", converted));
                     shifted = converted << variable.VariableStartBit;
                     Console.WriteLine("CANInt16 converted : " + string.Format("{0:X}", shifted));
-                    mask = (ulong)Math.Pow(2, variable.VariableStartBit) - 1; //Create a mask with ones @ position startbit
-                    mask |= 0xF0000UL << variable.VariableStartBit;
+                    mask = ~(0xFFFFUL << variable.VariableStartBit); //Zeroes at the slot, ones elsewhere
                     
                     rawValue &= mask;
                     Console.WriteLine("mask: " + string.Format("{0:X}", mask));
@@ -152,10 +144,7 @@ namespace com.callevio.joy.can
                     converted = (ulong)(uintVar.VariableValue & 0xFFFFFFFF);//Numeric part
                     shifted = converted << variable.VariableStartBit;
 
-                    mask = (ulong)Math.Pow(2, variable.VariableStartBit) - 1; //Create a mask with ones @ position startbit
-                    // With start bit 0 this mask is 0xF00000000, which keeps only bits 32 to 35
-                    // above the 32-bit slot.
-                    mask |= 0xF00000000UL << variable.VariableStartBit;
+                    mask = ~(0xFFFFFFFFUL << variable.VariableStartBit); //Zeroes at the slot, ones elsewhere
 
                     Console.WriteLine("mask: " + string.Format("{0:X}", mask));
                     rawValue &= mask;
@@ -169,8 +158,7 @@ namespace com.callevio.joy.can
                     converted = (ulong)(intVar.VariableValue & 0xFF);//Numeric part
                     shifted = converted << variable.VariableStartBit;
 
-                    mask = (ulong)Math.Pow(2, variable.VariableStartBit) - 1; //Create a mask with ones @ position startbit
-                    mask |= 0xF0000UL << variable.VariableStartBit;
+                    mask = ~(0xFFUL << variable.VariableStartBit); //Zeroes at the slot, ones elsewhere
 
                     rawValue &= mask;
                     rawValue |= shifted;
@@ -182,8 +170,7 @@ namespace com.callevio.joy.can
                     converted = (ulong)(intVar.VariableValue & 0xFFFF);//Numeric part
                     shifted = converted << variable.VariableStartBit;
 
-                    mask = (ulong)Math.Pow(2, variable.VariableStartBit) - 1; //Create a mask with ones @ position startbit
-                    mask |= 0xF0000UL << variable.VariableStartBit;
+                    mask = ~(0xFFFFUL << variable.VariableStartBit); //Zeroes at the slot, ones elsewhere
 
                     rawValue &= mask;
                     rawValue |= shifted;
@@ -195,8 +182,7 @@ namespace com.callevio.joy.can
                     converted = (ulong)(intVar.VariableValue & 0xFFFFFFFF);//Numeric part
                     shifted = converted << variable.VariableStartBit;
 
-                    mask = (ulong)Math.Pow(2, variable.VariableStartBit) - 1; //Create a mask with ones @ position startbit
-                    mask |= 0xF00000000UL << variable.VariableStartBit;
+                    mask = ~(0xFFFFFFFFUL << variable.VariableStartBit); //Zeroes at the slot, ones elsewhere
 
                     rawValue &= mask;
                     rawValue |= shifted;
@@ -206,18 +192,13 @@ namespace com.callevio.joy.can
                     CANFloat32 floatVar = (CANFloat32)variable.Variable;
                     Console.WriteLine("CANUInt32 value: " + floatVar.VariableValue);
 
-                    double floatNum = floatVar.VariableValue;
-                    // GetBytes on a double yields 8 bytes; the shift takes the upper 32 bits of
-                    // the double's bit pattern (sign, exponent and top 20 mantissa bits), not the
-                    // single-precision bit pattern.
-                    byte[] floatBytes = BitConverter.GetBytes(floatNum);
-                    converted = (ulong)BitConverter.ToUInt64(floatBytes, 0 ) >> 32; //Get leftmost four bytes;
+                    byte[] floatBytes = BitConverter.GetBytes(floatVar.VariableValue);
+                    converted = (ulong)BitConverter.ToUInt32(floatBytes, 0); //IEEE single bits
                     Console.WriteLine("Convert UINT32 value: " + string.Format("{0:X}",converted));
                    
                     shifted = converted << variable.VariableStartBit;
 
-                    mask = (ulong)Math.Pow(2, variable.VariableStartBit) - 1; //Create a mask with ones @ position startbit
-                    mask |= 0xF00000000UL << variable.VariableStartBit;
+                    mask = ~(0xFFFFFFFFUL << variable.VariableStartBit); //Zeroes at the slot, ones elsewhere
 
                     rawValue &= mask;
                     rawValue |= shifted;
@@ -232,9 +213,9 @@ namespace com.callevio.joy.can
                 Console.WriteLine("StartBit " + variable.VariableStartBit + " Size: " + variable.Variable.VariableSize + " HighestBit: " + highestBitIndex);
             
             }
-            // Whole bytes covering bits 0 to highestBitIndex; e.g. highest bit 15 gives 15/8
-            // rounded up = 2 bytes, highest bit 7 gives 1 byte.
-            int reqBytes = (int)Math.Ceiling((decimal)highestBitIndex / 8);
+            // Whole bytes covering bits 0 to highestBitIndex; e.g. highest bit 15 gives 2 bytes,
+            // highest bit 8 gives 2 bytes, highest bit 7 gives 1 byte.
+            int reqBytes = highestBitIndex / 8 + 1;
 
             converter = new byte[reqBytes];
 
@@ -538,7 +519,7 @@ namespace com.callevio.joy.can
                     }
 
 
-                    ((CANFragmentedUInt)variable.Variable).VariableValue = (uint)val;
+                    ((CANFragmentedUInt)variable.Variable).VariableValue = val;
                 }
                 else if (variable.Variable.VariableType == CANVariableType.MACADDR)
                 {

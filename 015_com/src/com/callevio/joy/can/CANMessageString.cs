@@ -140,10 +140,11 @@ namespace com.callevio.joy.can
                         int dataLength = data.Length;
                         char ch = '\0';
                         
-                        // The text is padded with spaces so every write position below exists.
+                        // The text is padded with spaces so every write position below exists (the
+                        // frame holds the segment byte and up to seven characters).
                         if (dataPos >= sb.Length - 1 )
                         {
-                            for (int i = sb.Length; i < (dataPos + dataLength); i++) sb.Append(" "); 
+                            for (int i = sb.Length; i < (dataPos + dataLength - 1); i++) sb.Append(" "); 
                         }
 
                         // Bytes are read from index 1 on and taken as single chars, so only

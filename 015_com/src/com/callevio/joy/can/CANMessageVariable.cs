@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using System.Windows.Forms.Design;
 using System.Linq;
 
-using com.callevio.joy.editors;
 using com.callevio.joy.converters;
 
 namespace com.callevio.joy.can
@@ -112,13 +111,15 @@ namespace com.callevio.joy.can
             set
             {
                 // The first assignment, normally from the constructor, stores the reference. Later
-                // assignments keep the same object and push the new value into it through
-                // UpdateVariable, so every holder of that object sees the change.
+                // assignments hand the new variable to every message variable holding the old one
+                // (this one included) through UpdateVariable, and the new variable keeps the old
+                // name, description, scaling and unit.
                 if (_Variable != null)
                 {
                     Console.WriteLine("Old variable: {0}", _Variable.VariableName);
                     var oldVariable = _Variable;
                     Console.WriteLine("Old variable: {0}", oldVariable.VariableName);
+                    oldVariable.AddToMessageVariable(this);
                     this._Variable.UpdateVariable(value);
                     this._Variable.VariableName = oldVariable.VariableName;
                     this._Variable.VariableDescription = oldVariable.VariableDescription;

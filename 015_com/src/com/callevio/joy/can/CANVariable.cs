@@ -8,11 +8,6 @@ using OrderedPropertyGrid;
 
 namespace com.callevio.joy.can
 {
-    /// <summary>
-    /// Raised when the variable name is reassigned, so that views showing the variable can refresh.
-    /// </summary>
-    public delegate void VariableChanged();
-    
     [Serializable]
     [TypeConverterAttribute(typeof(CANVariableConverter))]
     public abstract class CANVariable: ICloneable

@@ -9,11 +9,6 @@ namespace com.callevio.joy.can
 {
 
     /// <summary>
-    /// The type parameter is unused in the signature; the handler receives the variable itself.
-    /// </summary>
-    public delegate void VarialbeValue_EventHandler<T>(CANVariable variable);
-    
-    /// <summary>
     /// Adds a typed value. Every assignment raises VariableValueUpdated, even when the value is
     /// unchanged.
     /// </summary>
@@ -343,9 +338,9 @@ namespace com.callevio.joy.can
     }
 
     /// <summary>
-    /// A 32-bit unsigned value carried in a configurable number of bits.
+    /// An unsigned value of up to 64 bits carried in a configurable number of bits.
     /// </summary>
-    public class CANFragmentedUInt : CANVariable<UInt32>
+    public class CANFragmentedUInt : CANVariable<UInt64>
     {
         public static readonly int MAX_BIT_SIZE = 64; 
 
@@ -393,7 +388,7 @@ namespace com.callevio.joy.can
             }
             else if (_VariableSize > 16 && _VariableSize <= 32)
             {
-                retValue = BitConverter.GetBytes(VariableValue);
+                retValue = BitConverter.GetBytes((UInt32)VariableValue);
             }
             return retValue;
         }
@@ -410,7 +405,7 @@ namespace com.callevio.joy.can
         {           
             VariableSize = MAX_SIZE;
             _VariableSize = CANVariableType.MACADDR.VariableBitSize;
-            VariableValue = new byte[VariableSize];
+            VariableValue = new byte[MAX_SIZE];
         }
 
         public override byte[] ToByteArray()

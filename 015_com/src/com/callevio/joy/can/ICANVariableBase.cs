@@ -1,6 +1,5 @@
 using System;
 using com.callevio.joy.project;
-using DorbeDex.exception;
 
 namespace com.callevio.joy.can
 {

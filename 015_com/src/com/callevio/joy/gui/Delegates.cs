@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 
 using com.callevio.joy.project;
-using com.callevio.joy.gui.can;
 using com.callevio.joy.can;
 using Joy.TagDefinition.Client;
 

@@ -1,8 +1,4 @@
  using System.Windows.Forms;
- using com.callevio.joy.common;
- using com.callevio.joy.exceptions;
- using com.callevio.joy.kernel;
- using com.callevio.joy.common.gui;
  
  namespace com.callevio.joy.gui {
  	internal class ProjectTree : TreeView {

@@ -1,8 +1,6 @@
 using System;
-using DorbeDex.exception;
 using System.Xml.Schema;
 using com.callevio.joy.can;
-using com.callevio.joy.utils;
 
 namespace com.callevio.joy.project
 {

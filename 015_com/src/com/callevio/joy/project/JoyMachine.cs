@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Xml.Schema;
-using DorbeDex.exception;
 
 using com.callevio.joy.project;
 using com.callevio.joy.can;
 using com.callevio.joy.crypt;
-using com.callevio.joy.utils;
 using System.Windows.Forms;
 
 namespace com.callevio.joy.project

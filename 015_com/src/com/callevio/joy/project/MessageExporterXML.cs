@@ -87,7 +87,7 @@ namespace com.callevio.joy.project
                 xmlWriter.WriteAttributeString("offset", cv.ConversionOffset.ToString());
                 xmlWriter.WriteAttributeString("scaling", cv.ConversionFactor.ToString());
                 xmlWriter.WriteAttributeString("internalonly", cv.InternalUseOnly.ToString());
-                xmlWriter.WriteAttributeString("endian", cv.VariableEndianness == CANVariableEndian.LITTLEENDIAN ? "le" : "be");
+                xmlWriter.WriteAttributeString("endian", cv.VariableEndianness == CANVariable.VariableDataEndianness.LITTLE ? "le" : "be");
                 if (cv.VariableType == CANVariableType.LOOKUPUINT16)
                     xmlWriter.WriteAttributeString("lookuptable", (cv as CANLookUpUInt16).LookupTable);
                 // A unique id is written only when it appears as a key in MESSAGE_EVENT_VARS; all
@@ -338,7 +338,7 @@ namespace com.callevio.joy.project
             }
         }
 
-        private void WriteLookupTables(LookupTables lu, XmlWriter xmlWriter)
+        public void WriteLookupTables(LookupTables lu, XmlWriter xmlWriter)
         {
             if (lu != null)
             {

@@ -1,4 +1,3 @@
-using DorbeDex.exception;
 using com.callevio.joy.project;
 using Joy.TagDefinition;
 using com.callevio.joy.can;

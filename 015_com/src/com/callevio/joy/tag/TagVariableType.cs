@@ -95,30 +95,30 @@ namespace com.callevio.joy.tag
 
         /// <summary>
         /// Any type missing here, such as SEQUENCE or the 64-bit types, has no key, so the indexer
-        /// throws KeyNotFoundException for it. WIFILOG maps to a string reference tag, not a plain
+        /// throws KeyNotFoundException for it. WIFILOG maps to the WIFILOG tag type, not a plain
         /// string tag.
         /// </summary>
         public static Dictionary<TagVariableType, ETagType> TAGMAPPING =
             new Dictionary<TagVariableType, ETagType>
             {
-                {BOOLEAN,ETagType.TAG_TYPE_BIT1},
-                {INT8,ETagType.TAG_TYPE_INT8},
-                {INT16,ETagType.TAG_TYPE_INT16},
-                {INT32,ETagType.TAG_TYPE_INT32},
-                {UINT8,ETagType.TAG_TYPE_UINT8},
-                {UINT16,ETagType.TAG_TYPE_UINT16},
-                {UINT32,ETagType.TAG_TYPE_UINT32},
-                {FLOAT32,ETagType.TAG_TYPE_FLOAT32},
-                {STRING,ETagType.TAG_TYPE_STRING},
-                {LOOKUPUINT16,ETagType.TAG_TYPE_LOOKUPUINT16},
-                {PARAMTIME,ETagType.TAG_TYPE_PARAMTIME},
-                {PARAMDATE,ETagType.TAG_TYPE_PARAMDATE},
-                {PARAMUINT32,ETagType.TAG_TYPE_PARAMUINT32},
-                {PARAMINT32,ETagType.TAG_TYPE_PARAMINT32},
-                {PARAMFLOAT32,ETagType.TAG_TYPE_PARAMFLOAT32},
-                {EVENT,ETagType.TAG_TYPE_EVENT},
-                {MACADDR,ETagType.TAG_TYPE_MACADDR},
-                {WIFILOG,ETagType.TAG_TYPE_STRING_REF},
+                {BOOLEAN,ETagType.BOOLEAN},
+                {INT8,ETagType.INT8},
+                {INT16,ETagType.INT16},
+                {INT32,ETagType.INT32},
+                {UINT8,ETagType.UINT8},
+                {UINT16,ETagType.UINT16},
+                {UINT32,ETagType.UINT32},
+                {FLOAT32,ETagType.FLOAT32},
+                {STRING,ETagType.STRING},
+                {LOOKUPUINT16,ETagType.LOOKUP},
+                {PARAMTIME,ETagType.PARAM_TIME},
+                {PARAMDATE,ETagType.PARAM_DATE},
+                {PARAMUINT32,ETagType.PARAM_UINT32},
+                {PARAMINT32,ETagType.PARAM_INT32},
+                {PARAMFLOAT32,ETagType.PARAM_FLOAT32},
+                {EVENT,ETagType.EVENT},
+                {MACADDR,ETagType.MACADDR},
+                {WIFILOG,ETagType.WIFILOG},
             };
     }
 }

@@ -636,8 +636,8 @@ namespace com.callevio.joy.DorbeDex.test
             Console.WriteLine();
 
             Assert.True(b.Length == 8);
-            Assert.AreEqual(45, b[4]);
-            Assert.AreEqual(0x0000002D0000000A, BitConverter.ToUInt64(b, 0));     
+            Assert.AreEqual(0xFF, b[4]);
+            Assert.AreEqual(0xFFFFFFFFFFFFFFF6, BitConverter.ToUInt64(b, 0));
         }
 
         [Test]

@@ -3,14 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
 using System.IO;
-using DorbeDex.exception;
 
 using com.callevio.joy.project;
 using com.callevio.joy.can;
 using com.callevio.joy.crypt;
-using com.callevio.joy.utils;
 using System.Windows.Forms;
-using com.callevio.joy.DorbeDex;
 using com.callevio.joy.converters;
 using DorbeDex.can;
 
@@ -26,7 +23,7 @@ namespace com.callevio.joy.tag.exporter
         /// Writes nothing at all when the table set is null, so the element is absent rather than
         /// empty; an empty set still yields an empty lookuptables element.
         /// </summary>
-        private void WriteLookupTables(LookupTables lu, XmlWriter xmlWriter)
+        internal void WriteLookupTables(LookupTables lu, XmlWriter xmlWriter)
         {
             if (lu != null)
             {
@@ -138,6 +135,29 @@ namespace com.callevio.joy.tag.exporter
             {
                 using (XmlWriter writer = XmlWriter.Create(stream, writerSettings))
                 {
+                    writer.WriteStartDocument();
+                    WriteMapping(definition, writer);
+                    writer.WriteEndDocument();
+                    // Closing the writer flushes the buffered XML into the stream before
+                    // encryption reads it. Moving the encrypt call inside this using block would
+                    // encrypt a partial document.
+                    writer.Close();
+                }
+
+                // finally encrypt the content to the file
+                SimpleCrypt.EncryptStream(stream, filename);
+            }
+
+            return exportSucceeded;
+        }
+
+        /// <summary>
+        /// Writes the "mapping" element of the definition (also used for each version of a
+        /// project file).
+        /// </summary>
+        internal void WriteMapping(TagDefinition definition, XmlWriter writer)
+        {
+                {
                     // Collects each distinct bus variable once, even when several messages carry
                     // it, so the variables section lists every definition a single time.
                     List<CANVariable> canVariables = new List<CANVariable>();
@@ -205,7 +225,6 @@ namespace com.callevio.joy.tag.exporter
 
                     // The collection pass above must finish first because the variables count
                     // attribute is written before any variable element.
-                    writer.WriteStartDocument();
                     writer.WriteStartElement("mapping");
                     writer.WriteAttributeString("version", definition.DefinitionVersion);
 
@@ -578,18 +597,7 @@ namespace com.callevio.joy.tag.exporter
 
                     writer.WriteEndElement(); // CAN
                     writer.WriteEndElement(); // Mapping
-                    writer.WriteEndDocument();
-                    // Closing the writer flushes the buffered XML into the stream before
-                    // encryption reads it. Moving the encrypt call inside this using block would
-                    // encrypt a partial document.
-                    writer.Close();
                 }
-
-                // finally encrypt the content to the file
-                SimpleCrypt.EncryptStream(stream, filename);
-            }
-
-            return exportSucceeded;
         }
     }
 }

@@ -227,12 +227,6 @@ namespace com.callevio.joy.tag.importer
         /// </summary>
         public TagDefinition ImportFromFile(string filename)
         {
-            TagDefinition tagdef = new TagDefinition();
-            string machinemodel = string.Empty;
-            string machinetype = string.Empty;
-            // Kept when the mapping element has no "version" attribute, or when it is empty.
-            string dafinitionversion = "1.0.0";
-
             // Checked before decryption so that a missing file gives a FileNotFoundException with
             // a fixed message.
             if (File.Exists(filename) == false)
@@ -243,6 +237,23 @@ namespace com.callevio.joy.tag.importer
             using (MemoryStream stream = SimpleCrypt.DecryptFile(filename))
             {
                 using (XmlReader reader = XmlReader.Create(stream))
+                {
+                    return Import(reader);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Reads a "mapping" document (or a subtree holding one, as in a project file version).
+        /// </summary>
+        internal TagDefinition Import(XmlReader reader)
+        {
+            TagDefinition tagdef = new TagDefinition();
+            string machinemodel = string.Empty;
+            string machinetype = string.Empty;
+            // Kept when the mapping element has no "version" attribute, or when it is empty.
+            string dafinitionversion = "1.0.0";
+            {
                 {
                         while (reader.Read())
                         {
@@ -463,6 +474,13 @@ namespace com.callevio.joy.tag.importer
                                                             bool.TryParse(value, out scale);
                                                         }
                                                         cvar.UseConversionDetails = scale;
+                                                    }
+
+                                                    // Lookup tags name their lookup table as the exporter
+                                                    // writes it.
+                                                    if (var is TagConversionLookup)
+                                                    {
+                                                        (var as TagConversionLookup).LookupTable = nodeIterator.Current.GetAttribute("lookuptable", string.Empty);
                                                     }
 
                                                     // Read for every tag but stored only on event tags;
