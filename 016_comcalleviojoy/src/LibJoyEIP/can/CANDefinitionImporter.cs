@@ -227,13 +227,13 @@ namespace com.callevio.joy.LibJoyEIP.can
 											}
 											canvar.InternalUseOnly = intOnly;
 											//Set the endianness of this variable if it exists
-											CANVariable.VariableDataEndianness varEndian = CANVariable.VariableDataEndianness.LittleEndian;
+											CANVariable.VariableDataEndianness varEndian = CANVariable.VariableDataEndianness.LITTLE;
 											string endianness = nodeIteratorVars.Current.GetAttribute("endian", string.Empty);
 											if (!string.IsNullOrEmpty(endianness))
 											{
 												// Only "be", in any letter case, selects big endian.
 												// Every other value keeps little endian.
-												if (endianness.ToLower() == "be") varEndian = CANVariable.VariableDataEndianness.BigEndian;
+												if (endianness.ToLower() == "be") varEndian = CANVariable.VariableDataEndianness.BIG;
 											}
 											canvar.VariableEndianness = varEndian;
 											
@@ -283,13 +283,13 @@ namespace com.callevio.joy.LibJoyEIP.can
 										ushort.TryParse(strmrate, out msgstreamrate);
 										
 										//Get the CAN ID mask (11-bit or 29-bit)
-										CANMessage.EMessageMask msgmask = CANMessage.EMessageMask.MASK_STANDARD_ID;
+										CANMessage.EMessageMask msgmask = CANMessage.EMessageMask.SFF;
 										string canidmask = nodeIteratorVars.Current.GetAttribute("mask", string.Empty);
 										if(!string.IsNullOrEmpty(canidmask))
 										{
 											// Only the exact string "29-bit" selects extended ids.
 											// Anything else stays 11-bit.
-											if(canidmask == "29-bit") msgmask = CANMessage.EMessageMask.MASK_EXTENDED_ID;
+											if(canidmask == "29-bit") msgmask = CANMessage.EMessageMask.EFF;
 										}
 										
 										//Get which node this message belongs to
@@ -683,7 +683,7 @@ namespace com.callevio.joy.LibJoyEIP.can
 											}
 											
 											//Get the CAN bus of this message, default to CAN0
-											BaseConfigEntry.BusConfig msgBus = BaseConfigEntry.BusConfig.CAN0;
+											BaseConfigEntry.BusConfig msgBus = BaseConfigEntry.BusConfig.can0;
 											string cfgBus = nIterCanEntries.Current.GetAttribute("bus", string.Empty);
 											if (!string.IsNullOrEmpty(cfgBus))
 											{
@@ -721,7 +721,7 @@ namespace com.callevio.joy.LibJoyEIP.can
 												((CANConfigParameterEntry)configEntry).ParameterId = paramId;
 
 												//Parameter role
-												CANConfigParameterEntry.ParameterRole paramRole = CANConfigParameterEntry.ParameterRole.READ;
+												CANConfigParameterEntry.ParameterRole paramRole = CANConfigParameterEntry.ParameterRole.keep;
 												string strRole = nIterCanEntries.Current.GetAttribute("role", string.Empty);
 												if (!string.IsNullOrEmpty(strRole))
 												{
@@ -847,25 +847,25 @@ namespace com.callevio.joy.LibJoyEIP.can
 						xmlWriter.WriteAttributeString("msgid", msgid);
 						
 						int msgRate = 1000;
-						// The rate is scaled by its unit. With 10 ms units a LogRate of 500 is
-						// written as 50. With 100 ms units a LogRate of 5 is written as 500. Any
-						// other unit writes a fixed 1000.
-						if (plainEntry.LogRateUnit == CANConfigEntry.eRateUnit.eRateUnit_10ms)
+						// The datalogger counts rates in 10 ms ticks, as the message rates below.
+						// A LogRate of 500 milliseconds is written as 50, one of 5 seconds as
+						// 500. Any other unit writes a fixed 1000.
+						if (plainEntry.LogRateUnit == CANConfigEntry.eRateUnit.MILLISECONDS)
 						{
 							msgRate = plainEntry.LogRate / 10;
 						}
-						else if (plainEntry.LogRateUnit == CANConfigEntry.eRateUnit.eRateUnit_100ms)
+						else if (plainEntry.LogRateUnit == CANConfigEntry.eRateUnit.SECONDS)
 						{
 							msgRate = plainEntry.LogRate * 100;
 						}
 						xmlWriter.WriteAttributeString("msgrate", msgRate.ToString());
 						
 						int sampleRate = 1000;
-						if (plainEntry.SampleRateUnit == CANConfigEntry.eRateUnit.eRateUnit_10ms)
+						if (plainEntry.SampleRateUnit == CANConfigEntry.eRateUnit.MILLISECONDS)
 						{
 							sampleRate = plainEntry.SampleRate / 10;
 						}
-						else if (plainEntry.SampleRateUnit == CANConfigEntry.eRateUnit.eRateUnit_100ms)
+						else if (plainEntry.SampleRateUnit == CANConfigEntry.eRateUnit.SECONDS)
 						{
 							sampleRate = plainEntry.SampleRate * 100;
 						}
@@ -1102,7 +1102,7 @@ namespace com.callevio.joy.LibJoyEIP.can
 								//Stream rate
 								xmlWriter.WriteAttributeString("streamrate", (cm.StreamRate / 10).ToString());
 								//ID mask
-								xmlWriter.WriteAttributeString("can_id_mask", cm.Mask == CANMessage.EMessageMask.MASK_STANDARD_ID ? "11-bit" : "29-bit");
+								xmlWriter.WriteAttributeString("can_id_mask", cm.Mask == CANMessage.EMessageMask.SFF ? "11-bit" : "29-bit");
 								//Which CAN node this message belongs to
 								byte bNode = 0;
 								// The port is written back as a number: "can1" becomes 1 and
@@ -1162,7 +1162,7 @@ namespace com.callevio.joy.LibJoyEIP.can
 								//Stream rate
 								xmlWriter.WriteAttributeString("streamrate", (cm.StreamRate / 10).ToString());
 								//ID mask
-								xmlWriter.WriteAttributeString("can_id_mask", cm.Mask == CANMessage.EMessageMask.MASK_STANDARD_ID ? "11-bit" : "29-bit");
+								xmlWriter.WriteAttributeString("can_id_mask", cm.Mask == CANMessage.EMessageMask.SFF ? "11-bit" : "29-bit");
 								//Which CAN node this message belongs to
 								byte bNode = 0;
 								if (cm.PortNumber.StartsWith("int"))
@@ -1227,7 +1227,7 @@ namespace com.callevio.joy.LibJoyEIP.can
 								//Stream rate
 								xmlWriter.WriteAttributeString("streamrate", (cm.StreamRate / 10).ToString());
 								//ID mask
-								xmlWriter.WriteAttributeString("can_id_mask", cm.Mask == CANMessage.EMessageMask.MASK_STANDARD_ID ? "11-bit" : "29-bit");
+								xmlWriter.WriteAttributeString("can_id_mask", cm.Mask == CANMessage.EMessageMask.SFF ? "11-bit" : "29-bit");
 								//Which CAN node this message belongs to
 								byte bNode = 0;
 								if (cm.PortNumber.StartsWith("int"))
@@ -1306,7 +1306,7 @@ namespace com.callevio.joy.LibJoyEIP.can
 								//Stream rate
 								xmlWriter.WriteAttributeString("streamrate", (cm.StreamRate / 10).ToString());
 								//ID mask
-								xmlWriter.WriteAttributeString("can_id_mask", cm.Mask == CANMessage.EMessageMask.MASK_STANDARD_ID ? "11-bit" : "29-bit");
+								xmlWriter.WriteAttributeString("can_id_mask", cm.Mask == CANMessage.EMessageMask.SFF ? "11-bit" : "29-bit");
 								//Which CAN node this message belongs to
 								byte bNode = 0;
 								if (cm.PortNumber.StartsWith("int"))

@@ -14,7 +14,7 @@ namespace com.callevio.joy.LibJoyEIP.eip
 	public class EIPDefinitionImporter
 	{
 		
-		static readonly string DATE_FORMAT = "yyyy-MM-dd hh:mm:ss";
+		static readonly string DATE_FORMAT = "yyyy-MM-dd HH:mm:ss";
 		
 		public EIPDefinitionImporter() {
 		}
@@ -409,12 +409,12 @@ namespace com.callevio.joy.LibJoyEIP.eip
 													}
 													variable.InternalUseOnly = internalonly;
 													
-													CANVariable.VariableDataEndianness endian = CANVariable.VariableDataEndianness.LittleEndian;
+													CANVariable.VariableDataEndianness endian = CANVariable.VariableDataEndianness.LITTLE;
 													string endianString = varIterator.Current.GetAttribute("endian",string.Empty);
 													if (!string.IsNullOrEmpty(endianString)) {
 														// Only "be" (in any case) selects big endian. Every
 														// other value means little endian.
-														if (endianString.ToLower() == "be") endian = CANVariable.VariableDataEndianness.BigEndian;
+														if (endianString.ToLower() == "be") endian = CANVariable.VariableDataEndianness.BIG;
 													}
 													variable.VariableEndianness = endian;
 													
@@ -564,18 +564,18 @@ namespace com.callevio.joy.LibJoyEIP.eip
 												string name = string.Empty;
 												name = msgIterator.Current.GetAttribute("name",string.Empty);
 												
-												CANMessage.EMessageMask mask = CANMessage.EMessageMask.CAN11bit;
+												CANMessage.EMessageMask mask = CANMessage.EMessageMask.SFF;
 												string maskstring = msgIterator.Current.GetAttribute("mask",string.Empty);
 												if (!string.IsNullOrEmpty(maskstring)) {
 													// Only the exact text "29-bit" selects 29-bit ids.
 													// Everything else is 11-bit.
-													if (maskstring == "29-bit") mask = CANMessage.EMessageMask.CAN29bit;
+													if (maskstring == "29-bit") mask = CANMessage.EMessageMask.EFF;
 												}
 												
-												// No bus attribute means "can0". A value of one or
+												// No portno attribute means "can0". A value of one or
 												// two characters is read as a number, so "1" becomes
 												// "can1". Longer values are used as given.
-												string port = msgIterator.Current.GetAttribute("bus",string.Empty);
+												string port = msgIterator.Current.GetAttribute("portno",string.Empty);
 												if (string.IsNullOrEmpty(port)) port = "can0"; else {
 													if (port.Length < 3) {
 														byte byteport = 0;
