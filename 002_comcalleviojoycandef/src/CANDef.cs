@@ -1,17 +1,12 @@
 using com.callevio.joy.can;
-using com.callevio.joy.communication;
 using com.callevio.joy.gui;
 using com.callevio.joy.project;
-using CALLEVIO.Log.Gui;
-using LibJoy.log;
 using DorbeDex;
 using DorbeDex.gui;
 using System.Windows.Forms;
 using WeifenLuo.WinFormsUI.Docking;
 
-using com.callevio.joy.parameters.client;
 using System.Net.NetworkInformation;
-using com.callevio.joy.tag.client;
 
 namespace com.callevio.joy.candef
 {

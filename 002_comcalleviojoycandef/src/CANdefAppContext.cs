@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Threading;
 using System.Windows.Forms;
-using Joy.TagDefinition.CAN.Net;
 using com.callevio.joy.misc;
 
 namespace com.callevio.joy.candef
@@ -13,7 +12,7 @@ namespace com.callevio.joy.candef
 
         public CANdefAppContext()
         {
-            splash = new JoySplash("0.0.1");
+            splash = new JoySplash(BuildInfo.Instance.Version);
             splash.Show();
             MainForm = splash;
 
@@ -33,7 +32,7 @@ namespace com.callevio.joy.candef
             {
                 MainForm.BeginInvoke((Action)(() =>
                 {
-                    CANEditorForm f = new CANEditorForm();
+                    MainForm f = new MainForm();
                     MainForm = f;
                     MainForm.Visible = true;
                     splash.Close();

@@ -45,6 +45,13 @@ namespace com.callevio.joy.candef {
             WindowProject = new WindowDetails();
             WindowNotification = new WindowDetails();
             WindowLayout = new WindowDetails();
+            // First-run layout (the fallbacks in MainForm never run, since these are never null).
+            WindowCANDefinition.DockStyle = WeifenLuo.WinFormsUI.Docking.DockState.Document;
+            WindowCANDefinition.Visible = true;
+            WindowProject.DockStyle = WeifenLuo.WinFormsUI.Docking.DockState.DockLeft;
+            WindowNotification.DockStyle = WeifenLuo.WinFormsUI.Docking.DockState.DockBottom;
+            WindowNotification.Visible = true;
+            WindowLayout.DockStyle = WeifenLuo.WinFormsUI.Docking.DockState.DockBottom;
 
             MainWindow = new WindowSettings();
             MainWindow.X = 10;

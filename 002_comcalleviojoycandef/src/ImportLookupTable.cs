@@ -295,11 +295,11 @@ namespace com.callevio.joy.candef {
                   continue;
                 }
                 // Only the first line with three or more fields is tested; it is dropped as a
-                // header when its first field is not a decimal value from 0 to 65535.
+                // header when its first field is not an event id (hex or decimal as chosen).
                 if (!skipHeaderRow) {
                   skipHeaderRow = true;
                   ushort tmpId;
-                  if (!ushort.TryParse(items[0], out tmpId)) {
+                  if (!ushort.TryParse(items[0], ea.EventIdInHex ? System.Globalization.NumberStyles.HexNumber : System.Globalization.NumberStyles.Integer, null, out tmpId)) {
                     continue;
                   }
                 }

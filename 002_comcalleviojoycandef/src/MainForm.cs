@@ -17,7 +17,6 @@ using com.callevio.joy.tag;
 using com.callevio.joy.tag.importer;
 using com.callevio.joy.tag.exporter;
 using com.callevio.joy.project;
-using com.callevio.joy.project.infocon;
 
 using System.Text.RegularExpressions;
 
@@ -315,6 +314,8 @@ namespace com.callevio.joy.candef
         {
             if (save)
             {
+                // Any edit invalidates the last check, so exports need a new one.
+                dataValid = false;
                 this.Text = this._OriginalText + "*";
             }
             else
@@ -435,7 +436,6 @@ namespace com.callevio.joy.candef
             {
                 VF = new VariableForm();
 
-                VF.MdiParent = this;
                 VF.Show(dPanel);
 
                 if (Configuration.Instance.Config.WindowCANDefinition != null)
@@ -465,7 +465,6 @@ namespace com.callevio.joy.candef
             {
                 PCF = new ProjectControllerForm();
 
-                PCF.MdiParent = this;
                 PCF.Show(dPanel);
 
                 if (Configuration.Instance.Config.WindowProject != null)
@@ -496,7 +495,6 @@ namespace com.callevio.joy.candef
             {
                 NPF = new NotificationPanelForm();
 
-                NPF.MdiParent = this;
                 NPF.Show(dPanel);
 
                 if (Configuration.Instance.Config.WindowNotification != null)
@@ -570,6 +568,7 @@ namespace com.callevio.joy.candef
             if (Configuration.Instance.Config.WindowLayout != null && Configuration.Instance.Config.WindowLayout.Visible)
                 CreateOrShow_MessageLayoutForm();
 
+            dataValid = false;
             ProjectController.Get().ActiveProject = JoyProject.CreateNewEmptyProject();
         }
 
@@ -589,6 +588,7 @@ namespace com.callevio.joy.candef
             if (!_BGWOpenProject.IsBusy)
             {
                 mainMenu.Enabled = false;
+                dataValid = false;
 
                 EnableOpenOrNewProjectMenus();
 
@@ -1729,7 +1729,6 @@ namespace com.callevio.joy.candef
             if (Configuration.Instance.Config.ShowStartup)
             {
                 SU = new StartUp();
-                SU.MdiParent = this;
                 SU.Show(dPanel);
             }
         }
@@ -1949,7 +1948,6 @@ namespace com.callevio.joy.candef
                 MLF = new MessageLayoutForm();
                 // Default size, used until a saved layout overrides it.
                 MLF.Size = new Size(800, 400);
-                MLF.MdiParent = this;
                 MLF.Show(dPanel);
 
                 if (Configuration.Instance.Config.WindowLayout != null)
@@ -3039,7 +3037,8 @@ namespace com.callevio.joy.candef
             dockPaneStripToolWindowGradient1.InactiveTabGradient = tabGradient7;
             dockPaneStripSkin1.ToolWindowGradient = dockPaneStripToolWindowGradient1;
             dockPanelSkin1.DockPaneStripSkin = dockPaneStripSkin1;
-            this.dPanel.Skin = dockPanelSkin1;
+            this.dPanel.Theme = new DockPanelTheme.PlainTheme();
+            this.dPanel.DocumentStyle = WeifenLuo.WinFormsUI.Docking.DocumentStyle.DockingWindow;
             this.dPanel.TabIndex = 0;
             // 
             // ctxCANEvtMsg

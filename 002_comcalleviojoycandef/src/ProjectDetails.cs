@@ -30,7 +30,7 @@ namespace com.callevio.joy.candef {
       MD5 md5 = MD5.Create("MD5");
       UTF8Encoding enc = new UTF8Encoding();
       md5.ComputeHash(enc.GetBytes(ProjectFile + ProjectName));
-      return enc.GetString(md5.Hash);
+      return System.BitConverter.ToString(md5.Hash);
     }
   }
 

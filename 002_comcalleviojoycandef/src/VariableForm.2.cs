@@ -14,7 +14,6 @@ namespace com.callevio.joy.candef
 {
     public partial class VariableForm : DockContent
     {
-        private IContainer components = null;
         private bool dataValid = false;
         private bool commentsEnabled = false;
         private CANVariable clipBoardVariable = null;
@@ -498,7 +497,7 @@ namespace com.callevio.joy.candef
                 {
                     //See if there is an inbetween that is big enough
                     //Between existing1 and existing 2
-                    if ((i - 1) > 0)
+                    if ((i - 1) >= 0)
                     {
                         CANMessageVariable prevExistingVar = variables[i - 1];
                         if ((prevExistingVar.VariableStartBit + prevExistingVar.Variable.VariableSize) <= existingVar.VariableStartBit)
@@ -528,10 +527,9 @@ namespace com.callevio.joy.candef
 
             }
 
-            // Only the start bit is checked against 63, the same range as the start-bit stepper.
-            // On success the variable is appended to the caller's list, and that list is the
-            // message's or segment's own.
-            if (highest <= 63)
+            // The variable must end within the 64 bits of the payload. On success it is appended to
+            // the caller's list, and that list is the message's or segment's own.
+            if (highest + canMsgVar.Variable.VariableSize <= 64)
             {
                 canMsgVar.VariableStartBit = highest;
                 variables.Add(canMsgVar);

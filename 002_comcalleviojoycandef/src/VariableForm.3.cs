@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using com.callevio.joy.can;
 using com.callevio.joy.gui;
 using com.callevio.joy.project;
-using com.callevio.joy.candef.Properties;
 using WeifenLuo.WinFormsUI.Docking;
 using System.Drawing;
 
@@ -171,288 +170,6 @@ namespace com.callevio.joy.candef
         {
             SaveCANVariable();
         }
-
-        private void tmiXmlExport_Click(object sender, EventArgs e)
-        {
-            // Export is refused unless the last data check passed, since dataValid is set by that
-            // check.
-            if (!dataValid)
-            {
-                MessageBox.Show("Errors listed below need to be fixed first!", "CAN Message data error", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                return;
-            }
-
-            // With no message list nothing is exported and no message is shown.
-            if (ProjectController.Get().Messages != null)
-            {
-                SaveFileDialog saveDialog = new SaveFileDialog();
-                saveDialog.Filter = "Joy CAN mapping (*.jcm)|*.jcm|All files (*.*)|*.*";
-                DialogResult result = saveDialog.ShowDialog();
-                if (result != DialogResult.OK)
-                {
-                    return;
-                }
-                
-                MessageExporterXML exporter = new MessageExporterXML();
-                // The file holds messages together with the project's lookups and CAN
-                // configuration.
-                exporter.ExportMessages(ProjectController.Get().Messages, ProjectController.Get().ActiveProject.Lookups, ProjectController.Get().ActiveProject.CANConfiguration, saveDialog.FileName, commentsEnabled);
-            }
-        }
-
-        #endregion
-
-        #region Options event handler
-
-        private void tsmiOptionsSettings_Click(object sender, EventArgs e)
-        {
-        }
-
-        #endregion
-
-        #region Verification event handler
-
-        private void tsmiCheckDataValid_Click(object sender, EventArgs e)
-        {
-            // Earlier results are cleared, and dataValid starts true so that any single failed
-            // check below leaves it false.
-            InfoController.Instance.ClearAll();
-
-            dataValid = true;
-
-            Console.WriteLine("Checking if data is valid");
-            if(ProjectController.Get().Messages != null)
-            {
-                int totalSize = 0;
-                int numMessages = 0;
-                // Ids are collected across single and segmented messages together, so the same id
-                // used by one of each is reported too.
-                HashSet<int> uniqueIds = new HashSet<int>();
-                HashSet<CANVariable> uniqueVariables = new HashSet<CANVariable>();  
-
-                foreach (CANMessage message in ProjectController.Get().Messages)
-                {
-                    if (message is CANMessageSingle)
-                    {
-                        CANMessageSingle messageSingle = message as CANMessageSingle;
-
-                        // Check if CAN ID is negative use error
-                        if (message.CANMessageId < 0)
-                        {
-                            InfoController.Instance.NewErrorOccured(new ErrorMessage("Message Id cannot be negative.", message, null));
-                            dataValid = false;
-
-                        }
-
-                        // Check data overlapping
-                        int dataMessageSize = 0;
-                        CANMessageVariable lastVariable = null;
-                        // Offsets
-                        int cBitOffset = 0;
-                        int cBitEndOffset = 0;
-
-                        // Sort by start bit first to ensure ordered insert
-                        messageSingle.MessageVariables.Sort(new SortMessageVariables());
-
-                        foreach (CANMessageVariable variable in messageSingle.MessageVariables)
-                        {
-                            CANMessageVariable thisVariable = variable;
-                            dataMessageSize += thisVariable.Variable.VariableSize;
-                            lastVariable = thisVariable;
-
-                            // Check if there is some other variable with same name
-                            if (!uniqueVariables.Contains(thisVariable.Variable))
-                            {
-                                bool variableNameExists = false;
-                                foreach (CANVariable uniqueVariable in uniqueVariables)
-                                {
-                                    CANVariable storedVariable = uniqueVariable;
-                                    if (thisVariable.Variable.VariableName == storedVariable.VariableName)
-                                    {
-                                        // name conflict
-                                        // if one is fragment and other is not fragment
-                                        // they should be same object
-                                        InfoController.Instance.NewErrorOccured(new ErrorMessage("Message {0:X} has variable with name {1} already exists and is not a copy of other variable.", message, thisVariable.Variable));
-                                        dataValid = false;
-                                        variableNameExists = true;
-                                        break;
-                                    }
-                                }
-
-                                // Only the first holder of a name enters the set, so every later
-                                // variable with that name is compared against it.
-                                if(!variableNameExists)
-                                    uniqueVariables.Add(thisVariable.Variable);
-                            }
-
-                            // Test bit placements
-                            if (cBitOffset == 0 && cBitEndOffset == 0)
-                            {
-                                cBitOffset = thisVariable.VariableStartBit;
-                                cBitEndOffset = thisVariable.Variable.VariableSize + cBitOffset;
-                            } else
-                            {
-                                // A variable overlaps when it starts strictly inside the previous
-                                // one's range. Example: 8 bits at bit 0 span 0..8, so a variable
-                                // starting at bit 4 is reported, while one starting at bit 8 is
-                                // not.
-                                if ((thisVariable.VariableStartBit > cBitOffset) && (thisVariable.VariableStartBit < cBitEndOffset))
-                                {
-                                    InfoController.Instance.NewErrorOccured(new ErrorMessage("Message has a variable overlapping another.", message, thisVariable.Variable));
-                                    dataValid = false;
-                                }
-
-                                cBitOffset = thisVariable.VariableStartBit;
-                                cBitEndOffset = thisVariable.Variable.VariableSize + cBitOffset;
-                            }
-                        }
-
-                        Console.WriteLine("Size is {0}", dataMessageSize.ToString()); 
-                        // The sum counts sizes only and ignores gaps. Example: three 32-bit
-                        // variables give 96 bits, which is over the 64-bit limit even if none
-                        // overlap.
-                        if(dataMessageSize > 64)
-                        {
-                            InfoController.Instance.NewErrorOccured(new ErrorMessage("Message variables size exceed maximum limit.", message, null));
-                            dataValid = false;
-                        }
-
-                        // Check if last variable fits into CAN data field
-                        if(lastVariable != null)
-                        {
-                            // After sorting, the last variable has the highest start bit, so its
-                            // end must fit the 64-bit data field. Example: start 56 with size 16
-                            // ends at 72, which is out of bounds.
-                            if (lastVariable.VariableStartBit + lastVariable.Variable.VariableSize > 64)
-                            {
-                                InfoController.Instance.NewErrorOccured(new ErrorMessage("Message variables out of bounds with maximum CAN data size.", message, null));
-                                dataValid = false;
-                            }
-                        }
-
-                        // Check the unique IDs
-                        if (uniqueIds.Contains(message.CANMessageId))
-                        {
-                            InfoController.Instance.NewErrorOccured(new ErrorMessage("Message name already exists.", message, null));
-                            dataValid = false;
-                        }
-                        else
-                        {
-                            uniqueIds.Add(message.CANMessageId);
-                        }
-                    }
-                    else if (message is CANMessageMulti)
-                    {
-                        CANMessageMulti messageMulti = message as CANMessageMulti;
-
-                        // Check if CAN ID is negative use error
-                        if (message.CANMessageId < 0)
-                        {
-                            InfoController.Instance.NewErrorOccured(new ErrorMessage("Message Id cannot be negative.", message, null));
-                            dataValid = false;
-
-                        }
-
-                        // Check data overlapping
-                        int dataMessageSize = 0;
-                        CANMessageVariable lastVariable = null;
-                        // Offsets
-                        int cBitOffset = 0;
-                        int cBitEndOffset = 0;
-
-                        foreach (CANMessageSegment segment in messageMulti.MessageSegments)
-                        {
-                            // Each segment is checked as its own 64-bit frame, so size and offsets
-                            // restart here while the name set and id set stay project-wide.
-                            dataMessageSize = 0;
-                            cBitOffset = 0;
-                            cBitEndOffset = 0;
-
-                            // Sort by start bit first to ensure ordered insert
-                            segment.MessageVariables.Sort(new SortMessageVariables());
-
-                            foreach (CANMessageVariable variable in segment.MessageVariables)
-                            {
-                                CANMessageVariable thisVariable = variable;
-                                dataMessageSize += thisVariable.Variable.VariableSize;
-                                lastVariable = thisVariable;
-
-                                // Check if there is some other variable with same name
-                                if (!uniqueVariables.Contains(thisVariable.Variable))
-                                {
-                                    bool variableNameExists = false;
-                                    foreach (CANVariable uniqueVariable in uniqueVariables)
-                                    {
-                                        CANVariable storedVariable = uniqueVariable;
-                                        if (thisVariable.Variable.VariableName == storedVariable.VariableName)
-                                        {
-                                            // name conflict
-                                            // if one is fragment and other is not fragment
-                                            // they should be same object
-                                            InfoController.Instance.NewErrorOccured(new ErrorMessage(String.Format("Message segment {0} has variable that already exists and is not a copy of other variable.", segment.SegmentId), messageMulti, thisVariable.Variable));
-                                            dataValid = false;
-                                            variableNameExists = true;
-                                            break;
-                                        }
-                                    }
-
-                                    if (!variableNameExists)
-                                        uniqueVariables.Add(thisVariable.Variable);
-                                }
-
-                                // Test bit placements
-                                if (cBitOffset == 0 && cBitEndOffset == 0)
-                                {
-                                    cBitOffset = thisVariable.VariableStartBit;
-                                    cBitEndOffset = thisVariable.Variable.VariableSize + cBitOffset;
-                                }
-                                else
-                                {
-                                    if ((thisVariable.VariableStartBit > cBitOffset) && (thisVariable.VariableStartBit < cBitEndOffset))
-                                    {
-                                        InfoController.Instance.NewErrorOccured(new ErrorMessage("Message has a variable overlapping another.", messageMulti, thisVariable.Variable));
-                                        dataValid = false;
-                                    }
-
-                                    cBitOffset = thisVariable.VariableStartBit;
-                                    cBitEndOffset = thisVariable.Variable.VariableSize + cBitOffset;
-                                }
-                            }
-
-                            Console.WriteLine("Size is {0}", dataMessageSize.ToString());
-                            if (dataMessageSize > 64)
-                            {
-                                InfoController.Instance.NewErrorOccured(new ErrorMessage(String.Format("Message segment {0:X} variables size exceed maximum limit.", segment.SegmentId), messageMulti, null));
-                                dataValid = false;
-                            }
-
-                            // Check if last variable fits into CAN data field
-                            if (lastVariable != null)
-                            {
-                                if (lastVariable.VariableStartBit + lastVariable.Variable.VariableSize > 64)
-                                {
-                                    InfoController.Instance.NewErrorOccured(new ErrorMessage("Message variables out of bounds with maximum CAN data size.", message, null));
-                                    dataValid = false;
-                                }
-                            }
-                        }
-
-                        // Check the unique IDs
-                        if (uniqueIds.Contains(message.CANMessageId))
-                        {
-                            InfoController.Instance.NewErrorOccured(new ErrorMessage("Message {0:X} name already exists.", message, null));
-                            dataValid = false;
-                        }
-                        else
-                        {
-                            uniqueIds.Add(message.CANMessageId);
-                        }
-                    }
-                }
-
-            }
-        }
-
 
         #endregion
 
@@ -747,7 +464,8 @@ namespace com.callevio.joy.candef
                     // set default as extended frame default
                     int canmsgid = 4095;
                     // The id text is read as hexadecimal. Example: "1A0" gives 416.
-                    Int32.TryParse(txtCanMessageId.Text, System.Globalization.NumberStyles.HexNumber, new System.Globalization.NumberFormatInfo(), out canmsgid);
+                    if (!Int32.TryParse(txtCanMessageId.Text, System.Globalization.NumberStyles.HexNumber, new System.Globalization.NumberFormatInfo(), out canmsgid))
+                        canmsgid = 4095;
 
                     // Keeps the counter above every saved id so later new messages do not reuse
                     // it. Example: saving 0x200 makes the next new id 0x201. Only the
@@ -767,7 +485,8 @@ namespace com.callevio.joy.candef
 
                     // set default as extended frame default
                     int id = 4095;
-                    Int32.TryParse(txtCanMessageId.Text, System.Globalization.NumberStyles.HexNumber, new System.Globalization.NumberFormatInfo(), out id);
+                    if (!Int32.TryParse(txtCanMessageId.Text, System.Globalization.NumberStyles.HexNumber, new System.Globalization.NumberFormatInfo(), out id))
+                        id = 4095;
                     messageMulti.CANMessageId = id;
                     messageMulti.MessageDescription = txtCanMessageDescription.Text;
                     messageMulti.MessageName = txtCanMessageName.Text;
@@ -783,66 +502,6 @@ namespace com.callevio.joy.candef
 
         private void tsmiVariableCut_Click(object sender, EventArgs e)
         {
-        }
-
-        private void tsmiExit_Click(object sender, EventArgs e)
-        {
-            // The form is closed and disposed before the application exits.
-            Close();
-            Dispose();
-            Application.Exit();
-        }
-
-        #endregion
-
-        #region Project load/save event handler
-
-        /// <summary>
-        /// Creates an empty project when none exists, and asks for a file name only on the first
-        /// save; later saves overwrite that file.
-        /// </summary>
-        private void tsmiSaveProject_Click(object sender, EventArgs e)
-        {
-            if (ProjectController.Get().ActiveProject == null)
-            {
-                ProjectController.Get().ActiveProject = JoyProject.CreateNewEmptyProject();
-            }
-
-            if (ProjectController.Get().ActiveProject.ProjectFileName == null)
-            {
-                SaveFileDialog saveDialog = new SaveFileDialog();
-                saveDialog.Filter = "Joy project (*.jproj)|*.jproj|All files (*.*)|*.*";
-                DialogResult result = saveDialog.ShowDialog();
-                if (result != DialogResult.OK)
-                {
-                    return;
-                }
-                ProjectController.Get().ActiveProject.ProjectFileName = saveDialog.FileName;
-                ProjectFileXML projFile = new ProjectFileXML(Settings.Default.CANdefSchema);
-                projFile.WriteProjectFile(ProjectController.Get().ActiveProject);
-            }
-            else
-            {
-                ProjectFileXML projFile = new ProjectFileXML(Settings.Default.CANdefSchema);
-                projFile.WriteProjectFile(ProjectController.Get().ActiveProject);
-            }
-
-
-        }
-
-        private void tsmiProjectSaveAs_Click(object sender, EventArgs e)
-        {
-            SaveFileDialog saveDialog = new SaveFileDialog();
-            saveDialog.Filter = "Joy project (*.jproj)|*.jproj|All files (*.*)|*.*";
-            DialogResult result = saveDialog.ShowDialog();
-            if (result != DialogResult.OK)
-            {
-                return;
-            }
-            // Save As changes the project's file name, so later plain saves go to the new file.
-            ProjectController.Get().ActiveProject.ProjectFileName = saveDialog.FileName;
-            ProjectFileXML projFile = new ProjectFileXML(Settings.Default.CANdefSchema);
-            projFile.WriteProjectFile(ProjectController.Get().ActiveProject);
         }
 
         #endregion
@@ -938,15 +597,6 @@ namespace com.callevio.joy.candef
             AddSegment();
         }
 
-        #endregion
-
-        #region New file event handler
-
-        private void tsmiFileNew_Click(object sender, EventArgs e)
-        {
-            // Create a new project
-            ProjectController.Get().ActiveProject = JoyProject.CreateNewEmptyProject();
-        }
         #endregion
 
         #region Tree event handler

@@ -5,19 +5,14 @@ using System.Windows.Forms;
 
 using com.callevio.joy.gui;
 using com.callevio.joy.project;
-using com.callevio.joy.language;
 using com.callevio.joy.can;
-using com.callevio.joy.operation;
-using com.callevio.joy.data;
 using Joy.TagDefinition.Client;
 using com.callevio.joy.tag;
 using WeifenLuo.WinFormsUI.Docking;
-using com.callevio.joy.common;
 
 using log4net;
 using DorbeDex.can;
 using DorbeDex.gui;
-using DorbeDex.eip.gui;
 
 namespace com.callevio.joy.candef {
     public partial class VariableForm : DockContent {
@@ -169,17 +164,11 @@ namespace com.callevio.joy.candef {
             bool addTag = true;
             // don't add tag if defined
             // or it's a segment variable
+            if (canvar == CANSegment.Segment || canvar.VariableName.ToLower() == "segment" || canvar.VariableName.ToLower() == "parameter header") {
+                addTag = false;
+            }
             foreach (TagConversionVariable tcv in ProjectController.Get().Tags) {
                 if (tcv.TagVariableName == tagvarname) {
-                    addTag = false;
-                    break;
-                } else if (canvar == CANSegment.Segment) {
-                    addTag = false;
-                    break;
-                } else if (canvar.VariableName.ToLower() == "segment") {
-                    addTag = false;
-                    break;
-                } else if (canvar.VariableName.ToLower() == "parameter header") {
                     addTag = false;
                     break;
                 }
@@ -202,7 +191,9 @@ namespace com.callevio.joy.candef {
                 }
 
                 // returnval is still null when the type is neither mapped nor a fragmented uint,
-                // or when a fragmented uint is wider than 32.
+                // or when a fragmented uint is wider than 32: such a variable gets no tag.
+                if (returnval == null)
+                    return null;
                 returnval.TagVariableName = tagvarname;
                 returnval.TagPrefix = msgprefix;
 

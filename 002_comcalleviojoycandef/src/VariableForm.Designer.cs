@@ -7,18 +7,6 @@ namespace com.callevio.joy.candef
         /// </summary>
         private System.ComponentModel.IContainer components = null;
 
-        /// <summary>
-        /// Clean up any resources being used.
-        /// </summary>
-        /// <param name="disposing">true if managed resources should be disposed; otherwise, false.</param>
-        protected override void Dispose(bool disposing)
-        {
-            if (disposing && (components != null))
-            {
-                components.Dispose();
-            }
-            base.Dispose(disposing);
-        }
 
         #region Windows Form Designer generated code
 
@@ -1765,5 +1753,6 @@ namespace com.callevio.joy.candef
         private System.Windows.Forms.ToolStripMenuItem ctmDeleteEvtMsg;
         private System.Windows.Forms.ToolStripMenuItem mnuEventMessageConvertTo;
         private System.Windows.Forms.ToolStripMenuItem mnuWifiLoggingEvent;
+        private System.Windows.Forms.ToolStripMenuItem tsmiAddTagString;
     }
 }
