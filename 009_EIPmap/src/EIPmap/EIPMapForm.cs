@@ -358,7 +358,7 @@ namespace EIPmap
                             break;
                         }
                     }
-                    else if (cv > 0 && (cv - 1) > 0)
+                    else if (cv > 0)
                     {
                         // Between, first check for inbetweeners
                         EIPVariable priorVar = variables[cv - 1];
@@ -410,7 +410,7 @@ namespace EIPmap
                             break;
                         }
                     }
-                    else if (cv > 0 && (cv - 1) > 0)
+                    else if (cv > 0)
                     {
                         // Between, first check for inbetweeners
                         EIPVariable priorVar = variables[cv - 1];
@@ -994,6 +994,10 @@ namespace EIPmap
         /// </summary>
         private void EIPMapForm_Load(object sender, EventArgs e)
         {
+            // Load comes again when the docking panel re-creates the window; attach only once.
+            EIPProjectController.Get().AddAssemblyPressed -= EIPMapForm_AddAssemblyPressed;
+            EIPProjectController.Get().UndoAction -= EIPMapForm_UndoAction;
+            EIPProjectController.Get().ShortcutKeyPressed -= EIPMapForm_ShortcutKeyPressed;
             EIPProjectController.Get().AddAssemblyPressed += EIPMapForm_AddAssemblyPressed;
             EIPProjectController.Get().UndoAction += EIPMapForm_UndoAction;
             EIPProjectController.Get().ShortcutKeyPressed += EIPMapForm_ShortcutKeyPressed;
@@ -1001,11 +1005,12 @@ namespace EIPmap
 
         /// <summary>
         /// Shared shortcut handler raised by the project controller. Only the activated form
+        /// (the one holding the focus: the docking panel does not track activation under Mono)
         /// reacts, so several open mapping forms do not all act on one key press.
         /// </summary>
         private void EIPMapForm_ShortcutKeyPressed()
         {
-            if (!IsActivated)
+            if (!IsActivated && !ContainsFocus)
                 return;
 
             if (treeEIPView.Focused)
@@ -1160,6 +1165,30 @@ namespace EIPmap
                 }
             }
             return dict;
+        }
+
+        /// <summary>
+        /// Takes the editor text as the selected variable's script and makes the CAN variables
+        /// the script names ({name}) its dependencies.
+        /// </summary>
+        private void UpdateEIPScript()
+        {
+            EIPVariable variable = propEIP.SelectedObject as EIPVariable;
+            if (variable == null)
+                return;
+
+            if (variable.ConversionScript != txtConversionEditor.Text)
+            {
+                variable.ConversionScript = txtConversionEditor.Text;
+                EIPProjectController.Get().SaveRequired = true;
+            }
+            variable.ClearDepedentVariables();
+            foreach (var scripted in GetScriptedCANVariables(varnames.Matches(variable.ConversionScript ?? "")))
+            {
+                if (scripted.Value != null)
+                    variable.AddDependentVariable(scripted.Value);
+            }
+            propEIP.Refresh();
         }
 
         private void txtConversionEditor_Leave(object sender, EventArgs e)

@@ -201,13 +201,11 @@ namespace EIPmap
             _OutputMessages.Clear();
         }
 
-        /// <summary>
-        /// Warnings stay stored, so the next redraw with warnings on shows them again.
-        /// </summary>
         public void ClearAll()
         {
             _ActiveMessages.Clear();
             _ErrorMessages.Clear();
+            _WarningMessages.Clear();
         }
 
         public void Refresh()

@@ -34,8 +34,6 @@ namespace EIPmap
         private static string PROJECT_CONFIG_FILE = "";
 
         private static readonly Regex varnames = new Regex("\\{(.*?)\\}");
-        private static readonly Regex check = new Regex("\\s*<<\\s*(\\d*)");
-        private static readonly Regex checkShiftDown = new Regex("\\s*>>\\s*(\\d*)");
 
         private const int MAX_EIP_ASSEMBLY_SIZE = 248;
 
@@ -229,7 +227,12 @@ namespace EIPmap
                                     }
                                     if (sourceValue.ContainsKey(languageId))
                                     {
-                                        exportValue.Add(languageId, sourceValue[languageId]);
+                                        string text = sourceValue[languageId];
+                                        if (text.Length >= 64)
+                                        {
+                                            text = text.Substring(0, 63);
+                                        }
+                                        exportValue.Add(languageId, text);
                                     }
                                     else
                                     {
@@ -813,7 +816,6 @@ namespace EIPmap
             if (Configuration.Instance.Config.ShowStartup)
             {
                 SU = new StartUp();
-                SU.MdiParent = this;
                 SU.Show(dPanel);
             }
             if (Configuration.Instance.Config.MainWindow != null)
@@ -958,7 +960,6 @@ namespace EIPmap
             if (CCF == null || CCF.IsDisposed)
             {
                 CCF = new ConverterConfigurationForm(new DeviceConfiguration());
-                CCF.MdiParent = this;
                 CCF.Show(dPanel);
             }
             else if (CCF.IsActivated)
@@ -976,7 +977,6 @@ namespace EIPmap
             if (NF == null || NF.IsDisposed)
             {
                 NF = new NotificationForm();
-                NF.MdiParent = this;
                 NF.Show(dPanel);
                 if (Configuration.Instance.Config.WindowNotification != null)
                 {
@@ -1009,7 +1009,6 @@ namespace EIPmap
             if (MF == null || MF.IsDisposed)
             {
                 MF = new EIPMapForm();
-                MF.MdiParent = this;
                 MF.Show(dPanel);
                 if (Configuration.Instance.Config.WindowEIPMapping != null)
                 {
@@ -1038,7 +1037,6 @@ namespace EIPmap
             if (PF == null || PF.IsDisposed)
             {
                 PF = new ProjectForm();
-                PF.MdiParent = this;
                 PF.Show(dPanel);
                 if (Configuration.Instance.Config.WindowProject != null)
                 {
@@ -1073,11 +1071,89 @@ namespace EIPmap
             {
                 overlapping = true;
             }
-            else if (main.StartBit >= secondary.StartBit && main.StartBit + main.VariableSize < secondary.StartBit + secondary.VariableSize)
+            else if (main.StartBit >= secondary.StartBit && main.StartBit < secondary.StartBit + secondary.VariableSize)
             {
                 overlapping = true;
             }
             return overlapping;
+        }
+
+        /// <summary>
+        /// Layout check run by both validators: overlapping variables and assemblies longer than
+        /// MAX_EIP_ASSEMBLY_SIZE bytes are errors, an assembly without variables a warning.
+        /// </summary>
+        private List<INotify> CheckAssemblyLayout()
+        {
+            List<INotify> messages = new List<INotify>();
+            foreach (Assembly assembly in EIPProjectController.Get().ActiveProject.ProjectEIPMessages)
+            {
+                if (assembly.Count == 0)
+                {
+                    messages.Add(new WarningMessage(string.Format("Assembly 0x{0:X} holds no variables.", assembly.AssemblyId), assembly, null));
+                    continue;
+                }
+
+                int bits = 0;
+                for (int index = 0; index < assembly.Count; index++)
+                {
+                    bits = Math.Max(bits, assembly[index].StartBit + assembly[index].VariableSize);
+                    for (int other = index + 1; other < assembly.Count; other++)
+                    {
+                        if (OverlappingEIPVariables(assembly[index], assembly[other]))
+                        {
+                            messages.Add(new ErrorMessage(string.Format("{0} overlaps {1} in assembly 0x{2:X}.", assembly[other].VariableName, assembly[index].VariableName, assembly.AssemblyId), assembly, assembly[other]));
+                        }
+                    }
+                }
+                int bytes = (bits + 7) / 8;
+                if (bytes > MAX_EIP_ASSEMBLY_SIZE)
+                {
+                    messages.Add(new ErrorMessage(string.Format("Assembly 0x{0:X} is {1} bytes long, more than {2}.", assembly.AssemblyId, bytes, MAX_EIP_ASSEMBLY_SIZE), assembly, null));
+                }
+            }
+            ReportValidation(50, messages);
+            return messages;
+        }
+
+        /// <summary>
+        /// Script check run by both validators: a {name} that is no CAN variable of the project is
+        /// an error, a variable without a script a warning.
+        /// </summary>
+        private List<INotify> ValidateVariables()
+        {
+            List<INotify> messages = new List<INotify>();
+            foreach (Assembly assembly in EIPProjectController.Get().ActiveProject.ProjectEIPMessages)
+            {
+                foreach (EIPVariable variable in assembly)
+                {
+                    if (string.IsNullOrEmpty(variable.ConversionScript))
+                    {
+                        messages.Add(new WarningMessage(string.Format("{0} has no conversion script.", variable.VariableName), assembly, variable));
+                        continue;
+                    }
+                    foreach (KeyValuePair<string, CANVariable> scripted in GetScriptedCANVariables(varnames.Matches(variable.ConversionScript)))
+                    {
+                        if (scripted.Value == null)
+                        {
+                            messages.Add(new ErrorMessage(string.Format("The script of {0} names the unknown CAN variable {{{1}}}.", variable.VariableName, scripted.Key), assembly, variable));
+                        }
+                    }
+                }
+            }
+            ReportValidation(100, messages);
+            return messages;
+        }
+
+        /// <summary>
+        /// Hands the messages to whichever validator runs, so they reach the notifications.
+        /// </summary>
+        private void ReportValidation(int percent, List<INotify> messages)
+        {
+            BackgroundWorker worker = _BGValidator.IsBusy ? _BGValidator : _BGValidatorExport;
+            if (worker.IsBusy)
+            {
+                worker.ReportProgress(percent, new List<INotify>(messages));
+            }
         }
 
         private void tsmiCheckEIPMapping_Click_1(object sender, EventArgs e)
@@ -1160,173 +1236,125 @@ namespace EIPmap
             return variables;
         }
 
-        public OrAnd ParseAndOr(string script)
+        /// <summary>
+        /// Splits a script at its first "|" outside brackets, else at its first "&amp;" outside
+        /// brackets, so "&amp;" binds tighter than "|"; what holds neither is a leaf.
+        /// </summary>
+        public static OrAnd ParseAndOr(string script)
         {
             OrAnd node = new OrAnd();
-            node.Operation = eOp.ROOT;
+            node.Operation = eOp.LEAVE;
             node.NodeValue = script;
-            int counter = 0;
 
-            if (script.Contains("|"))
+            int position = TopLevelIndexOf(script, "|", false);
+            if (position >= 0)
             {
-                int position = script.IndexOf("|", 0);
-                while (position > 0)
+                node.Operation = eOp.OR;
+            }
+            else
+            {
+                position = TopLevelIndexOf(script, "&", false);
+                if (position >= 0)
                 {
-                    string[] parts = script.Split(new string[] { "|" }, 2, StringSplitOptions.None);
-                    node.Operation = eOp.OR;
-                    if (parts.Length >= 2)
-                    {
-                        OrAnd lhs = ParseAndOr(parts[0]);
-                        node.LHSNode = lhs;
-                        lhs.Parent = node;
-                        OrAnd rhs = ParseAndOr(parts[1]);
-                        node.RHSNode = rhs;
-                        rhs.Parent = node;
-                        if (counter % 2 == 0)
-                        {
-                            script = "bit32.bor(" + parts[0] + "," + parts[1] + ")";
-                            counter++;
-                        }
-                        else
-                        {
-                            int close = parts[1].IndexOf(")");
-                            if (close > 0)
-                            {
-                                parts[1] = parts[1].Remove(close);
-                            }
-                            script = "bit32.bor(" + parts[0] + ")," + parts[1] + ")";
-                        }
-                    }
-                    else
-                    {
-                        script = "bit32.bor( (" + parts[0] + "),(0))";
-                    }
-                    position = script.IndexOf("|", 0);
+                    node.Operation = eOp.AND;
                 }
             }
 
-            if (script.Contains("&"))
+            if (position >= 0)
             {
-                int position = script.IndexOf("&", 0);
-                while (position > 0)
-                {
-                    string[] parts = script.Split(new string[] { "&" }, 2, StringSplitOptions.None);
-                    if (parts.Length >= 2)
-                    {
-                        if (counter % 2 == 0)
-                        {
-                            script = "bit32.band(" + parts[0] + "," + parts[1] + ")";
-                            counter++;
-                        }
-                        else
-                        {
-                            int close = parts[1].IndexOf(")");
-                            if (close > 0)
-                            {
-                                parts[1] = parts[1].Remove(close);
-                            }
-                            script = "bit32.band(" + parts[0] + ")," + parts[1] + ")";
-                        }
-                    }
-                    else
-                    {
-                        script = "bit32.band( (" + parts[0] + "),(0))";
-                    }
-                    position = script.IndexOf("&", 0);
-                }
+                OrAnd lhs = ParseAndOr(script.Substring(0, position));
+                node.LHSNode = lhs;
+                lhs.Parent = node;
+                OrAnd rhs = ParseAndOr(script.Substring(position + 1));
+                node.RHSNode = rhs;
+                rhs.Parent = node;
             }
             return node;
         }
 
+        /// <summary>
+        /// Position of the first (or last) op outside brackets, -1 when there is none.
+        /// </summary>
+        private static int TopLevelIndexOf(string script, string op, bool last)
+        {
+            int depth = 0;
+            int found = -1;
+            for (int i = 0; i < script.Length; i++)
+            {
+                if (script[i] == '(')
+                {
+                    depth++;
+                }
+                else if (script[i] == ')')
+                {
+                    depth--;
+                }
+                else if (depth == 0 && string.CompareOrdinal(script, i, op, 0, op.Length) == 0)
+                {
+                    found = i;
+                    if (!last)
+                    {
+                        break;
+                    }
+                    i += op.Length - 1;
+                }
+            }
+            return found;
+        }
+
+        /// <summary>
+        /// Lua (bit32) text of a parsed script: OR and AND nodes become bit32.bor/bit32.band, shifts
+        /// multiplications and floored divisions by powers of two, bracketed parts are converted
+        /// on their own.
+        /// </summary>
+        private static string ToLua(OrAnd node)
+        {
+            if (node.Operation == eOp.OR)
+            {
+                return "bit32.bor(" + ToLua(node.LHSNode) + ", " + ToLua(node.RHSNode) + ")";
+            }
+            if (node.Operation == eOp.AND)
+            {
+                return "bit32.band(" + ToLua(node.LHSNode) + ", " + ToLua(node.RHSNode) + ")";
+            }
+
+            string value = node.NodeValue.Trim();
+            // Shifts run left to right, so the last one outside brackets splits the leaf.
+            int position = Math.Max(TopLevelIndexOf(value, "<<", true), TopLevelIndexOf(value, ">>", true));
+            if (position > 0)
+            {
+                string lhs = ToLua(ParseAndOr(value.Substring(0, position)));
+                string amount = ToLua(ParseAndOr(value.Substring(position + 2)));
+                if (value[position] == '<')
+                {
+                    return "(" + lhs + ") * 2^(" + amount + ")";
+                }
+                return "math.floor((" + lhs + ") / 2^(" + amount + "))";
+            }
+
+            StringBuilder lua = new StringBuilder();
+            int depth = 0;
+            int start = 0;
+            for (int i = 0; i < value.Length; i++)
+            {
+                if (value[i] == '(' && depth++ == 0)
+                {
+                    lua.Append(value, start, i + 1 - start);
+                    start = i + 1;
+                }
+                else if (value[i] == ')' && --depth == 0)
+                {
+                    lua.Append(ToLua(ParseAndOr(value.Substring(start, i - start))));
+                    start = i;
+                }
+            }
+            lua.Append(value.Substring(start));
+            return lua.ToString();
+        }
+
         private void ConvertEIPVariableScript(EIPVariable eipvar)
         {
-            string script = eipvar.ConversionScript;
-
-            // Shifts become multiplications and divisions by powers of two.
-            Match shiftUp = check.Match(script);
-            if (shiftUp.Success)
-            {
-                string amountText = shiftUp.Value.Trim(new char[] { ' ', '<' });
-                int amount = 0;
-                int.TryParse(amountText, out amount);
-                script = check.Replace(script, " * 2^" + amount);
-                Console.WriteLine(shiftUp.Value);
-            }
-
-            Match shiftDown = checkShiftDown.Match(script);
-            if (shiftDown.Success)
-            {
-                string amountText = shiftDown.Value.Trim(new char[] { ' ', '>' });
-                int amount = 0;
-                int.TryParse(amountText, out amount);
-                script = checkShiftDown.Replace(script, " / 2^" + amount);
-                Console.WriteLine(shiftDown.Value);
-            }
-
-            // Bitwise operators become bit32 library calls.
-            int counter = 0;
-            if (script.Contains("|"))
-            {
-                int position = script.IndexOf("|", 0);
-                while (position > 0)
-                {
-                    string[] parts = script.Split(new string[] { "|" }, 2, StringSplitOptions.None);
-                    if (parts.Length >= 2)
-                    {
-                        if (counter % 2 == 0)
-                        {
-                            script = "bit32.bor(" + parts[0] + "," + parts[1] + ")";
-                            counter++;
-                        }
-                        else
-                        {
-                            int close = parts[1].IndexOf(")");
-                            if (close > 0)
-                            {
-                                parts[1] = parts[1].Remove(close);
-                            }
-                            script = "bit32.bor(" + parts[0] + ")," + parts[1] + ")";
-                        }
-                    }
-                    else
-                    {
-                        script = "bit32.bor( (" + parts[0] + "),(0))";
-                    }
-                    position = script.IndexOf("|", 0);
-                }
-            }
-
-            if (script.Contains("&"))
-            {
-                int position = script.IndexOf("&", 0);
-                while (position > 0)
-                {
-                    string[] parts = script.Split(new string[] { "&" }, 2, StringSplitOptions.None);
-                    if (parts.Length >= 2)
-                    {
-                        if (counter % 2 == 0)
-                        {
-                            script = "bit32.band(" + parts[0] + "," + parts[1] + ")";
-                            counter++;
-                        }
-                        else
-                        {
-                            int close = parts[1].IndexOf(")");
-                            if (close > 0)
-                            {
-                                parts[1] = parts[1].Remove(close);
-                            }
-                            script = "bit32.band(" + parts[0] + ")," + parts[1] + ")";
-                        }
-                    }
-                    else
-                    {
-                        script = "bit32.band( (" + parts[0] + "),(0))";
-                    }
-                    position = script.IndexOf("&", 0);
-                }
-            }
-            eipvar.ExportScript = script;
+            eipvar.ExportScript = ToLua(ParseAndOr(eipvar.ConversionScript ?? ""));
         }
 
         private void RunValidationExport(eEIPMapType exportdetails)
@@ -1563,7 +1591,6 @@ namespace EIPmap
             if (MLF == null || MLF.IsDisposed)
             {
                 MLF = new com.callevio.joy.EIPmap.MessageLayoutForm();
-                MLF.MdiParent = this;
                 MLF.Show(dPanel);
                 if (Configuration.Instance.Config.WindowLayout != null)
                 {

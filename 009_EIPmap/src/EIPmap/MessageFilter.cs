@@ -25,8 +25,8 @@ namespace EIPmap
                 case WM_SYSKEYDOWN:
                     System.Console.WriteLine("****************Key Down****************");
                     System.Console.WriteLine("LParam: " + m.LParam.ToString() + " MSGID" + m.Msg + " " + m.ToString());
-                    System.Console.WriteLine("Key down, LPARAM: " + (m.LParam.ToInt32() & 0x40000000));
-                    int lparam = m.LParam.ToInt32();
+                    System.Console.WriteLine("Key down, LPARAM: " + ((int)m.LParam.ToInt64() & 0x40000000));
+                    int lparam = (int)m.LParam.ToInt64();
 
                     // Virtual key codes 65 to 90 are the letters A to Z; anything else, such as
                     // Control or the arrows, goes to the special key handlers.
@@ -38,7 +38,7 @@ namespace EIPmap
                     else if (m.WParam.ToInt32() >= 65 && m.WParam.ToInt32() <= 90)
                     {
                         // The low bits of LParam hold the repeat count of an auto-repeated key.
-                        System.Console.WriteLine("Keyboard character down count: " + (m.LParam.ToInt32() & 0xFF));
+                        System.Console.WriteLine("Keyboard character down count: " + ((int)m.LParam.ToInt64() & 0xFF));
                         EIPProjectController.Get().KeyBoard.CharacterKeyDown(m.WParam.ToInt32());
                     }
 
@@ -49,9 +49,9 @@ namespace EIPmap
                 case WM_SYSKEYUP:
                         System.Console.WriteLine("****************Key Up****************");
                         System.Console.WriteLine("LParam: " + m.LParam.ToString() + " MSGID" + m.Msg + " " + m.ToString());
-                        System.Console.WriteLine("Key down, LPARAM: " + (m.LParam.ToInt32() & 0x40000000));
+                        System.Console.WriteLine("Key down, LPARAM: " + ((int)m.LParam.ToInt64() & 0x40000000));
 
-                        int lparam2 = m.LParam.ToInt32();
+                        int lparam2 = (int)m.LParam.ToInt64();
 
                         if (m.WParam.ToInt32() < 65 || m.WParam.ToInt32() > 90)
                         {
@@ -60,7 +60,7 @@ namespace EIPmap
                         }
                         else if (m.WParam.ToInt32() >= 65 && m.WParam.ToInt32() <= 90)
                         {
-                            System.Console.WriteLine("Keyboard character up count: " + (m.LParam.ToInt32() & 0xFF));
+                            System.Console.WriteLine("Keyboard character up count: " + ((int)m.LParam.ToInt64() & 0xFF));
                             EIPProjectController.Get().KeyBoard.CharacterKeyUp(m.WParam.ToInt32());
                         }
                     break;

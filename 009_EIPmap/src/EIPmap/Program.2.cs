@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using log4net;
 using log4net.Config;
-using SplashScreen;
 
 
 namespace EIPmap

@@ -84,9 +84,9 @@ namespace HelperBuildNumber2 {
             if (!good || help.on) {
                 Console.Out.WriteLine("Help information. Arguments for the HelperBuildNumber2 application.");
                 Console.Out.WriteLine("At least one of the two options below must be used otherwise this help will show");
-                Console.Out.WriteLine("-d --date : increments the date status value (last four characters of the version number. " );
-                Console.Out.WriteLine("-v --version : use the date to set the version number.");
-                Console.Out.WriteLine("-i --increment : increment the date status value.");
+                Console.Out.WriteLine("/d /date : increments the date status value (last four characters of the version number. " );
+                Console.Out.WriteLine("/v /version : use the date to set the version number.");
+                Console.Out.WriteLine("/i /increment : increment the date status value.");
                 return;
             } else {
                 if (dt.on) {
@@ -111,7 +111,7 @@ namespace HelperBuildNumber2 {
                 string _fileContents = File.ReadAllText(_assemblyInfoPath);
 
                 // Setup the regular expressions
-                Regex re = new Regex(@"\[\s*assembly\s*:\s*AssemblyVersion\s*\(\s*""(?<major>\d+)\.(?<minor>\d+)(\.(?<build>\*|\d+)(\.(?<revision>\*|\d+))?)?""\)", RegexOptions.Multiline | RegexOptions.IgnoreCase);
+                Regex re = new Regex(@"^[ \t]*\[\s*assembly\s*:\s*AssemblyVersion\s*\(\s*""(?<major>\d+)\.(?<minor>\d+)(\.(?<build>\*|\d+)(\.(?<revision>\*|\d+))?)?""\)\s*\]", RegexOptions.Multiline | RegexOptions.IgnoreCase);
 
                 Console.WriteLine("[HelperBuildNumer2]:Found version info:");
                 MatchCollection matches = re.Matches(_fileContents);
@@ -143,7 +143,8 @@ namespace HelperBuildNumber2 {
                     outString = outString + Environment.NewLine + String.Format("[assembly: AssemblyFileVersion(\"{0}\")]", summary);
                     Console.WriteLine("[HelperBuildNumer2]:AssemblyInfo.cs version updated to : "+summary);
 
-                    // now replacing the previous version info with the updated one
+                    // now replacing the previous version info with the updated one; the old file version goes, a new one is written
+                    _fileContents = Regex.Replace(_fileContents, @"^[ \t]*\[\s*assembly\s*:\s*AssemblyFileVersion\s*\(.*?\)\s*\][ \t]*\r?\n?", "", RegexOptions.Multiline);
                     _fileContents = _fileContents.Replace(match.Groups[0].Value, outString);
                     break;
                 }
@@ -151,7 +152,7 @@ namespace HelperBuildNumber2 {
                 //finally writing all the new contents back to the file
                 File.WriteAllText(_assemblyInfoPath, _fileContents);
 
-                string cPath = System.AppDomain.CurrentDomain.BaseDirectory;
+                string cPath = System.AppDomain.CurrentDomain.BaseDirectory.TrimEnd('\\', '/');
                 // Edit the config.xml
                 if (dt.on || inc.on) {
                     string versionPath = cPath.Replace("Release", "Config.xml");

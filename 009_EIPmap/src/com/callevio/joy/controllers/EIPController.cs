@@ -1,5 +1,4 @@
 using com.callevio.joy.LibJoyEIP.eip;
-using com.callevio.joy.channel;
 
 namespace com.callevio.joy.controllers
 {

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using WeifenLuo.WinFormsUI.Docking;
 
 namespace com.callevio.joy.eipmap
 {
@@ -28,6 +29,10 @@ namespace com.callevio.joy.eipmap
             MainWindow.Y = 10;
             MainWindow.Width = 1024;
             MainWindow.Height = 768;
+            WindowEIPMapping.DockStyle = DockState.Document;
+            WindowProject.DockStyle = DockState.DockLeft;
+            WindowNotification.DockStyle = DockState.DockBottom;
+            WindowLayout.DockStyle = DockState.DockBottom;
         }
 
         public string RSEKeyLocation

@@ -13,7 +13,7 @@ namespace com.callevio.joy.EIPmap {
             if (disposing && (components != null)) {
                 components.Dispose();
             }
-            com.callevio.joy.eip.project.EIPProjectController.Get().TreeNodeSelectedChange -= new com.callevio.joy.eip.project.TreeNodeSelectedChangedHandler(this.HandleNodeSelected);
+            com.callevio.joy.eip.project.EIPProjectController.Get().TreeNodeSelectedChange -= new com.callevio.joy.project.TreeNodeSelectedChangedHandler(this.HandleNodeSelected);
             base.Dispose(disposing);
         }
 

@@ -6,6 +6,7 @@ using System.Reflection;
 using com.callevio.joy.eip;
 using WeifenLuo.WinFormsUI.Docking;
 using com.callevio.joy.eip.project;
+using com.callevio.joy.project;
 using com.callevio.joy.eip.gui;
 using com.callevio.joy.eipmap;
 using com.callevio.joy.LibJoyEIP.eip;
