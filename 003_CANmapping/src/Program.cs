@@ -33,7 +33,8 @@ namespace CANmapping
         private static bool Save = false;
         private static bool bclose = false;
         private static bool errorfree = true;
-        private static string confpath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + @"\ACME\Datalogger\LogViewer.config";
+        internal static string confpath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "ACME", "Datalogger", "LogViewer.config");
+        internal static string userfile = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "ACME", "Datalogger", "LMuserdata.dat");
         private bool keeploggedin = false;
         private string Port = "16000";
         private string Host = "10.15.1.141";
@@ -42,6 +43,8 @@ namespace CANmapping
         private string Langfile = "";
         public runner()
         {
+            if (File.Exists(confpath))
+                readconfig(confpath);
             // Built-in English texts keyed by ID. Dictionary.Add throws on a repeated key, so
             // every key must be unique.
             Dictionary<string, string> langAry = new Dictionary<string, string>();
@@ -80,6 +83,7 @@ namespace CANmapping
             langAry.Add("ENTER_INTEGER","Enter an Integer");
             langAry.Add("ENTER_NR_ROWS","Enter the number of rows per file.");
             langAry.Add("EXIT","Exit");
+            langAry.Add("EXPORT","Export");
             langAry.Add("EXPORT_COMPLETE","Export Complete");
             langAry.Add("EXPORT_INCOMPLETE","Export Incomplete");
             langAry.Add("FACTOR","Factor");
@@ -169,7 +173,7 @@ namespace CANmapping
             langAry.Add("NO_COMMUNICATION","NO_COMMUNICATION");
             langAry.Add("DISABLED","DISABLED");
 
-            Lang.Import("", langAry);
+            Lang.Import(Langfile, langAry);
 
             // Both calls must come before any window is created; SetCompatibleTextRenderingDefault
             // throws once one exists.
@@ -189,12 +193,12 @@ namespace CANmapping
                 WCF.ObjectToSerialize storeuser;
                 WCF.Serializer Ser;
                 WCF.localuser user;
-                if (File.Exists(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\ACME\\Datalogger\\LMuserdata.dat"))
+                if (File.Exists(userfile))
                 {
                     Save = true;
                     storeuser = new WCF.ObjectToSerialize();
                     Ser = new WCF.Serializer();
-                    storeuser = Ser.DeSerializeObject(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\ACME\\Datalogger\\LMuserdata.dat");
+                    storeuser = Ser.DeSerializeObject(userfile);
                     user = storeuser.Luser;
                     Username = user.Username;
                     Password = UnprotectPassword(user.Password);
@@ -202,6 +206,8 @@ namespace CANmapping
                 else
                 {
                     frmChild = new Settings();
+                    frmChild.tbxHost.Text = Host;
+                    frmChild.tbxPort.Text = Port;
                     frmChild.btnSave.Click += new EventHandler(save);
                     frmChild.btnclose.Click += new EventHandler(close);
                     frmChild.FormClosing +=new FormClosingEventHandler(close);
@@ -212,13 +218,10 @@ namespace CANmapping
                         return;
                 }
 
-                // Host and Port change here only through the Settings dialog. A remembered login
-                // restores just the username and password.
+                // Host and Port come from LogViewer.config or the Settings dialog; a remembered
+                // login restores just the username and password (its save wrote Host and Port to
+                // LogViewer.config).
                 wcfclient = new WCF.DataloggerClient(Host+":"+Port,Username,Password);
-                string ss =wcfclient.GetTagVersion("SC", "10SC42", "1970");
-                Console.WriteLine(ss);
-                var st =wcfclient.GetServerDetails();
-                Console.WriteLine(st.DiskTotalFreeSpace + " / " + st.DiskTotalSize);
                 
                 try
                 {
@@ -233,6 +236,8 @@ namespace CANmapping
                             errorfree = false;
                             Save = false;
                             frmChild = new Settings();
+                            frmChild.tbxHost.Text = Host;
+                            frmChild.tbxPort.Text = Port;
                             frmChild.btnSave.Click += new EventHandler(save);
                             frmChild.btnclose.Click += new EventHandler(close);
                             frmChild.FormClosing += new FormClosingEventHandler(close);
@@ -255,7 +260,7 @@ namespace CANmapping
                         System.Windows.Forms.MessageBox.Show("Server error occured. \r\n" + ex.Message);
                     // File.Delete does not throw when the file is absent. The next pass therefore
                     // shows the Settings dialog instead of reusing the failed login.
-                    System.IO.File.Delete(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\ACME\\Datalogger\\LMuserdata.dat");
+                    System.IO.File.Delete(userfile);
                 }
                 // The viewer opens only after a save, with no close and no error. When it exits,
                 // serverup is true and the loop ends.
@@ -321,13 +326,15 @@ namespace CANmapping
                 WCF.ObjectToSerialize storeuser = new WCF.ObjectToSerialize();
                 storeuser.Luser = user;
                 WCF.Serializer Ser = new WCF.Serializer();
-                Ser.SerializeObject(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\ACME\\Datalogger\\LMuserdata.dat", storeuser);
+                Directory.CreateDirectory(Path.GetDirectoryName(userfile));
+                Form1.SaveConfig(new Dictionary<string, string> { { "Host", Host }, { "Port", Port } });
+                Ser.SerializeObject(userfile, storeuser);
             }
             else
             {
-                if (File.Exists(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\ACME\\Datalogger\\LMuserdata.dat"))
+                if (File.Exists(userfile))
                 {
-                    System.IO.File.Delete(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\ACME\\Datalogger\\LMuserdata.dat");
+                    System.IO.File.Delete(userfile);
                 }
             }
         }

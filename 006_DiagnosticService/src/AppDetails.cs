@@ -7,7 +7,7 @@ namespace DiagnosticService
 {
 	public class AppDetails
 	{
-		public static string app_directory = new Uri (Path.GetDirectoryName (Assembly.GetExecutingAssembly().CodeBase)).LocalPath;
+		public static string app_directory = Path.GetDirectoryName (new Uri (Assembly.GetExecutingAssembly().CodeBase).LocalPath);
 		public static int StaggerTime { get; set; }
 		public static int IntervalTime { get; set; }
 

@@ -82,7 +82,7 @@ namespace DiagnosticService
 		{
 			logger.Info ("Setting up DB persistence with Castle ActiveRecord");
 			try {
-				XmlConfigurationSource source = new XmlConfigurationSource (System.IO.Path.Combine(System.IO.File.ReadAllText("AppDir.config"),System.IO.Path.Combine("Veltrano", "DiagnosticService"), "castlefig.xml"));
+				XmlConfigurationSource source = new XmlConfigurationSource (System.IO.Path.Combine(System.IO.File.ReadAllText("AppDir.config").Trim(),System.IO.Path.Combine("Veltrano", "DiagnosticService"), "castlefig.xml"));
 				ActiveRecordStarter.Initialize (source,
 					typeof(DiagnosticService.DB.Machine), 
 					typeof(DiagnosticService.DB.ScriptTest),

@@ -15,7 +15,7 @@ namespace DiagnosticService
             if (obj_message == null)
                 return;
 			
-			if (obj_message.Body.GetType() == typeof(FrontendRequest))
+			if (obj_message.Body is FrontendRequest)
 			{
 				lock (FrontendRegisterHandler.FrontendLock) {
 					if(FrontendRegisterHandler.FrontendGuids.ContainsKey((obj_message.Body as FrontendRequest).FrontendGUID)){

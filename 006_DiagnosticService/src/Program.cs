@@ -35,7 +35,7 @@ namespace DiagnosticService
 			{
 				var config_doc = new XmlDocument();
                 try{
-                    config_doc.Load(Path.Combine(File.ReadAllText("AppDir.config"),Path.Combine("Veltrano", "DiagnosticService"), "DiagnosticService.config"));
+                    config_doc.Load(Path.Combine(File.ReadAllText("AppDir.config").Trim(),Path.Combine("Veltrano", "DiagnosticService"), "DiagnosticService.config"));
                 }catch (Exception){
                     config_doc.Load("DiagnosticService.config");
                 }

@@ -111,7 +111,7 @@ namespace DiagnosticService
             }
 
             //Extract results
-            string[] results = text.Split(';');
+            string[] results = text.Split(new char[] { ';' }, 4);
             if(results.Length == 4)
             {
                 try
@@ -119,7 +119,7 @@ namespace DiagnosticService
                     ScriptTestResult result = ScriptTestResult.FindFirst(Restrictions.Eq("RequestID", new Guid(results[0])));
                     if(result != null)
                     {
-                        result.RunTime = new DateTime(Convert.ToInt64(results[1]) * 10L * 1000L * 1000L).AddYears(1969);
+                        result.RunTime = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddSeconds(Convert.ToInt64(results[1])).ToLocalTime();
                         result.ReturnCode = int.Parse(results[2]);
                         result.ReturnMessage = results[3];
                         result.ReceivedTime = DateTime.Now;
@@ -173,6 +173,7 @@ namespace DiagnosticService
             set
             {
                 preferred_ip = value;
+                session_details = new SnmpManager.SessionDetails() { host_addr = preferred_ip, community_name = "public" };
             }
         }
 
@@ -239,7 +240,7 @@ namespace DiagnosticService
 
         private System.Threading.Timer create_timer(int seconds, object request_lock, List<string> oids)
         {
-            DFService.logger.Debug("SnmpHarvester (machine: " + machine.Type + " " + machine.Model + " " + machine.Serial + ") Adding SNMP Harvest timer. Interval: " + seconds + " Oids: " + oids.Aggregate((i, j) => i + ";" + Environment.NewLine + j));
+            DFService.logger.Debug("SnmpHarvester (machine: " + machine.Type + " " + machine.Model + " " + machine.Serial + ") Adding SNMP Harvest timer. Interval: " + seconds + " Oids: " + string.Join(";" + Environment.NewLine, oids));
             return new System.Threading.Timer(
                 (e) =>
                 {
@@ -293,7 +294,7 @@ namespace DiagnosticService
 
         private void try_snmp_get(List<string> oids)
         {
-            DFService.logger.Debug("SnmpHarvester (machine: " + machine.Type + " " + machine.Model + " " + machine.Serial + ") SNMP Get. Oids: " + oids.Aggregate((i, j) => i + ";" + Environment.NewLine + j));
+            DFService.logger.Debug("SnmpHarvester (machine: " + machine.Type + " " + machine.Model + " " + machine.Serial + ") SNMP Get. Oids: " + string.Join(";" + Environment.NewLine, oids));
             DFService.logger.Info("SnmpHarvester (machine: " + machine.Type + " " + machine.Model + " " + machine.Serial + ") SNMP Get. Oids count: " + oids.Count());
             lock (timer_lock)
             {

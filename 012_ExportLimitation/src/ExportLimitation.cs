@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace ExportLimitation
+namespace com.callevio.joy.tag
 {
     public class ExportLimitation
     {
@@ -9,7 +9,8 @@ namespace ExportLimitation
             OFFICE_2007,
             OFFICE_2010,
             OPENOFFICE_2x,
-            OPENOFFICE_3x
+            OPENOFFICE_3x,
+            NONE
         };
 
         public struct ExportTypes
@@ -52,6 +53,7 @@ namespace ExportLimitation
         /// KnowExportLimitations, or a lookup of its limits throws KeyNotFoundException.
         /// </summary>
         public static readonly List<ExportTypes> KnownExportLimitationsText = new List<ExportTypes>() {
+            new ExportTypes(DefaultOfficeViewer.NONE, "None"),
             new ExportTypes(DefaultOfficeViewer.OFFICE_2003, "Office 2003"),
             new ExportTypes(DefaultOfficeViewer.OFFICE_2007, "Office 2007"),
             new ExportTypes(DefaultOfficeViewer.OFFICE_2010, "Office 2010"),
@@ -66,6 +68,7 @@ namespace ExportLimitation
         public static readonly Dictionary<DefaultOfficeViewer, CellLimit> KnowExportLimitations =
             new Dictionary<DefaultOfficeViewer, CellLimit>()
             {
+                {DefaultOfficeViewer.NONE, new CellLimit(int.MaxValue, int.MaxValue)},
                 {DefaultOfficeViewer.OFFICE_2003, new CellLimit(65536, 256)},
                 {DefaultOfficeViewer.OFFICE_2007, new CellLimit(1048576, 16384)},
                 {DefaultOfficeViewer.OFFICE_2010, new CellLimit(1048576, 16384)},

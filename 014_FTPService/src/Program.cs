@@ -100,17 +100,17 @@ namespace FTPService
                 }
 
                 //update WCFserver.config
-                if (!File.Exists(confpath + "\\ZEPHYR\\Datalogger\\WCFserver.config"))
+                if (!File.Exists(confpath + "/JOY/Datalogger/WCFserver.config"))
                 {
-                    if (!Directory.Exists(confpath + "\\ZEPHYR\\Datalogger\\"))
+                    if (!Directory.Exists(confpath + "/JOY/Datalogger/"))
                     {
-                        Directory.CreateDirectory(confpath + "\\ZEPHYR\\Datalogger\\");
+                        Directory.CreateDirectory(confpath + "/JOY/Datalogger/");
                     }
                     // Falls back to the copy in the working directory. If that is missing too,
                     // readconfig below throws, and the outer catch ends this thread.
                     if (File.Exists("WCFserver.config"))
                     {
-                        File.Copy("WCFserver.config", confpath + "\\ZEPHYR\\Datalogger\\WCFserver.config", true);
+                        File.Copy("WCFserver.config", confpath + "/JOY/Datalogger/WCFserver.config", true);
                         logger.Debug("Copying WCFserver.config from install dir to appdata dir");
                     }
                     else
@@ -119,28 +119,28 @@ namespace FTPService
                     }
                 }
 
-                Console.WriteLine(confpath + "\\ZEPHYR\\Datalogger\\WCFserver.config");
-                readconfig(confpath + "\\ZEPHYR\\Datalogger\\WCFserver.config");
+                Console.WriteLine(confpath + "/JOY/Datalogger/WCFserver.config");
+                readconfig(confpath + "/JOY/Datalogger/WCFserver.config");
 
                 // Removed at every start. It is written again only in client mode, once the
                 // service is reached, so the file exists only after a successful connection.
-                File.Delete(confpath + "\\ZEPHYR\\Datalogger\\FTPPath.config");
+                File.Delete(confpath + "/JOY/Datalogger/FTPPath.config");
 
                 try
                 {
-                    if (!File.Exists(confpath + "\\ZEPHYR\\FTPServer\\FTPserver.config"))
+                    if (!File.Exists(confpath + "/JOY/FTPServer/FTPserver.config"))
                     {
-                        if (!Directory.Exists(confpath + "\\ZEPHYR\\FTPServer\\"))
+                        if (!Directory.Exists(confpath + "/JOY/FTPServer/"))
                         {
-                            Directory.CreateDirectory(confpath + "\\ZEPHYR\\FTPServer\\");
+                            Directory.CreateDirectory(confpath + "/JOY/FTPServer/");
                         }
                         // The copy source is relative to the working directory. On failure the
                         // error is logged and the field defaults stay in effect.
-                        File.Copy("FTPserver.config", confpath + "\\ZEPHYR\\FTPServer\\FTPserver.config", true);
+                        File.Copy("FTPserver.config", confpath + "/JOY/FTPServer/FTPserver.config", true);
                     }
                     // This is read after WCFserver.config, so any key present in both files takes
                     // its value from this one.
-                    readconfig(confpath + "\\ZEPHYR\\FTPServer\\FTPserver.config");
+                    readconfig(confpath + "/JOY/FTPServer/FTPserver.config");
                 }
                 catch (Exception ex)
                 {
@@ -165,7 +165,7 @@ namespace FTPService
                             // pass, so later passes produce a normal rooted path.
                             dirstring = dirstring.TrimStart('\\') + @"\" + dirs[i];
                         }
-                        DirectoryInfo di = new DirectoryInfo(dirstring);
+                        DirectoryInfo di = new DirectoryInfo(dirstring.Replace('\\', Path.DirectorySeparatorChar));
                         if (!di.Exists)
                             di.Create();
 
@@ -181,14 +181,14 @@ namespace FTPService
                                 UserData.Get().SetUserPassword(Username, Password);
                                 // The user, its start folder and the temp and config subfolders
                                 // are set up only when the user does not exist yet.
-                                UserData.Get().SetUserStartingDirectory(Username, LogDestPath + @"\ftp");
-                                if (!Directory.Exists(LogDestPath + @"\ftp\temp"))
+                                UserData.Get().SetUserStartingDirectory(Username, LogDestPath + "/ftp");
+                                if (!Directory.Exists(LogDestPath + "/ftp/temp"))
                                 {
-                                    Directory.CreateDirectory(LogDestPath + @"\ftp\temp");
+                                    Directory.CreateDirectory(LogDestPath + "/ftp/temp");
                                 }
-                                if (!Directory.Exists(LogDestPath + @"\ftp\config"))
+                                if (!Directory.Exists(LogDestPath + "/ftp/config"))
                                 {
-                                    Directory.CreateDirectory(LogDestPath + @"\ftp\config");
+                                    Directory.CreateDirectory(LogDestPath + "/ftp/config");
                                 }
                             }
                             catch (System.Exception ex)
@@ -222,30 +222,30 @@ namespace FTPService
                             {
                                 // Writes a default user when the file is missing, so the
                                 // deserialize below always has a file to read.
-                                if (!File.Exists(confpath + "\\ZEPHYR\\FTPServer\\userdata.dat"))
+                                if (!File.Exists(confpath + "/JOY/FTPServer/userdata.dat"))
                                 {
                                     localuser user = new localuser("FTP", "FTP");
                                     ObjectToSerialize o = new ObjectToSerialize();
                                     o.Luser = user;
                                     Serializer ser = new Serializer();
-                                    ser.SerializeObject(confpath + "\\ZEPHYR\\FTPServer\\userdata.dat", o);
+                                    ser.SerializeObject(confpath + "/JOY/FTPServer/userdata.dat", o);
                                 }
 
                                 ObjectToSerialize o1 = new ObjectToSerialize();
                                 Serializer ser1 = new Serializer();
-                                o1 = ser1.DeSerializeObject(confpath + "\\ZEPHYR\\FTPServer\\userdata.dat");
+                                o1 = ser1.DeSerializeObject(confpath + "/JOY/FTPServer/userdata.dat");
                                 localuser user1 = o1.Luser;
                                 // These locals hide the fields of the same name. The service
                                 // client uses the credentials from userdata.dat, while the fields
                                 // from the config files only feed the standalone FTP login.
                                 string Username = user1.Username;
                                 string Password = user1.Password;
-                                wcfclient = new DataloggerClient(Host + ":" + Port, Username, Password);
                                 try
                                 {
-                                    // DoWork sets serverup, so the retry loop ends once the client
-                                    // is built. It repeats only while reading userdata.dat or
-                                    // building the client throws.
+                                    // DoWork builds the service client (an extra unused one here
+                                    // would hold Mono's net.tcp listener on its idle connection),
+                                    // retries until the service answers ServerUp and then
+                                    // sets serverup, which ends this loop.
                                     DoWork("server up");
                                 }
                                 catch (System.Exception ex)
@@ -274,14 +274,12 @@ namespace FTPService
                         }
                         // Publishes the FTP path for other readers only after the service has
                         // answered.
-                        setFtpPath(FTPPath, confpath + "\\ZEPHYR\\Datalogger\\FTPPath.config");
+                        setFtpPath(FTPPath, confpath + "/JOY/Datalogger/FTPPath.config");
 
-                        wcfclient.FTPSyncFolder(FTPPath + @"\temp\");
+                        wcfclient.FTPSyncFolder(FTPPath + "/temp/");
                         while (true)//start loop
                         {
-                            // "temp\" is appended without a separator, so this scans FTPPath's
-                            // temp subfolder only when FTPPath ends with a backslash.
-                            List<string> Files = DirSearch(FTPPath + @"temp\");
+                            List<string> Files = DirSearch(FTPPath + "/temp/");
                             bool filesmarked = false;
                             foreach (string relativefile in Files)
                             {
@@ -293,7 +291,7 @@ namespace FTPService
                                     filesmarked = true;
                                     try
                                     {
-                                        wcfclient.FTPSyncFolder(FTPPath + @"\temp\");
+                                        wcfclient.FTPSyncFolder(FTPPath + "/temp/");
                                         // A single sync call covers the whole temp folder, so
                                         // scanning stops at the first matching file.
                                         break;
@@ -308,18 +306,18 @@ namespace FTPService
                                             // restarted or reconfigured logging service can be
                                             // reached again.
                                             getAppDir();
-                                            readconfig(confpath + "\\ZEPHYR\\Datalogger\\WCFserver.config");
-                                            if (!File.Exists(confpath + "\\ZEPHYR\\FTPServer\\userdata.dat"))
+                                            readconfig(confpath + "/JOY/Datalogger/WCFserver.config");
+                                            if (!File.Exists(confpath + "/JOY/FTPServer/userdata.dat"))
                                             {
                                                 localuser user = new localuser("FTP", "FTP");
                                                 ObjectToSerialize ob = new ObjectToSerialize();
                                                 ob.Luser = user;
                                                 Serializer serz = new Serializer();
-                                                serz.SerializeObject(confpath + "\\ZEPHYR\\FTPServer\\userdata.dat", ob);
+                                                serz.SerializeObject(confpath + "/JOY/FTPServer/userdata.dat", ob);
                                             }
                                             ObjectToSerialize o1 = new ObjectToSerialize();
                                             Serializer ser1 = new Serializer();
-                                            o1 = ser1.DeSerializeObject(confpath + "\\ZEPHYR\\FTPServer\\userdata.dat");
+                                            o1 = ser1.DeSerializeObject(confpath + "/JOY/FTPServer/userdata.dat");
                                             localuser user1 = o1.Luser;
                                             string Username = user1.Username;
                                             string Password = user1.Password;
@@ -328,7 +326,7 @@ namespace FTPService
                                             wcfclient = new DataloggerClient(Host + ":" + Port, Username, Password);
                                             wcfclient = DataloggerClient.Instance;
                                             wcfclient.ServerUp();
-                                            wcfclient.FTPSyncFolder(FTPPath + @"\temp\");
+                                            wcfclient.FTPSyncFolder(FTPPath + "/temp/");
                                         }
                                         catch (Exception exr)
                                         {
@@ -386,17 +384,15 @@ namespace FTPService
                                 logger.Error("SERVER RESTART ATTEMPT");
 
                                 m_theFtpServer.Stop();
-                                // Attach to FTP Server message capture
-                                FtpServerMessageHandler.Message += new FtpServerMessageHandler.MessageEventHandler(MessageHandler_Message);
                                 // Create instance of FTP server
                                 m_theFtpServer = new FtpServer(new StandardFileSystemClassFactory());
 
                                 m_theFtpServer.FTPNatIP = FTPNatIP;
                                 m_theFtpServer.ReceiveTimeout = FTPReceiveTimeout;
                                 m_theFtpServer.SendTimeout = FTPSendTimeout;
-                                m_theFtpServer.Start(Int32.Parse(FTPPort));
                                 m_theFtpServer.ConnectionClosed += new FtpServer.ConnectionHandler(m_theFtpServer_ConnectionClosed);
                                 m_theFtpServer.NewConnection += new FtpServer.ConnectionHandler(m_theFtpServer_NewConnection);
+                                m_theFtpServer.Start(Int32.Parse(FTPPort));
 
                             }
                         }
@@ -435,12 +431,12 @@ namespace FTPService
         List<string> DirSearch(string sDir)
         {
             List<string> files = new List<string>();
-            string[] dirnames = sDir.Split('\\');
+            string[] dirnames = sDir.Split('\\', '/');
             try
             {
                 foreach (string d in Directory.GetDirectories(sDir))
                 {
-                    string[] directoryname = d.Split('\\');
+                    string[] directoryname = d.Split('\\', '/');
                     if ((!((directoryname[directoryname.Count() - 1].ToUpper() == "CONFIG"))))
                     {
                         foreach (string f in Directory.GetFiles(d))
@@ -470,12 +466,12 @@ namespace FTPService
         List<string> DirConfSearch(string sDir)
         {
             List<string> files = new List<string>();
-            string[] dirnames = sDir.Split('\\');
+            string[] dirnames = sDir.Split('\\', '/');
             try
             {
                 foreach (string d in Directory.GetDirectories(sDir))
                 {
-                    string[] directoryname = d.Split('\\');
+                    string[] directoryname = d.Split('\\', '/');
                     if (directoryname[directoryname.Count() - 1].ToUpper() == "NC")
                     {
                         foreach (string f in Directory.GetFiles(d))
@@ -515,12 +511,12 @@ namespace FTPService
         private object DoWorkHandler(string arg)
         {
 
-            serverup = true;
+            serverup = false;
             while (!serverup)
             {
                 try
                 {
-                    if (!File.Exists(confpath + "\\ZEPHYR\\FTPServer\\userdata.dat"))
+                    if (!File.Exists(confpath + "/JOY/FTPServer/userdata.dat"))
                     {
                         localuser user = new localuser("FTP", "FTP");
 
@@ -528,12 +524,12 @@ namespace FTPService
                         o.Luser = user;
 
                         Serializer ser = new Serializer();
-                        ser.SerializeObject(confpath + "\\ZEPHYR\\FTPServer\\userdata.dat", o);
+                        ser.SerializeObject(confpath + "/JOY/FTPServer/userdata.dat", o);
                     }
 
                     ObjectToSerialize o1 = new ObjectToSerialize();
                     Serializer ser1 = new Serializer();
-                    o1 = ser1.DeSerializeObject(confpath + "\\ZEPHYR\\FTPServer\\userdata.dat");
+                    o1 = ser1.DeSerializeObject(confpath + "/JOY/FTPServer/userdata.dat");
                     localuser user1 = o1.Luser;
                     string Username = user1.Username;
                     string Password = user1.Password;
@@ -612,7 +608,7 @@ namespace FTPService
                         break;
                     case "LogPath":
                         // "LogPath=D:\logs" gives LogDestPath "D:\logs\files".
-                        LogDestPath = strlist[1] + @"\files";
+                        LogDestPath = strlist[1] + "/files";
                         break;
                     case "StandAlone":
                         StandAlone = strlist[1];
@@ -678,8 +674,8 @@ namespace FTPService
 
         /// <summary>
         /// Takes only the first line of AppDir.config, from the working directory, as the base
-        /// folder for the ZEPHYR config tree. An empty file leaves confpath null, and the paths
-        /// built from it then start with "\ZEPHYR".
+        /// folder for the JOY config tree shared with the logging service. An empty file leaves
+        /// confpath null, and the paths built from it then start with "/JOY".
         /// </summary>
         private void getAppDir()
         {

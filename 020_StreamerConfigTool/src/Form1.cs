@@ -402,8 +402,6 @@ namespace StreamerConfigTool
     /// </summary>
     private void ImportFile_Click(object sender, EventArgs e)
     {
-        this.lvwAll.Items.Clear();
-
         try
         {
             string inputFileName = "";
@@ -414,6 +412,8 @@ namespace StreamerConfigTool
             {
                 inputFileName = fd.FileName;
             }
+            else
+                return;
 
             CANDefinition c = new CANDefinitionImporter().FromCANDefinitionFile(inputFileName);
             // The active project is replaced with a new empty one. Tree entries from an earlier
@@ -423,7 +423,7 @@ namespace StreamerConfigTool
             ProjectController.Get().ActiveProject.Lookups = c.Lookups;
             this.lvwAll.Items.Clear();
             CANMessage message;
-            foreach (JoyMessage m in ProjectController.Get().Messages)
+            foreach (CANMessage m in ProjectController.Get().Messages)
             {
                 message = (CANMessage)m;
                 // This "hex id - name" text is the only link between tree entries and messages; id
@@ -468,9 +468,10 @@ namespace StreamerConfigTool
                     writer.WriteAttributeString("id", peerNum.ToString());
                     writer.WriteAttributeString("ipaddress", ipport[0]);
                     writer.WriteAttributeString("port", ipport[1]);
-                    // Fcount and number count every child entry. The importer takes Fcount as the
-                    // number of filter elements to read.
-                    writer.WriteAttributeString("Fcount", node.Nodes.Count.ToString());
+                    // Fcount counts the entries that are written as filters (those matching a loaded
+                    // message); the importer takes it as the number of filter elements to read.
+                    // number counts every child entry.
+                    writer.WriteAttributeString("Fcount", node.Nodes.Cast<TreeNode>().Count(n => ProjectController.Get().Messages.Any(message => n.Text == (string.Format("{0:X}", message.CANMessageId) + " - " + message.MessageName))).ToString());
                     int count = 0;
                     foreach (TreeNode innerNode in node.Nodes)
                     {
@@ -608,11 +609,11 @@ namespace StreamerConfigTool
         {
             // The selected item's text is taken as the drive root. The XML goes to its config
             // folder, which the checksum also covers.
-            path = usb.lvwUSB.SelectedItems[0].Text + "\\config\\peers.xml";
+            path = usb.lvwUSB.SelectedItems[0].Text + "/config/peers.xml";
             try
             {
-                if (!Directory.Exists(usb.lvwUSB.SelectedItems[0].Text + "\\peers"))
-                    Directory.CreateDirectory(usb.lvwUSB.SelectedItems[0].Text + "\\peers");
+                if (!Directory.Exists(usb.lvwUSB.SelectedItems[0].Text + "/config"))
+                    Directory.CreateDirectory(usb.lvwUSB.SelectedItems[0].Text + "/config");
                 if (File.Exists(path))
                     File.Delete(path);
                 try
@@ -637,7 +638,7 @@ namespace StreamerConfigTool
                             writer.WriteAttributeString("id", peerNum.ToString());
                             writer.WriteAttributeString("ipaddress", ipport[0]);
                             writer.WriteAttributeString("port", ipport[1]);
-                            writer.WriteAttributeString("Fcount", node.Nodes.Count.ToString());
+                            writer.WriteAttributeString("Fcount", node.Nodes.Cast<TreeNode>().Count(n => ProjectController.Get().Messages.Any(message => n.Text == (string.Format("{0:X}", message.CANMessageId) + " - " + message.MessageName))).ToString());
                             int count = 0;
                             foreach (TreeNode innerNode in node.Nodes)
                             {
@@ -686,7 +687,7 @@ namespace StreamerConfigTool
                     MessageBox.Show("Export Successfull");
                     // This runs after the using block has closed the writer, so peers.xml is on
                     // disk in full before its hash is taken.
-                    GenerateCheckSumFile(usb.lvwUSB.SelectedItems[0].Text + "\\config\\");
+                    GenerateCheckSumFile(usb.lvwUSB.SelectedItems[0].Text + "/config/");
                 }
                 catch { MessageBox.Show("Export Failed"); }
             }
@@ -703,8 +704,6 @@ namespace StreamerConfigTool
 
     private void importCANFromFileToolStripMenuItem_Click(object sender, EventArgs e)
     {
-        this.lvwAll.Items.Clear();
-
         try
         {
             string inputFileName = "";
@@ -715,6 +714,8 @@ namespace StreamerConfigTool
             {
                 inputFileName = fd.FileName;
             }
+            else
+                return;
 
             CANDefinition c = new CANDefinitionImporter().FromCANDefinitionFile(inputFileName);
             ProjectController.Get().ActiveProject = JoyProject.CreateNewEmptyProject();
@@ -722,7 +723,7 @@ namespace StreamerConfigTool
             ProjectController.Get().ActiveProject.Lookups = c.Lookups;
             this.lvwAll.Items.Clear();
             CANMessage message;
-            foreach (JoyMessage m in ProjectController.Get().Messages)
+            foreach (CANMessage m in ProjectController.Get().Messages)
             {
                 message = (CANMessage)m;
                 this.lvwAll.Items.Add(new ListViewItem(string.Format("{0:X}", message.CANMessageId) + " - " + message.MessageName));
@@ -741,7 +742,7 @@ namespace StreamerConfigTool
         MachinesForm frm = new MachinesForm(true);
         frm.ShowDialog();
         CANMessage message;
-        foreach (JoyMessage m in ProjectController.Get().Messages)
+        foreach (CANMessage m in ProjectController.Get().Messages)
         {
             message = (CANMessage)m;
             this.lvwAll.Items.Add(new ListViewItem(string.Format("{0:X}", message.CANMessageId) + " - " + message.MessageName));
@@ -764,11 +765,11 @@ namespace StreamerConfigTool
     private void exportToDatabaseToolStripMenuItem_Click(object sender, EventArgs e)
     {
         string path = "";
-        path = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + @"\JOY\Datalogger\Temp_data\tempfile.xml";
+        path = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "/JOY/Datalogger/Temp_data/tempfile.xml";
 
-        if (!Directory.Exists(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + @"\JOY\Datalogger\Temp_data\"))
+        if (!Directory.Exists(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "/JOY/Datalogger/Temp_data/"))
         {
-            Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + @"\JOY\Datalogger\Temp_data\");
+            Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "/JOY/Datalogger/Temp_data/");
         }
         
         try
@@ -799,7 +800,7 @@ namespace StreamerConfigTool
                             writer.WriteAttributeString("id", peerNum.ToString());
                             writer.WriteAttributeString("ipaddress", ipport[0]);
                             writer.WriteAttributeString("port", ipport[1]);
-                            writer.WriteAttributeString("Fcount", node.Nodes.Count.ToString());
+                            writer.WriteAttributeString("Fcount", node.Nodes.Cast<TreeNode>().Count(n => ProjectController.Get().Messages.Any(message => n.Text == (string.Format("{0:X}", message.CANMessageId) + " - " + message.MessageName))).ToString());
                             int count = 0;
                             foreach (TreeNode innerNode in node.Nodes)
                             {
@@ -989,7 +990,7 @@ namespace StreamerConfigTool
         { 
                 // Same temporary path the database export uses. Any error here, including a
                 // missing file, is ignored without a message.
-                string path = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + @"\JOY\Datalogger\Temp_data\tempfile.xml";
+                string path = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "/JOY/Datalogger/Temp_data/tempfile.xml";
                 importPeersFile(path);
                 File.Delete(path);
         }

@@ -29,8 +29,8 @@ namespace SurfaceLogging
             // schedule classes share it. After Shutdown it builds a new one.
             ISchedulerFactory schedFact = new StdSchedulerFactory();
 
-            sched = schedFact.GetScheduler();
-            sched.Start();
+            sched = schedFact.GetScheduler().GetAwaiter().GetResult();
+            sched.Start().GetAwaiter().GetResult();
 
             JobDataMap parameters = new JobDataMap(new Dictionary<string, Machine>(1) { { "machine", machine } });
             IJobDetail job = JobBuilder.Create<AlarmScheduler>().WithIdentity("alarmJob" + machine.Serial, "alarmGroup" + machine.Serial).UsingJobData(parameters).Build();
@@ -40,7 +40,7 @@ namespace SurfaceLogging
 
             try
             {
-                sched.ScheduleJob(job, trigger);
+                sched.ScheduleJob(job, trigger).GetAwaiter().GetResult();
             }
             catch (Exception e)
             {
@@ -54,9 +54,9 @@ namespace SurfaceLogging
             {
                 // Clear empties the shared scheduler, and Shutdown(false) does not wait for
                 // running jobs. If Scheduler never ran, sched is null and the catch logs it.
-                sched.PauseAll();
-                sched.Clear();
-                sched.Shutdown(false);
+                sched.PauseAll().GetAwaiter().GetResult();
+                sched.Clear().GetAwaiter().GetResult();
+                sched.Shutdown(false).GetAwaiter().GetResult();
             }
             catch (Exception)
             {

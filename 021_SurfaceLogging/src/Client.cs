@@ -54,8 +54,8 @@ namespace SurfaceLogging
             // factory builds a new one.
             ISchedulerFactory schedFact = new StdSchedulerFactory();
 
-            sched = schedFact.GetScheduler();
-            sched.Start();
+            sched = schedFact.GetScheduler().GetAwaiter().GetResult();
+            sched.Start().GetAwaiter().GetResult();
 
             JobDataMap parameters = new JobDataMap(new Dictionary<string, Machine>(1) { { "machine", machine } });
             // A second call for the same serial reuses these names, so ScheduleJob throws and the
@@ -68,7 +68,7 @@ namespace SurfaceLogging
 
             try
             {
-                sched.ScheduleJob(job, trigger);
+                sched.ScheduleJob(job, trigger).GetAwaiter().GetResult();
             }
             catch (Exception e)
             {
@@ -81,9 +81,9 @@ namespace SurfaceLogging
             try
             {
                 // If Scheduler never ran, sched is null and the catch below logs it.
-                sched.PauseAll();
-                sched.Clear();
-                sched.Shutdown(false);
+                sched.PauseAll().GetAwaiter().GetResult();
+                sched.Clear().GetAwaiter().GetResult();
+                sched.Shutdown(false).GetAwaiter().GetResult();
             }
             catch (Exception)
             {

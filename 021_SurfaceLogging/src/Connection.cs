@@ -8,6 +8,7 @@ using System.Threading.Tasks;
 using System.Reflection;
 using SurfaceLogging.Quartz.TimeClasses;
 using SurfaceLogging.Models;
+using Joy.TagDefinition.Client.data;
 
 namespace SurfaceLogging
 {
@@ -21,8 +22,8 @@ namespace SurfaceLogging
             log.Info("Setting up connection scheduler.");
             ISchedulerFactory schedFact = new StdSchedulerFactory();
 
-            sched = schedFact.GetScheduler();
-            sched.Start();
+            sched = schedFact.GetScheduler().GetAwaiter().GetResult();
+            sched.Start().GetAwaiter().GetResult();
 
             // The names are fixed, so calling Scheduler again while the job exists makes
             // ScheduleJob throw, which is logged.
@@ -32,7 +33,7 @@ namespace SurfaceLogging
 
             try
             {
-                sched.ScheduleJob(job, trigger);
+                sched.ScheduleJob(job, trigger).GetAwaiter().GetResult();
             }
             catch (Exception e)
             {
@@ -79,13 +80,21 @@ namespace SurfaceLogging
                 }
 
                 Task<bool> serverUpTask = Task.Factory.StartNew(() => LogMachineHandler.Instance.client.ServerUp());
-                if (serverUpTask.Wait(TimeSpan.FromSeconds(30)))
+                try
                 {
-                    serverUp = serverUpTask.Result;
+                    if (serverUpTask.Wait(TimeSpan.FromSeconds(30)))
+                    {
+                        serverUp = serverUpTask.Result;
+                    }
+                    else
+                    {
+                        log.Error("Unable to connect to the server, retrying...");
+                    }
                 }
-                else
+                catch (AggregateException ex)
                 {
-                    log.Error("Unable to connect to the server, retrying...");
+                    log.Error("Unable to connect to the server (" + ex.InnerException.Message + "), retrying...");
+                    Thread.Sleep(TimeSpan.FromSeconds(5));
                 }
             } while (!serverUp);
 
@@ -127,6 +136,8 @@ namespace SurfaceLogging
                 }
             }
             LogMachineHandler.Instance.ServerUp = true;
+            // StopAllSchedules removed the watchdog with every other job
+            Scheduler();
         }
 
         /// <summary>

@@ -1,7 +1,6 @@
 using SurfaceLogging.Quartz.TimeClasses;
 using SurfaceLogging.Models;
 using SurfaceLogging.Tags;
-using SurfaceLogging.Writers;
 using Joy.TagDefinition;
 using Quartz.Impl;
 using System;
@@ -9,7 +8,6 @@ using System.Collections.Generic;
 using System.Reflection;
 using Quartz;
 using Joy.TagDefinition.Client.data;
-using Joy.TagDefinition.Client.data.Event;
 using WCF;
 using log4net;
 
@@ -40,8 +38,8 @@ namespace SurfaceLogging
 
 
             // This is the same shared default scheduler the other schedule classes use.
-            sched = schedFact.GetScheduler();
-            sched.Start();
+            sched = schedFact.GetScheduler().GetAwaiter().GetResult();
+            sched.Start().GetAwaiter().GetResult();
 
             JobDataMap parameters = new JobDataMap(new Dictionary<string, Machine>(1) { { "machine", machine } });
             IJobDetail job = JobBuilder.Create<TagScheduler>().WithIdentity("dataLoggingJob" + machine.Serial, "dataLoggingGroup" + machine.Serial).UsingJobData(parameters).Build();
@@ -51,11 +49,36 @@ namespace SurfaceLogging
 
             try
             {
-                sched.ScheduleJob(job, trigger);
+                sched.ScheduleJob(job, trigger).GetAwaiter().GetResult();
             }
             catch (Exception e)
             {
                 log.Error("Unable to create schedule : " + e.StackTrace + " :: " + e.Message + " :: " + e.ToString());
+            }
+        }
+
+        /// <summary>
+        /// Adds the machine's in-memory entry (one per type, model and serial): its tags from the
+        /// definitions and its own server client.
+        /// </summary>
+        public void PopulateMachineValue(Machine machine)
+        {
+            lock (_MemoryMachines)
+            {
+                foreach (MachineTagValues memoryMachine in _MemoryMachines)
+                {
+                    if (memoryMachine.MachineDetails.Type == machine.Type && memoryMachine.MachineDetails.Model == machine.Model && memoryMachine.MachineDetails.Serial == machine.Serial)
+                        return;
+                }
+
+                ConfigModel config = LogMachineHandler.Instance._Config;
+                MachineTagValues machineTagValues = new MachineTagValues { MachineDetails = machine, _TagData = new List<TagData>(), _ClientTagData = new List<TagData>() };
+                foreach (TagDetails details in LogMachineHandler.Instance.client.GetTagDefinitions(machine.Type, machine.Model, machine.Serial))
+                {
+                    machineTagValues._TagData.Add(new TagData { TagName = details.TagName });
+                }
+                machineTagValues.ConnectClient(config.Server_Ip + ":" + config.Server_Port, config.UserName, config.Password);
+                _MemoryMachines.Add(machineTagValues);
             }
         }
 
@@ -65,9 +88,9 @@ namespace SurfaceLogging
             {
                 // Clear empties the shared scheduler, jobs of the other classes included. A null
                 // sched is logged by the catch.
-                sched.PauseAll();
-                sched.Clear();
-                sched.Shutdown(false);
+                sched.PauseAll().GetAwaiter().GetResult();
+                sched.Clear().GetAwaiter().GetResult();
+                sched.Shutdown(false).GetAwaiter().GetResult();
             }
             catch (Exception)
             {

@@ -1,5 +1,4 @@
 using SurfaceLogging.Config;
-using SurfaceLogging.Logging;
 using SurfaceLogging.Models;
 using System;
 using System.Collections.Generic;
@@ -8,7 +7,6 @@ using System.Text;
 using Joy.TagDefinition;
 using Joy.TagDefinition.Client.data;
 using System.Threading;
-using Joy.TagDefinition.Client.data.Event;
 using WCF;
 using DotNetZip = Ionic.Zip;
 using System.IO;

@@ -44,13 +44,13 @@ namespace SurfaceLogging
             ISchedulerFactory schedFact = new StdSchedulerFactory();
 
             // get a scheduler
-            sched = schedFact.GetScheduler();
+            sched = schedFact.GetScheduler().GetAwaiter().GetResult();
 
             //start scheduler
-            sched.Start();
+            sched.Start().GetAwaiter().GetResult();
 
             //initialize hashmap to store the machine object to be used in the job
-            IDictionary<string, Machine> data = new Dictionary<string, Machine>();
+            Dictionary<string, Machine> data = new Dictionary<string, Machine>();
             // The job data map carries the machine under the key "machine". A job that reads it
             // must use the same key.
             data.Add("machine", machine);
@@ -74,7 +74,7 @@ namespace SurfaceLogging
             try
             {
                 //schedule job given trigger
-                sched.ScheduleJob(job, trigger);
+                sched.ScheduleJob(job, trigger).GetAwaiter().GetResult();
             }
             catch (Exception ex)
             {
@@ -95,9 +95,9 @@ namespace SurfaceLogging
             // next Scheduler call gets a new one from the factory.
             try
             {
-                sched.PauseAll();
-                sched.Clear();
-                sched.Shutdown(waitForJobsToComplete: false);
+                sched.PauseAll().GetAwaiter().GetResult();
+                sched.Clear().GetAwaiter().GetResult();
+                sched.Shutdown(waitForJobsToComplete: false).GetAwaiter().GetResult();
             }
             catch (Exception)
             {

@@ -39,13 +39,13 @@ namespace SurfaceLogging
             ISchedulerFactory schedFact = new StdSchedulerFactory();
 
             // get a scheduler
-            sched = schedFact.GetScheduler();
+            sched = schedFact.GetScheduler().GetAwaiter().GetResult();
 
             //start scheduler
-            sched.Start();
+            sched.Start().GetAwaiter().GetResult();
 
             //initialize hashmap to store the machine object to be used in the job
-            IDictionary<string, Machine> data = new Dictionary<string, Machine>();
+            Dictionary<string, Machine> data = new Dictionary<string, Machine>();
             // A job that reads the machine from its data map must use this same key.
             data.Add("machine", machine);
 
@@ -73,7 +73,7 @@ namespace SurfaceLogging
             try
             {
                 //schedule job given trigger
-                sched.ScheduleJob(job, trigger);
+                sched.ScheduleJob(job, trigger).GetAwaiter().GetResult();
             }
             catch (Exception ex)
             {
@@ -91,9 +91,9 @@ namespace SurfaceLogging
             {
                 // Acts on every job in this scheduler and does not wait for running jobs. The
                 // scheduler cannot be restarted after this.
-                sched.PauseAll();
-                sched.Clear();
-                sched.Shutdown(waitForJobsToComplete: false);
+                sched.PauseAll().GetAwaiter().GetResult();
+                sched.Clear().GetAwaiter().GetResult();
+                sched.Shutdown(waitForJobsToComplete: false).GetAwaiter().GetResult();
             }
             catch (Exception)
             {

@@ -37,7 +37,7 @@ namespace SurfaceLogging
         {
             // The config file must sit beside the assembly, e.g. "C:\Svc" gives
             // "C:\Svc\AppDir.config".
-            return string.Format("{0}\\{1}", WorkingDirectory(), "AppDir.config");
+            return Path.Combine(WorkingDirectory(), "AppDir.config");
         }
     }
 }

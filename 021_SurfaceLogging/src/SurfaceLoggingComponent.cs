@@ -68,8 +68,6 @@ namespace SurfaceLogging
             //get password from config parser for datalogger
             var password = Configuration.GetString("Server", "Password");
 
-            // Exceptions from Connect are logged and not rethrown, so the component stays up with
-            // no schedules.
             try
             {
                 //methods calls up to create new datalogger client object and connect, instantiates new connection object to initiate check/retries for client connection
@@ -111,12 +109,20 @@ namespace SurfaceLogging
 
                 //check for client status
                 var serverProcess = Task.Factory.StartNew(() => client.ServerUp());
-                // ServerUp gets 30 seconds. A timeout leaves serverUpStatus false, and the loop
-                // repeats.
-                if (serverProcess.Wait(TimeSpan.FromSeconds(30)))
-                    serverUpStatus = serverProcess.Result;
-                else
-                    log.Error("Client server is not up, retrying...");
+                // ServerUp gets 30 seconds. A timeout or a failure (server down, connection
+                // refused) leaves serverUpStatus false, and the loop repeats.
+                try
+                {
+                    if (serverProcess.Wait(TimeSpan.FromSeconds(30)))
+                        serverUpStatus = serverProcess.Result;
+                    else
+                        log.Error("Client server is not up, retrying...");
+                }
+                catch (AggregateException ex)
+                {
+                    log.Error("Client server is not up (" + ex.InnerException.Message + "), retrying...");
+                    System.Threading.Thread.Sleep(TimeSpan.FromSeconds(5));
+                }
             } while (!serverUpStatus);
             
             //condition met if client is up between retries

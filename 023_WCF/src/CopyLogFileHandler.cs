@@ -31,12 +31,12 @@ namespace WCF
             {
                 string name = string.Format(@"{0}_{1}_{2}_{3}_{4}.jlg",
                     type, model, serial, date.ToString(@"yyyyMMddHHmmss"), sequence);
-                newPath = _CopyLocation + @"\" + name;
+                newPath = _CopyLocation + @"/" + name;
             }
             else
             {
-                string fullpath = _CopyLocation + @"\" + type + @"\" + model + @"\" + serial + @"\" + date.Year + @"\" +
-                date.Month.ToString().PadLeft(2, '0') + @"\" + date.Day.ToString().PadLeft(2, '0') + @"\";
+                string fullpath = _CopyLocation + @"/" + type + @"/" + model + @"/" + serial + @"/" + date.Year + @"/" +
+                date.Month.ToString().PadLeft(2, '0') + @"/" + date.Day.ToString().PadLeft(2, '0') + @"/";
                 if (!Directory.Exists(fullpath))
                 {
                     Directory.CreateDirectory(fullpath);

@@ -14,7 +14,6 @@ namespace WCF
     using Castle.ActiveRecord;
     using com.callevio.joy.can;
     using com.callevio.joy.tag;
-    using com.callevio.joy.tag.dlm;
     using com.callevio.joy.tag.importer;
     using log4net;
     using NHibernate.Criterion;
@@ -41,10 +40,10 @@ namespace WCF
 	    }
         private static bool IsInsideFolder(string basePath, string relativePath)
         {
-            string root = System.IO.Path.GetFullPath(basePath + "\\");
-            if (!root.EndsWith("\\"))
+            string root = System.IO.Path.GetFullPath(basePath + "/");
+            if (!root.EndsWith(System.IO.Path.DirectorySeparatorChar.ToString()))
             {
-                root = root + "\\";
+                root = root + System.IO.Path.DirectorySeparatorChar;
             }
             string full = System.IO.Path.GetFullPath(basePath + relativePath);
             return full.StartsWith(root, StringComparison.OrdinalIgnoreCase);
@@ -52,7 +51,7 @@ namespace WCF
 
         private void GenerateCheckSumFile(string Path)
         {
-            string CheckSumPath = Path + "\\checksum";
+            string CheckSumPath = Path + "/checksum";
             string s = (int)DateTime.Now.Subtract(new DateTime(1970, 1, 1)).TotalSeconds + "\n";
             string[] f = Directory.GetFiles(Path, "*.cfg");
             if (f.Count() != 0)
@@ -233,12 +232,12 @@ namespace WCF
                 {
                     throw new ArgumentException("File path is outside the storage folder.", "filepath");
                 }
-                string[] arrPath = (LogDestPath + filepath).Split('\\');
+                string[] arrPath = (LogDestPath + filepath).Split('\\', '/');
 
                 string finalPath = "";
                 for (int i = 0; i < arrPath.Count() - 1; i++)
                 {
-                    finalPath = finalPath.TrimStart('\\') + "\\" + arrPath[i];
+                    finalPath = finalPath.TrimStart('\\') + System.IO.Path.DirectorySeparatorChar + arrPath[i];
                 }
                 DirectoryInfo d = new DirectoryInfo(finalPath);
                 if (!d.Exists)
@@ -308,20 +307,20 @@ namespace WCF
                 logger.Debug("InsertTag starting...");
             }
 
-            string toPath  = "\\TagDefinitions\\" + type + "\\" + model + "\\" + serial + "\\" + Guid.NewGuid();
+            string toPath  = "/TagDefinitions/" + type + "/" + model + "/" + serial + "/" + Guid.NewGuid();
             try
             {
-                if (!IsInsideFolder(LogDestPath, toPath) || !IsInsideFolder(getFtpPath(), "\\config\\" + type + "\\" + model + "\\" + serial + "\\"))
+                if (!IsInsideFolder(LogDestPath, toPath) || !IsInsideFolder(getFtpPath(), "/config/" + type + "/" + model + "/" + serial + "/"))
                 {
                     throw new ArgumentException("Machine identification leads outside the storage folder.");
                 }
                
-                string[] arrPath = (LogDestPath + toPath).Split('\\');
+                string[] arrPath = (LogDestPath + toPath).Split('\\', '/');
 
                 string finalPath = "";
                 for (int i = 0; i < arrPath.Count() - 1; i++)
                 {
-                    finalPath = finalPath.TrimStart('\\') + "\\" + arrPath[i];
+                    finalPath = finalPath.TrimStart('\\') + System.IO.Path.DirectorySeparatorChar + arrPath[i];
                 }
                 DirectoryInfo d = new DirectoryInfo(finalPath);
                 if (!d.Exists)
@@ -337,7 +336,7 @@ namespace WCF
                     logger.Debug("Inserted new tag.");
                 }
 
-                string ftpPath = getFtpPath() + "\\config\\" + type + "\\" + model + "\\" + serial + "\\";
+                string ftpPath = getFtpPath() + "/config/" + type + "/" + model + "/" + serial + "/";
 
                 DirectoryInfo ftpDir = new DirectoryInfo(ftpPath);
                 if (!ftpDir.Exists)
@@ -453,21 +452,21 @@ namespace WCF
                 logger.Debug("InsertTag starting...");
             }
 
-            string toPath = "\\CanDefinitions\\" + type + "\\" + model + "\\" + serial + "\\" + Guid.NewGuid();
+            string toPath = "/CanDefinitions/" + type + "/" + model + "/" + serial + "/" + Guid.NewGuid();
 
             try
             {
-                if (!IsInsideFolder(LogDestPath, toPath) || !IsInsideFolder(getFtpPath(), "\\config\\" + type + "\\" + model + "\\" + serial + "\\"))
+                if (!IsInsideFolder(LogDestPath, toPath) || !IsInsideFolder(getFtpPath(), "/config/" + type + "/" + model + "/" + serial + "/"))
                 {
                     throw new ArgumentException("Machine identification leads outside the storage folder.");
                 }
 
-                string[] arrPath = (LogDestPath + toPath).Split('\\');
+                string[] arrPath = (LogDestPath + toPath).Split('\\', '/');
 
                 string finalPath = "";
                 for (int i = 0; i < arrPath.Count() - 1; i++)
                 {
-                    finalPath = finalPath.TrimStart('\\') + "\\" + arrPath[i];
+                    finalPath = finalPath.TrimStart('\\') + System.IO.Path.DirectorySeparatorChar + arrPath[i];
                 }
                 DirectoryInfo d = new DirectoryInfo(finalPath);
                 if (!d.Exists)
@@ -483,7 +482,7 @@ namespace WCF
                     logger.Debug("Inserted new CAN.");
                 }
 
-                string ftpPath = getFtpPath() + "\\config\\" + type + "\\" + model + "\\" + serial + "\\";
+                string ftpPath = getFtpPath() + "/config/" + type + "/" + model + "/" + serial + "/";
 
                 DirectoryInfo ftpDir = new DirectoryInfo(ftpPath);
                 if (!ftpDir.Exists)
@@ -597,21 +596,21 @@ namespace WCF
                 logger.Debug("InsertTag starting...");
             }
 
-            string toPath = "\\PeerDefinitions\\" + type + "\\" + model + "\\" + serial + "\\" + Guid.NewGuid();
+            string toPath = "/PeerDefinitions/" + type + "/" + model + "/" + serial + "/" + Guid.NewGuid();
 
             try
             {
-                if (!IsInsideFolder(LogDestPath, toPath) || !IsInsideFolder(getFtpPath(), "\\config\\" + type + "\\" + model + "\\" + serial + "\\"))
+                if (!IsInsideFolder(LogDestPath, toPath) || !IsInsideFolder(getFtpPath(), "/config/" + type + "/" + model + "/" + serial + "/"))
                 {
                     throw new ArgumentException("Machine identification leads outside the storage folder.");
                 }
 
-                string[] arrPath = (LogDestPath + toPath).Split('\\');
+                string[] arrPath = (LogDestPath + toPath).Split('\\', '/');
 
                 string finalPath = "";
                 for (int i = 0; i < arrPath.Count() - 1; i++)
                 {
-                    finalPath = finalPath.TrimStart('\\') + "\\" + arrPath[i];
+                    finalPath = finalPath.TrimStart('\\') + System.IO.Path.DirectorySeparatorChar + arrPath[i];
                 }
                 DirectoryInfo d = new DirectoryInfo(finalPath);
                 if (!d.Exists)
@@ -627,7 +626,7 @@ namespace WCF
                     logger.Debug("Inserted new peer.");
                 }
 
-                string ftpPath = getFtpPath() + "\\config\\" + type + "\\" + model + "\\" + serial + "\\";
+                string ftpPath = getFtpPath() + "/config/" + type + "/" + model + "/" + serial + "/";
 
                 DirectoryInfo ftpDir = new DirectoryInfo(ftpPath);
                 if (!ftpDir.Exists)
@@ -735,7 +734,7 @@ namespace WCF
                 {
                     MachineId = machineId,
                     TagFilePath = filepath,
-                    Username = ServiceSecurityContext.Current.PrimaryIdentity.Name,
+                    Username = SessionUserName,
                     EntryDatetime = DateTime.UtcNow
                 };
                 th.Create();
@@ -836,7 +835,7 @@ namespace WCF
                 {
                     MachineId = machineId,
                     PeerFilePath = filepath,
-                    Username = ServiceSecurityContext.Current.PrimaryIdentity.Name,
+                    Username = SessionUserName,
                     EntryDatetime = DateTime.UtcNow
                 };
                 th.Create();
@@ -910,7 +909,7 @@ namespace WCF
                 {
                     MachineId = machineId,
                     CanFilePath = filepath,
-                    Username = ServiceSecurityContext.Current.PrimaryIdentity.Name,
+                    Username = SessionUserName,
                     EntryDatetime = DateTime.UtcNow
                 };
                 th.Create();

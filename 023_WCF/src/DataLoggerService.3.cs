@@ -474,7 +474,7 @@ namespace WCF
                 paths = new List<String>();
                 try
                 {
-                    if (ServiceSecurityContext.Current.PrimaryIdentity.Name != null && UserRoleTypeId != 1)
+                    if (SessionUserName != null && UserRoleTypeId != 1)
                     {
                     }
 

@@ -15,6 +15,7 @@ using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Data;
 using Jint;
+using JintEngine = Jint.Engine;
 
 
 
@@ -433,7 +434,7 @@ namespace WCF
             StreamReader reader = new StreamReader("AppDir.config");
             string appDir = String.Empty;
             appDir = reader.ReadLine();
-            confpath = appDir + "\\JOY\\Datalogger\\";
+            confpath = appDir + "/JOY/Datalogger/";
             reader.Close();
         }
 
@@ -452,7 +453,7 @@ namespace WCF
                         logger.Info("Port=" + Port);
                         break;
                     case "LogPath":
-                        LogDestPath = sections[1] + "\\files";
+                        LogDestPath = sections[1] + "/files";
                         logger.Info("LogDestPath=" + LogDestPath);
                         break;
                     case "File_type":
@@ -485,14 +486,14 @@ namespace WCF
         private List<string> DirSearch(string sDir)
         {
             List<string> files = new List<string>();
-            string[] dirParts = sDir.Split('\\');
+            string[] dirParts = sDir.Split('\\', '/');
             try
             {
                 foreach (string dir in Directory.GetDirectories(sDir))
                 {
                     try
                     {
-                        string[] subParts = dir.Split('\\');
+                        string[] subParts = dir.Split('\\', '/');
                         if (subParts[subParts.Count() - 1].ToUpper() != "CONFIG")
                         {
                             foreach (string f in Directory.GetFiles(dir))
@@ -621,7 +622,7 @@ namespace WCF
         {
             List<string> output = new List<string>();
 
-            string[] path = Logfile.Split('\\');
+            string[] path = Logfile.Split('\\', '/');
             string fname = path[path.Count() - 1];
             string[] fnameparts = fname.Split('.');
             string filetype = "." + fnameparts[fnameparts.Count() - 1];
@@ -698,7 +699,7 @@ namespace WCF
         {
             List<string> output = new List<string>();
 
-            string[] path = Logfile.Split('\\');
+            string[] path = Logfile.Split('\\', '/');
             string extension = path[path.Count() - 1];
             string[] fnameparts = extension.Split('.');
             extension = fnameparts[fnameparts.Count() - 1];

@@ -19,13 +19,10 @@ using System.Diagnostics;
 using System.ServiceModel;
 using System.ServiceModel.Description;
 using System.Globalization;
-using com.callevio.joy.util;
 using log4net;
 using log4net.Config;
 using System.Reflection;
 using System.Linq;
-using Joy.TagDefinition.Client.data.parser;
-using Joy.CloudDataclient.Data;
 using Joy.TagDefinition.Client.data;
 using Castle.ActiveRecord;
 
@@ -73,9 +70,10 @@ namespace WCF
 
             // Setup the Binding configuration - configure a WCF binding 
             //
-            // Transport - Protecting the communication channel includes signing and encrypting information using SSP
+            // Mono's WCF has no TransportWithMessageCredential: the binding carries no security and the
+            // client's user name and password come in message headers, checked by CredentialsCheck.
             //
-            NetTcpBinding tcpBinding = new NetTcpBinding(SecurityMode.TransportWithMessageCredential, true);
+            NetTcpBinding tcpBinding = new NetTcpBinding(SecurityMode.None, true);
 
             //Message - Protecting only the information being communicated using encryption and signatures
             tcpBinding.Security.Message.ClientCredentialType = MessageCredentialType.UserName;
@@ -185,11 +183,14 @@ namespace WCF
 
                     myServiceHost.AddServiceEndpoint(typeof(IDataLoggerService),
                                                      tcpBinding,
-                                                     tcpBaseAddress);
+                                                     tcpBaseAddress).Behaviors.Add(
+                        new CredentialsCheck(myServiceHost.Credentials.UserNameAuthentication.CustomUserNamePasswordValidator));
 
                     foreach (OperationDescription op in myServiceHost.Description.Endpoints[0].Contract.Operations)
                     {
-                        op.Behaviors.Find<DataContractSerializerOperationBehavior>().MaxItemsInObjectGraph = Int32.MaxValue;
+                        DataContractSerializerOperationBehavior dcs = op.Behaviors.Find<DataContractSerializerOperationBehavior>();
+                        if (dcs != null)
+                            dcs.MaxItemsInObjectGraph = Int32.MaxValue;
                     }
 
                     myServiceHost.Open();
@@ -264,7 +265,7 @@ namespace WCF
 
                 try
                 {
-                    Castle.ActiveRecord.ActiveRecordBase<Joy.CloudDataclient.Data.Files>.FindFirst();
+                    Castle.ActiveRecord.ActiveRecordBase<Files>.FindFirst();
                 }
                 catch (Exception ex)
                 {
@@ -273,7 +274,7 @@ namespace WCF
                 }
                 try
                 {
-                    Castle.ActiveRecord.ActiveRecordBase<Joy.CloudDataclient.Data.DataLoggerConfig>.FindFirst();
+                    Castle.ActiveRecord.ActiveRecordBase<DataLoggerConfig>.FindFirst();
                 }
                 catch (Exception ex)
                 {
@@ -468,7 +469,7 @@ namespace WCF
             }
             catch (Exception) { }
 
-            foreach (var machine in Joy.CloudDataclient.Data.Machines.FindAll())
+            foreach (var machine in Machines.FindAll())
             {
                 if (machine.MachineStatus.Trim() == MachineStatus.Logging.ToString() ||
                     machine.MachineStatus.Trim() == MachineStatus.Uploading.ToString())
@@ -669,7 +670,7 @@ namespace WCF
 
         }
 
-        private String GeneratePasswordHash(String thisPassword)
+        internal static String GeneratePasswordHash(String thisPassword)
         {
 
             System.Security.Cryptography.MD5CryptoServiceProvider x =
@@ -780,17 +781,4 @@ namespace WCF
         public string Name { get; set; }
     }
 }
-namespace WCF.Exceptions
-{
-    [Serializable]
-    public class FileNotFoundException : System.ServiceModel.FaultException
-    {
-
-        public FileNotFoundException() :base(){ }
-        public FileNotFoundException(string message) :base(message){ }
-        protected FileNotFoundException(System.Runtime.Serialization.SerializationInfo info,
-            System.Runtime.Serialization.StreamingContext context) : base() { }
-
-    }
-
-}
+// WCF.Exceptions.FileNotFoundException is compiled once, with the contract, in 024_WCF/src/Exceptions.cs

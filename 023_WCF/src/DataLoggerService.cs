@@ -26,9 +26,7 @@ using log4net;
 using log4net.Config;
 using NUnit.Framework;
 
-using com.callevio.joy.communication;
 
-using Joy.TagDefinition.Client.communications;
 using System.Collections.Generic;
 using DorbeDex.can;
 
@@ -303,7 +301,7 @@ namespace WCF {
                 if (Files.FindFirst(fileCriteria) != null)
                 {
                     string dataloggerdir;
-                    dataloggerdir = getFtpPath() + "\\config\\" + M_Type + "\\" + M_Model + "\\" + M_Serial + "\\";
+                    dataloggerdir = getFtpPath() + "/config/" + M_Type + "/" + M_Model + "/" + M_Serial + "/";
 
                     if (File.Exists(dataloggerdir + "joy.cfg")) {
                         string content = File.ReadAllText(dataloggerdir + "joy.cfg");
@@ -360,7 +358,7 @@ namespace WCF {
                 return result;
             }
 
-            string checksumFile = this.getFtpPath() + @"\config\" + type + @"\" + model + @"\" + serial + @"\" + "joy.cfg";
+            string checksumFile = this.getFtpPath() + @"/config/" + type + @"/" + model + @"/" + serial + @"/" + "joy.cfg";
             FileInfo finfo = new FileInfo(checksumFile);
             if(!finfo.Exists){
                 logger.Warn(String.Format("Could not find config file @ [{0}]", checksumFile));

@@ -26,7 +26,7 @@ namespace WCF
             // Uploaded files are expected in <machine folder>\config. Their grandparent,
             // great-grandparent and parent folder names are passed as the three identifiers to the
             // Upload*_M calls.
-            List<string> filedip = DirConfSearch(getFtpPath() + "\\config");
+            List<string> filedip = DirConfSearch(getFtpPath() + "/config");
             foreach (string param in filedip)
             {
 
@@ -67,7 +67,7 @@ namespace WCF
                             // The old file must be deleted first because File.Move fails when the
                             // destination already exists.
                             File.Delete(path);
-                            File.Move(param, fi.Directory.Parent.FullName + "\\joy.cfg");
+                            File.Move(param, fi.Directory.Parent.FullName + "/joy.cfg");
                             GenerateCheckSumFile(fi.Directory.Parent.FullName);
                         }
                     }
@@ -76,8 +76,8 @@ namespace WCF
                         // There is no stored .cfg, so the upload becomes joy.cfg directly. A
                         // different-named .cfg never reaches this branch, since GetFiles would
                         // find it.
-                        File.Move(param, fi.Directory.Parent.FullName + "\\joy.cfg");
-                        string strcfg = File.ReadAllText(fi.Directory.Parent.FullName + "\\joy.cfg");
+                        File.Move(param, fi.Directory.Parent.FullName + "/joy.cfg");
+                        string strcfg = File.ReadAllText(fi.Directory.Parent.FullName + "/joy.cfg");
                         SetConfig(strcfg);
                         GenerateCheckSumFile(fi.Directory.Parent.FullName);
                     }
@@ -107,20 +107,20 @@ namespace WCF
 
                          
                             File.Delete(path);
-                            File.Move(param, fi.Directory.Parent.FullName + "\\joy.tdf");
-                            byte[] byteFile = File.ReadAllBytes(fi.Directory.Parent.FullName + "\\joy.tdf");
+                            File.Move(param, fi.Directory.Parent.FullName + "/joy.tdf");
+                            byte[] byteFile = File.ReadAllBytes(fi.Directory.Parent.FullName + "/joy.tdf");
                             // Arguments are the grandparent, great-grandparent and parent folder
                             // names plus the stored tag file path, in that order.
-                            UploadTag_M(byteFile, fi.Directory.Parent.Parent.Parent.Name, fi.Directory.Parent.Parent.Name, fi.Directory.Parent.Name, (fi.Directory.Parent.FullName) + "\\joy.tdf");
+                            UploadTag_M(byteFile, fi.Directory.Parent.Parent.Parent.Name, fi.Directory.Parent.Parent.Name, fi.Directory.Parent.Name, (fi.Directory.Parent.FullName) + "/joy.tdf");
                             File.Delete(param);
                             GenerateCheckSumFile(fi.Directory.Parent.FullName);
                         }
                     }
                     else
                     {
-                        File.Move(param, fi.Directory.Parent.FullName + "\\joy.tdf");
-                        byte[] byteFile = File.ReadAllBytes(fi.Directory.Parent.FullName + "\\joy.tdf");
-                        UploadTag_M(byteFile, fi.Directory.Parent.Parent.Parent.Name, fi.Directory.Parent.Parent.Name, fi.Directory.Parent.Name, (fi.Directory.Parent.FullName) + "\\joy.tdf");
+                        File.Move(param, fi.Directory.Parent.FullName + "/joy.tdf");
+                        byte[] byteFile = File.ReadAllBytes(fi.Directory.Parent.FullName + "/joy.tdf");
+                        UploadTag_M(byteFile, fi.Directory.Parent.Parent.Parent.Name, fi.Directory.Parent.Parent.Name, fi.Directory.Parent.Name, (fi.Directory.Parent.FullName) + "/joy.tdf");
                         File.Delete(param);
                         GenerateCheckSumFile(fi.Directory.Parent.FullName);
                     }
@@ -151,8 +151,8 @@ namespace WCF
                         else
                         {
                             File.Delete(path);
-                            File.Move(param, fi.Directory.Parent.FullName + "\\joy.jcm");
-                            byte[] byteFile = File.ReadAllBytes(fi.Directory.Parent.FullName + "\\joy.jcm");
+                            File.Move(param, fi.Directory.Parent.FullName + "/joy.jcm");
+                            byte[] byteFile = File.ReadAllBytes(fi.Directory.Parent.FullName + "/joy.jcm");
                             UploadCAN_M(byteFile, fi.Directory.Parent.Parent.Parent.Name, fi.Directory.Parent.Parent.Name, fi.Directory.Parent.Name);
                             File.Delete(param);
                             GenerateCheckSumFile(fi.Directory.Parent.FullName);
@@ -160,8 +160,8 @@ namespace WCF
                     }
                     else
                     {
-                        File.Move(param, fi.Directory.Parent.FullName + "\\joy.jcm");
-                        byte[] byteFile = File.ReadAllBytes(fi.Directory.Parent.FullName + "\\joy.jcm");
+                        File.Move(param, fi.Directory.Parent.FullName + "/joy.jcm");
+                        byte[] byteFile = File.ReadAllBytes(fi.Directory.Parent.FullName + "/joy.jcm");
                         UploadCAN_M(byteFile, fi.Directory.Parent.Parent.Parent.Name, fi.Directory.Parent.Parent.Name, fi.Directory.Parent.Name);
                         GenerateCheckSumFile(fi.Directory.Parent.FullName);
                     }
@@ -192,7 +192,7 @@ namespace WCF
                         {
 
                             File.Delete(path);
-                            File.Move(param, fi.Directory.Parent.FullName + "\\joy.dlm");
+                            File.Move(param, fi.Directory.Parent.FullName + "/joy.dlm");
                             // param was already moved, so this delete finds nothing. The .dlm file
                             // is only stored and has its checksum updated; nothing else is
                             // applied.
@@ -202,7 +202,7 @@ namespace WCF
                     }
                     else
                     {
-                        File.Move(param, fi.Directory.Parent.FullName + "\\joy.dlm");
+                        File.Move(param, fi.Directory.Parent.FullName + "/joy.dlm");
                         GenerateCheckSumFile(fi.Directory.Parent.FullName);
                     }
 
@@ -237,8 +237,8 @@ namespace WCF
                             {
                              
                                 File.Delete(path);
-                                File.Move(param, fi.Directory.Parent.FullName + "\\peers.xml");
-                                byte[] byteFile = File.ReadAllBytes(fi.Directory.Parent.FullName + "\\peers.xml");
+                                File.Move(param, fi.Directory.Parent.FullName + "/peers.xml");
+                                byte[] byteFile = File.ReadAllBytes(fi.Directory.Parent.FullName + "/peers.xml");
                                 UploadPeers_M(byteFile, fi.Directory.Parent.Parent.Parent.Name, fi.Directory.Parent.Parent.Name, fi.Directory.Parent.Name);
                                 GenerateCheckSumFile(fi.Directory.Parent.FullName);
                             }
@@ -246,8 +246,8 @@ namespace WCF
                     }
                     else
                     {
-                        File.Move(param, fi.Directory.Parent.FullName + "\\peers.xml");
-                        byte[] byteFile = File.ReadAllBytes(fi.Directory.Parent.FullName + "\\peers.xml");
+                        File.Move(param, fi.Directory.Parent.FullName + "/peers.xml");
+                        byte[] byteFile = File.ReadAllBytes(fi.Directory.Parent.FullName + "/peers.xml");
                         UploadPeers_M(byteFile, fi.Directory.Parent.Parent.Parent.Name, fi.Directory.Parent.Parent.Name, fi.Directory.Parent.Name);
                         GenerateCheckSumFile(fi.Directory.Parent.FullName);
                     }
@@ -271,7 +271,7 @@ namespace WCF
             {
                 // The extension is the text after the last '.' of the last path part. A name
                 // without a '.' yields the whole name.
-                String[] strlist = str.Split('\\');
+                String[] strlist = str.Split('\\', '/');
                 string strextention = strlist[strlist.Count() - 1];
                 string[] extarr = strextention.Split('.');
                 strextention = extarr[extarr.Count() - 1];
@@ -366,9 +366,9 @@ namespace WCF
 
                                 string strdatetime = "";
 
-                                strdatetime = LogDestPath + "\\" + type + "\\" + model + "\\" + serial + "\\" + dt.Year + "\\" + dt.Month.ToString().PadLeft(2, '0') + "\\" + dt.Day.ToString().PadLeft(2, '0') + "\\";
+                                strdatetime = LogDestPath + "/" + type + "/" + model + "/" + serial + "/" + dt.Year + "/" + dt.Month.ToString().PadLeft(2, '0') + "/" + dt.Day.ToString().PadLeft(2, '0') + "/";
                                 
-                                String[] newfile = str.Split('\\');
+                                String[] newfile = str.Split('\\', '/');
                                 string joyfile = newfile[newfile.Count() - 1];
 
                                 // With Seq_num absent or zero, the file name's leading part up to
@@ -610,12 +610,12 @@ namespace WCF
                 // one more pass instead of being lost.
                 ftpQue = false;
 
-                List<string> filedip = DirSearch(LogDestPath + "\\ftp\\temp");
+                List<string> filedip = DirSearch(LogDestPath + "/ftp/temp");
                 CopyLogFileHandler copyFiles = new CopyLogFileHandler(CopyLogFileLocation, FlatFileStructure);
 
                 foreach (string str in filedip)
                 {
-                    String[] strlist = str.Split('\\');
+                    String[] strlist = str.Split('\\', '/');
                     string strextention = strlist[strlist.Count() - 1];
                     string[] extarr = strextention.Split('.');
                     strextention = extarr[extarr.Count() - 1];
@@ -713,9 +713,9 @@ namespace WCF
 
                                     string strdatetime = "";
 
-                                    strdatetime = LogDestPath + "\\" + type + "\\" + model + "\\" + serial + "\\" + dt.Year + "\\" + dt.Month.ToString().PadLeft(2, '0') + "\\" + dt.Day.ToString().PadLeft(2, '0') + "\\";
+                                    strdatetime = LogDestPath + "/" + type + "/" + model + "/" + serial + "/" + dt.Year + "/" + dt.Month.ToString().PadLeft(2, '0') + "/" + dt.Day.ToString().PadLeft(2, '0') + "/";
 
-                                    String[] newfile = str.Split('\\');
+                                    String[] newfile = str.Split('\\', '/');
                                     string destFile = "";
 
 
@@ -809,7 +809,7 @@ namespace WCF
 
                 }
 
-                List<string> ConfigList = DirConfSearch(LogDestPath + "\\ftp\\config");
+                List<string> ConfigList = DirConfSearch(LogDestPath + "/ftp/config");
                 // A single failing config file stops the rest of this pass's config list; those
                 // files are retried on a later pass.
                 try
@@ -846,14 +846,14 @@ namespace WCF
                                     string strcfg = File.ReadAllText(param);
                                     SetConfig(strcfg);
                                     File.Delete(path);
-                                    File.Move(param, fi.Directory.Parent.FullName + "\\joy.cfg");
+                                    File.Move(param, fi.Directory.Parent.FullName + "/joy.cfg");
                                     GenerateCheckSumFile(fi.Directory.Parent.FullName);
                                 }
                             }
                             else
                             {
-                                File.Move(param, fi.Directory.Parent.FullName + "\\joy.cfg");
-                                string strcfg = File.ReadAllText(fi.Directory.Parent.FullName + "\\joy.cfg");
+                                File.Move(param, fi.Directory.Parent.FullName + "/joy.cfg");
+                                string strcfg = File.ReadAllText(fi.Directory.Parent.FullName + "/joy.cfg");
                                 SetConfig(strcfg);
                                 GenerateCheckSumFile(fi.Directory.Parent.FullName);
                             }
@@ -883,17 +883,17 @@ namespace WCF
                                 {
 
                                     File.Delete(path);
-                                    File.Move(param, fi.Directory.Parent.FullName + "\\joy.tdf");
-                                    byte[] byteFile = File.ReadAllBytes(fi.Directory.Parent.FullName + "\\joy.tdf");
-                                    UploadTag_M(byteFile, fi.Directory.Parent.Parent.Parent.Name, fi.Directory.Parent.Parent.Name, fi.Directory.Parent.Name, (fi.Directory.Parent.FullName) + "\\joy.tdf");
+                                    File.Move(param, fi.Directory.Parent.FullName + "/joy.tdf");
+                                    byte[] byteFile = File.ReadAllBytes(fi.Directory.Parent.FullName + "/joy.tdf");
+                                    UploadTag_M(byteFile, fi.Directory.Parent.Parent.Parent.Name, fi.Directory.Parent.Parent.Name, fi.Directory.Parent.Name, (fi.Directory.Parent.FullName) + "/joy.tdf");
                                     GenerateCheckSumFile(fi.Directory.Parent.FullName);
                                 }
                             }
                             else
                             {
-                                File.Move(param, fi.Directory.Parent.FullName + "\\joy.tdf");
-                                byte[] byteFile = File.ReadAllBytes(fi.Directory.Parent.FullName + "\\joy.tdf");
-                                UploadTag_M(byteFile, fi.Directory.Parent.Parent.Parent.Name, fi.Directory.Parent.Parent.Name, fi.Directory.Parent.Name, (fi.Directory.Parent.FullName) + "\\joy.tdf");
+                                File.Move(param, fi.Directory.Parent.FullName + "/joy.tdf");
+                                byte[] byteFile = File.ReadAllBytes(fi.Directory.Parent.FullName + "/joy.tdf");
+                                UploadTag_M(byteFile, fi.Directory.Parent.Parent.Parent.Name, fi.Directory.Parent.Parent.Name, fi.Directory.Parent.Name, (fi.Directory.Parent.FullName) + "/joy.tdf");
                                 GenerateCheckSumFile(fi.Directory.Parent.FullName);
                             }
 
@@ -921,16 +921,16 @@ namespace WCF
                                 else
                                 {
                                     File.Delete(path);
-                                    File.Move(param, fi.Directory.Parent.FullName + "\\joy.jcm");
-                                    byte[] byteFile = File.ReadAllBytes(fi.Directory.Parent.FullName + "\\joy.jcm");
+                                    File.Move(param, fi.Directory.Parent.FullName + "/joy.jcm");
+                                    byte[] byteFile = File.ReadAllBytes(fi.Directory.Parent.FullName + "/joy.jcm");
                                     UploadCAN_M(byteFile, fi.Directory.Parent.Parent.Parent.Name, fi.Directory.Parent.Parent.Name, fi.Directory.Parent.Name);
                                     GenerateCheckSumFile(fi.Directory.Parent.FullName);
                                 }
                             }
                             else
                             {
-                                File.Move(param, fi.Directory.Parent.FullName + "\\joy.jcm");
-                                byte[] byteFile = File.ReadAllBytes(fi.Directory.Parent.FullName + "\\joy.jcm");
+                                File.Move(param, fi.Directory.Parent.FullName + "/joy.jcm");
+                                byte[] byteFile = File.ReadAllBytes(fi.Directory.Parent.FullName + "/joy.jcm");
                                 UploadCAN_M(byteFile, fi.Directory.Parent.Parent.Parent.Name, fi.Directory.Parent.Parent.Name, fi.Directory.Parent.Name);
                                 GenerateCheckSumFile(fi.Directory.Parent.FullName);
                             }
@@ -960,14 +960,14 @@ namespace WCF
                                 {
 
                                     File.Delete(path);
-                                    File.Move(param, fi.Directory.Parent.FullName + "\\joy.dlm");
+                                    File.Move(param, fi.Directory.Parent.FullName + "/joy.dlm");
                                     GenerateCheckSumFile(fi.Directory.Parent.FullName);
                                 }
                             }
                             else
                             {
 
-                                File.Move(param, fi.Directory.Parent.FullName + "\\joy.dlm");
+                                File.Move(param, fi.Directory.Parent.FullName + "/joy.dlm");
                                 GenerateCheckSumFile(fi.Directory.Parent.FullName);
                             }
 
@@ -997,16 +997,16 @@ namespace WCF
                                 else
                                 {
                                     File.Delete(path);
-                                    File.Move(param, fi.Directory.Parent.FullName + "\\peers.xml");
-                                    byte[] byteFile = File.ReadAllBytes(fi.Directory.Parent.FullName + "\\peers.xml");
+                                    File.Move(param, fi.Directory.Parent.FullName + "/peers.xml");
+                                    byte[] byteFile = File.ReadAllBytes(fi.Directory.Parent.FullName + "/peers.xml");
                                     UploadPeers_M(byteFile, fi.Directory.Parent.Parent.Parent.Name, fi.Directory.Parent.Parent.Name, fi.Directory.Parent.Name);
                                     GenerateCheckSumFile(fi.Directory.Parent.FullName);
                                 }
                             }
                             else
                             {
-                                File.Move(param, fi.Directory.Parent.FullName + "\\peers.xml");
-                                byte[] byteFile = File.ReadAllBytes(fi.Directory.Parent.FullName + "\\peers.xml");
+                                File.Move(param, fi.Directory.Parent.FullName + "/peers.xml");
+                                byte[] byteFile = File.ReadAllBytes(fi.Directory.Parent.FullName + "/peers.xml");
                                 UploadPeers_M(byteFile, fi.Directory.Parent.Parent.Parent.Name, fi.Directory.Parent.Parent.Name, fi.Directory.Parent.Name);
                                 GenerateCheckSumFile(fi.Directory.Parent.FullName);
                             }

@@ -8,8 +8,8 @@ using System.ServiceModel.Channels;
 using System.Windows;
 using System.Xml.Serialization;
 using System.IO;
-using Midavio.TagDefinition;
-using Midavio.TagDefinition.Client.data;
+using Joy.TagDefinition;
+using Joy.TagDefinition.Client.data;
 using System.Threading.Tasks;
 namespace WCF {
     public sealed class DataloggerClient {
@@ -36,7 +36,9 @@ namespace WCF {
             instance = null;
 
             try {
-                NetTcpBinding b = new NetTcpBinding(SecurityMode.TransportWithMessageCredential, true);
+                // Mono's WCF has no TransportWithMessageCredential: the user name and password travel in
+                // message headers (UserNameHeader) and the service checks them against its Users table.
+                NetTcpBinding b = new NetTcpBinding(SecurityMode.None, true);
                 b.CloseTimeout = new TimeSpan(0, 10, 10);
                 b.OpenTimeout = new TimeSpan(0, 10, 10);
                 b.ReceiveTimeout = new TimeSpan(0, 30, 10);
@@ -59,11 +61,13 @@ namespace WCF {
                 myChannelFactory.Credentials.ServiceCertificate.Authentication.CertificateValidationMode = System.ServiceModel.Security.X509CertificateValidationMode.None;
                 myChannelFactory.Credentials.UserName.UserName = Username;
                 myChannelFactory.Credentials.UserName.Password = Password;
+                myChannelFactory.Endpoint.Behaviors.Add(new UserNameHeader());
                 System.ServiceModel.Description.OperationDescriptionCollection descriptions = myChannelFactory.Endpoint.Contract.Operations;
                 foreach (System.ServiceModel.Description.OperationDescription od in descriptions) {
                     System.ServiceModel.Description.DataContractSerializerOperationBehavior dataContractBehavior =
                         od.Behaviors.Find<System.ServiceModel.Description.DataContractSerializerOperationBehavior>();
-                    dataContractBehavior.MaxItemsInObjectGraph = Int32.MaxValue;
+                    if (dataContractBehavior != null)
+                        dataContractBehavior.MaxItemsInObjectGraph = Int32.MaxValue;
                 }
 
                 client = myChannelFactory.CreateChannel();               
@@ -236,7 +240,7 @@ namespace WCF {
             if (Role > 2)
                 throw new Exceptions.LoginException("User does not have access to the GetTagData function");
 
-            return client.GetTagData(from, to, type, model, Serial, tags);
+            return client.GetTagData(from, to, type, model, Serial, tags, null);
         }
 
         public List<TagDetails> GetTagDefinitions(String type, String model, String serial) {
@@ -292,7 +296,7 @@ namespace WCF {
             string type = machine.Type;
             string model = machine.Model;
 
-            return client.GetTagData(from, to, type, model, serial, tags);
+            return client.GetTagData(from, to, type, model, serial, tags, null);
         }
 
         /// <summary>
@@ -319,10 +323,10 @@ namespace WCF {
             string type = machine.Type;
             string model = machine.Model;
 
-            return client.GetTagData(from, to, type, model, serial, stags);
+            return client.GetTagData(from, to, type, model, serial, stags, null);
         }
 
-        public List<String> FilesExist(List<String> filepaths) {
+        public List<bool> FilesExist(List<String> filepaths) {
             return client.FilesExist(filepaths);
         }
 
@@ -1011,7 +1015,7 @@ namespace WCF {
             return client.GetTagFromLogFile(type, model, serial, filename, tags);
         }
 
-        public Midavio.TagDefinition.Client.data.MachineConfig GetMachineConfigClass(String type, String model, String serial) {
+        public Joy.TagDefinition.Client.data.MachineConfig GetMachineConfigClass(String type, String model, String serial) {
             return client.GetMachineConfigClass(type, model, serial);
         }
 

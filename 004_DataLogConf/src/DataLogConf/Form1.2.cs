@@ -3,7 +3,6 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Net.NetworkInformation;
 using System.Text.RegularExpressions;
-using DataLoggerForm;
 
 
 
@@ -118,7 +117,7 @@ namespace DataLogConf
              + "\r\nW_EAP_Timeout=" + tbxTimeout.Text
              + "\r\nW_EAP_ServerIP=" + tbxWServerIP.Text
              + "\r\nW_EAP_Port=" + txbPort.Text
-             + "\r\nW_Encryption_Key=" + tbxTimeout.Text
+             + "\r\nW_Encryption_Key=" + tbxWKEY.Text
 
              + "\r\nW_Key=" + tbxWKEY.Text
              + "\r\nW_IP_Address=" + tbxWIP.Text
@@ -185,7 +184,7 @@ namespace DataLogConf
              + "\r\nDL_Min_Lograte=" + tbxDLMinLog.Text
 
 
-             + "\r\nWifi_Transmit=" + WifiTansmit*100
+             + "\r\nWifi_Transmit=" + (WifiTansmit*100).ToString(System.Globalization.CultureInfo.InvariantCulture)
              + "\r\nWifi_Transmit_Enabled=" + cbxWTransEn.Text
              + "\r\nWifi_Sample=" + TimeSpan.Parse(cbxWSampleRate.Text).TotalSeconds * 100 / 60
              + "\r\nWifi_Sample_Enabled=" + cbxWSampleEn.Text
@@ -462,9 +461,9 @@ namespace DataLogConf
 
 
                         case "Wifi_Transmit":
-                            // Inverse of the ×100 scaling in getdata: 250 loads as "2.5". This
-                            // parse uses the current culture, unlike the invariant parse on save.
-                            cbxWTransRate.Text = (double.Parse(parts[1]) / 100).ToString("0.0");
+                            // Inverse of the ×100 scaling in getdata: 250 loads as "2.5", in the
+                            // invariant culture like the parse on save.
+                            cbxWTransRate.Text = (double.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture) / 100).ToString("0.0", System.Globalization.CultureInfo.InvariantCulture);
                             break;
                         case "Wifi_Transmit_Enabled":
                             cbxWTransEn.Text = parts[1];

@@ -8,7 +8,6 @@ using System.Linq;
 using System.ServiceModel.Configuration;
 using Joy.TagDefinition.Client;
 using DorbeDex;
-using DorbeDex.includes;
 using LibJoyEIP;
 using System.Runtime.Remoting.Messaging;
 using DataLogConf;
@@ -26,7 +25,7 @@ namespace DataLogConf
         private void defaultdatafile()
         {
             cleardata();
-            string cfgfile = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\JOY\\Datalogger\\ConfigDefault.config";
+            string cfgfile = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "JOY", "Datalogger", "ConfigDefault.config");
             StreamReader cf = new StreamReader(cfgfile);
             string line = string.Empty;
             while ((line = cf.ReadLine()) != null)
@@ -499,7 +498,7 @@ namespace DataLogConf
                             // Wifi_Transmit is stored in hundredths and shown with one decimal,
                             // e.g. 250 -> 2.5 -> "2.5". A value that is not a number throws, and
                             // the outer catch skips this key.
-                            cbxWTransRate.Text = (double.Parse(dpair[1]) / 100).ToString("0.0");
+                            cbxWTransRate.Text = (double.Parse(dpair[1], System.Globalization.CultureInfo.InvariantCulture) / 100).ToString("0.0", System.Globalization.CultureInfo.InvariantCulture);
                             break;
                         case "Wifi_Transmit_Enabled":
                             cbxWTransEn.Text = dpair[1];
@@ -667,7 +666,7 @@ namespace DataLogConf
 
                 // Looks in the drive's config folder. If that folder is missing, GetFiles throws,
                 // and nothing here catches it.
-                filePaths = Directory.GetFiles(s + "\\config\\", "*.tdf");
+                filePaths = Directory.GetFiles(s + "/config/", "*.tdf");
 
                 if (filePaths.Count() == 0)
                 {
@@ -701,7 +700,7 @@ namespace DataLogConf
                 string s = USBForm.lvwUSB.SelectedItems[0].Text;
                 USBForm.Close();
 
-                filePaths = Directory.GetFiles(s + "\\config\\", "*.jcm");
+                filePaths = Directory.GetFiles(s + "/config/", "*.jcm");
 
                 if (filePaths.Count() == 0)
                 {

@@ -16,7 +16,7 @@ namespace DataLogConf
         /// The configuration file path sits under the user's roaming application data folder, so
         /// each Windows user has their own settings.
         /// </summary>
-        private static string confpath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\JOY\\Datalogger\\ConfigTool.config";
+        private static string confpath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "JOY", "Datalogger", "ConfigTool.config");
 
         //only export tagsets to USB
         private void fromUSBToDatabaseToolStripMenuItem1_Click(object sender, EventArgs e)
@@ -117,7 +117,5 @@ namespace DataLogConf
         {            
         }
 
-
-        private delegate object WorkDelegate(string arg);
     }
 }

@@ -7,11 +7,9 @@ using System.Net;
 using System.IO;
 using System.Security.Cryptography;
 
-using com.callevio.joy.LibJoyEIP.con;
 using com.callevio.joy.tag;
 using com.callevio.joy.tag.importer;
 using com.callevio.joy.LibJoyEIP.can;
-using TagDefinition.Client;
 
 namespace DataLogConf
 {
@@ -31,7 +29,7 @@ namespace DataLogConf
         /// Folder under the drive root that holds every file the logger reads; each export creates
         /// it if it is absent.
         /// </summary>
-        string DirectoryPath = @"\config\";
+        string DirectoryPath = "/config/";
         /// <summary>
         /// Default source folder for log files on the drive; readconfig can replace it with the
         /// LogPath entry.
@@ -106,7 +104,7 @@ namespace DataLogConf
             // these entries as they are.
             tbxESunbet.Text = LangImp.Labels["255.255.0.0"];
             label3.Text = LangImp.Labels["IP_SUBNET_MASK"];
-            tbxEIP.Text = LangImp.Labels["160.212.131.91"];
+            tbxEIP.Text = LangImp.Labels["203.0.113.91"];
             label4.Text = LangImp.Labels["IP_ADDRESS"];
             label8.Text = LangImp.Labels["KBPS"];
             label7.Text = LangImp.Labels["KBPS"];
@@ -143,12 +141,12 @@ namespace DataLogConf
             lblKey.Text = LangImp.Labels["WIRELESS_KEY"];
             lblID.Text = LangImp.Labels["ESSID"];
             label19.Text = LangImp.Labels["SERVER_IP"];
-            tbxWID.Text = LangImp.Labels["JOYMINING"];
+            tbxWID.Text = LangImp.Labels["IXRINIX"];
             lblWType.Text = LangImp.Labels["SECURITY_TYPE"];
             label18.Text = LangImp.Labels["PORT"];
             lblWIP.Text = LangImp.Labels["IP_ADDRESS"];
             label17.Text = LangImp.Labels["ENCRYPTION_TYPE"];
-            tbxWIP.Text = LangImp.Labels["160.212.131.90"];
+            tbxWIP.Text = LangImp.Labels["203.0.113.90"];
             lblWSUb.Text = LangImp.Labels["IP_SUBNET_MASK"];
             label15.Text = LangImp.Labels["TIMEOUT"];
             tbxWSUB.Text = LangImp.Labels["255.255.0.0"];
@@ -310,11 +308,11 @@ namespace DataLogConf
 
             bool Conf = true, Tag = true;
 
-            if (Directory.GetFiles(USBForm.lvwUSB.SelectedItems[0].Text + @"\config\", "*.cfg").Count() == 0)
+            if (Directory.GetFiles(USBForm.lvwUSB.SelectedItems[0].Text + "/config/", "*.cfg").Count() == 0)
             {
                 Conf = false;
             }
-            if (Directory.GetFiles(USBForm.lvwUSB.SelectedItems[0].Text + @"\config\", "*.tdf").Count() == 0)
+            if (Directory.GetFiles(USBForm.lvwUSB.SelectedItems[0].Text + "/config/", "*.tdf").Count() == 0)
             {
                 Tag = false;
             }
@@ -394,11 +392,11 @@ namespace DataLogConf
 
             bool Conf = true, Can = true;
 
-            if (Directory.GetFiles(USBForm.lvwUSB.SelectedItems[0].Text + @"\config\", "*.cfg").Count() == 0)
+            if (Directory.GetFiles(USBForm.lvwUSB.SelectedItems[0].Text + "/config/", "*.cfg").Count() == 0)
             {
                 Conf = false;
             }
-            if (Directory.GetFiles(USBForm.lvwUSB.SelectedItems[0].Text + @"\config\", "*.jcm").Count() == 0)
+            if (Directory.GetFiles(USBForm.lvwUSB.SelectedItems[0].Text + "/config/", "*.jcm").Count() == 0)
             {
                 Can = false;
             }
@@ -517,7 +515,7 @@ namespace DataLogConf
                     output = getdata();
                     string outputdr;
                     // Written as DirectoryPath + Filename on the chosen drive, e.g. "E:" +
-                    // @"\config\" + "joy.cfg".
+                    // "/config/" + "joy.cfg".
                     outputdr = USBForm.lvwUSB.SelectedItems[0].Text + DirectoryPath + Filename;
                     try
                     {
@@ -574,11 +572,11 @@ namespace DataLogConf
                 // since the logger needs all three.
                 bool Can = true, Tag = true;
 
-                if (Directory.GetFiles(USBForm.lvwUSB.SelectedItems[0].Text + @"\config\", "*.jcm").Count() == 0)
+                if (Directory.GetFiles(USBForm.lvwUSB.SelectedItems[0].Text + "/config/", "*.jcm").Count() == 0)
                 {
                     Can = false;
                 }
-                if (Directory.GetFiles(USBForm.lvwUSB.SelectedItems[0].Text + @"\config\", "*.tdf").Count() == 0)
+                if (Directory.GetFiles(USBForm.lvwUSB.SelectedItems[0].Text + "/config/", "*.tdf").Count() == 0)
                 {
                     Tag = false;
                 }
@@ -763,6 +761,8 @@ namespace DataLogConf
 
             try
             {
+                wcfclient = WCF.DataloggerClient.Instance;
+                wcfclient.SetConfig(output);
                 MessageBox.Show(LangImp.Labels["EXPORTED_TO_DATABASE"]);
             }
             catch (Exception f)

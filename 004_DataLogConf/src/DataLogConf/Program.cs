@@ -45,7 +45,7 @@ namespace DataLogConf
         /// <summary>
         /// Per-user path under the roaming application data folder.
         /// </summary>
-        static string confpath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\CONTOSO\\Datalogger\\ConfigTool.config";
+        static string confpath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "JOY", "Datalogger", "ConfigTool.config");
         private LangLib.LangImporter LangImp = LangLib.LangImporter.Instance;
 
         public runner()
@@ -161,7 +161,7 @@ namespace DataLogConf
             LangDefs.Add("NEW", "New");
             LangDefs.Add("NO_CAN_AND_TAG", "No CAN and TAG definitions were found.");
             LangDefs.Add("NO_CAN", "No CAN definition was found.");
-            LangDefs.Add("vNO_CONF_AND_CAN", "No Config and CAN definition were found.");
+            LangDefs.Add("NO_CONF_AND_CAN", "No Config and CAN definition were found.");
             LangDefs.Add("NO_CONF_AND_TAG", "No Config and TAG definition were found.");
             LangDefs.Add("NO_CONF", "No Config file was found.");
             LangDefs.Add("NO_TAG", "No TAG definition was found.");
@@ -231,6 +231,8 @@ namespace DataLogConf
             {
                 Save = false;
                 frmChild = new CANmapping.Settings();
+                frmChild.tbxHost.Text = Host;
+                frmChild.tbxPort.Text = Port;
                 frmChild.btnSave.Click += new EventHandler(save);
                 frmChild.btnclose.Click += new EventHandler(close);
                 frmChild.btnContinue.Click += new EventHandler(cont);

@@ -1,5 +1,4 @@
 using Apache.NMS;
-using DiagnosticSharedModels.Enums;
 using System;
 using DiagnosticSharedModels.Replies;
 using System.Windows;

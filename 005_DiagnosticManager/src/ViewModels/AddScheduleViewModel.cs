@@ -1,7 +1,6 @@
 using Prism.Commands;
 using Prism.Events;
 using Prism.Mvvm;
-using Prism.Services.Dialogs;
 using DiagnosticManager.Services;
 using System;
 using System.Collections.Generic;
@@ -480,7 +479,7 @@ namespace DiagnosticManager.ViewModels
 
         private void ExecuteChangeMachines()
         {
-            SelectMachinesViewModel view_model = new SelectMachinesViewModel(is_dev: false, mode: SelectMachinesViewModel.SelectionMode.SCRIPT_TESTS_MULTIPLE, backend_state: this.backend_state);
+            SelectMachinesViewModel view_model = new SelectMachinesViewModel(require_selection: false, selection_mode: SelectMachinesViewModel.SelectionMode.SCRIPT_TESTS_MULTIPLE, backend_state: this.backend_state);
             SelectMachinesWindow mw = new SelectMachinesWindow(view_model);
             bool? result = mw.ShowDialog();
 

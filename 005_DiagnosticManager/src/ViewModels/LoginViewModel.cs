@@ -82,8 +82,7 @@ namespace DiagnosticManager.ViewModels
         string server_validation_message = null;
         public string ServerValidationMessage
         {
-            // While ServerAddrValid is false, the stored message is shown. Nothing in this class
-            // sets ServerAddrValid.
+            // While ServerAddrValid is false, the stored message is shown.
             get { return ServerAddrValid ? "" : server_validation_message;  }
             set { SetProperty(ref server_validation_message, value); }
         }
@@ -91,7 +90,7 @@ namespace DiagnosticManager.ViewModels
         string user_validation_message = null;
         public string UserValidationMessage
         {
-            get { return ServerAddrValid ? "" : user_validation_message; }
+            get { return user_validation_message; }
             set { SetProperty(ref user_validation_message, value); }
         }
 
@@ -137,6 +136,7 @@ namespace DiagnosticManager.ViewModels
             {
                 ServerValidationMessage = "";
             }
+            ServerAddrValid = !errors;
             if (String.IsNullOrWhiteSpace(Username))
             {
                 UserValidationMessage = "A username is required.";

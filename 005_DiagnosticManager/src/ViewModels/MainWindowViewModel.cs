@@ -217,9 +217,9 @@ namespace DiagnosticManager.ViewModels
                     {
                         snmp_diag_view_model.Dispose();
                     }
-                    server_connection.SyncDisconnectBackend();
                     if (server_connection != null)
                     {
+                        server_connection.SyncDisconnectBackend();
                         server_connection.Dispose();
                     }
                 }

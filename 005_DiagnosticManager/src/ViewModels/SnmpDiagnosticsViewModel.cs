@@ -1,5 +1,4 @@
 using DiagnosticManager.Events;
-using DiagnosticManager.Helpers;
 using DiagnosticManager.Models;
 using DiagnosticManager.Services;
 using DiagnosticManager.Views;
@@ -9,7 +8,6 @@ using DiagnosticSharedModels.Requests;
 using Prism.Commands;
 using Prism.Events;
 using Prism.Mvvm;
-using Prism.Services.Dialogs;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -212,7 +210,7 @@ namespace DiagnosticManager.ViewModels
                     bool column_is_numeric = true;
                     for (int j = 0; j < reply.Data.Count; j++)
                     {
-                        if (reply.Data[j][i + 1].GetType() == typeof(string) && !double.TryParse((string)reply.Data[j][i + 1], out double result))
+                        if (reply.Data[j][i + 1] is string && !double.TryParse((string)reply.Data[j][i + 1], out double result))
                         {
                             column_is_numeric = false;
                             break;

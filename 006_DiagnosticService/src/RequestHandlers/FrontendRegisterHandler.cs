@@ -97,6 +97,8 @@ namespace DiagnosticService.RequestHandlers
                     result.login_message = "Failed to login. Check your username and password.";
                     result.status = false;
                 }
+                // Mono's WCF leaves an ambient transaction on this pool thread, which breaks later DB work on it.
+                System.Transactions.Transaction.Current = null;
             });
             return result;
         }

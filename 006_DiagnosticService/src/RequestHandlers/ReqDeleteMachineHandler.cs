@@ -19,6 +19,12 @@ namespace DiagnosticService.RequestHandlers
                 var mach = Machine.Find(request.MachineId);
                 if ( mach != null)
                 {
+                    SnmpHarvester harvester;
+                    if (SnmpHarvester.ActiveHarvesters.TryGetValue(mach.ID, out harvester))
+                    {
+                        harvester.Dispose();
+                        SnmpHarvester.ActiveHarvesters.Remove(mach.ID);
+                    }
                     mach.Delete();
                     service.setupScheduling();
                     ReqMachineHandler.PublishMachineModels(FrontendRegisterHandler.FrontendGuids.Keys.ToList());

@@ -249,7 +249,7 @@ namespace WCF
             bool result = false;
 
             // The loop repeats until ServerUp returns true. Machines are registered and callbacks
-            // attached inside the same attempt.
+            // attached inside the same attempt, which only goes on once ServerUp returned true.
             while (!result) {
                 try
                 {
@@ -258,7 +258,13 @@ namespace WCF
                     string password="FTP";
                     
                     wcfclient = new DataloggerClient(Host+":"+Port,username,password);
+                    // Under Mono the client's constructor leaves an ambient transaction on this thread,
+                    // which the database work below cannot enlist in.
+                    System.Transactions.Transaction.Current = null;
                     result=wcfclient.ServerUp();
+                    // Callbacks and the refresh thread are added once, after the server answered.
+                    if (!result)
+                        continue;
                     listemMachines = wcfclient.GetEventMachines();
                     ListenTags = wcfclient.GetEventTags();
                     seqfiles = new List<Eventstruct>();
@@ -495,9 +501,8 @@ namespace WCF
                 EventLogService.db.Machines[] dbm = ActiveRecordBase<EventLogService.db.Machines>.FindAll();
                 for (int i=0;i<dbm.Count();i++){
                     
-                    // Database values are trimmed before comparing, but the incoming values are
-                    // not.
-                    if (dbm[i].MachineType.Trim() == m.Type && dbm[i].MachineModel.Trim() == m.Model && dbm[i].MachineSerial.Trim() == m.Serial)
+                    // Database and incoming values are both trimmed before comparing.
+                    if (dbm[i].MachineType.Trim() == m.Type.Trim() && dbm[i].MachineModel.Trim() == m.Model.Trim() && dbm[i].MachineSerial.Trim() == m.Serial.Trim())
                     {
                         Found = true;
                         mId = dbm[i].MachineId;
@@ -696,15 +701,15 @@ namespace WCF
                 StreamReader tr = new StreamReader("AppDir.config");
                 mDir = tr.ReadLine();
                 // The first line of AppDir.config is used as the base folder. The result always
-                // ends in a backslash, so callers append file names directly.
-                myFolder = mDir + "\\JOY\\EventLogger\\";
+                // ends in a separator, so callers append file names directly.
+                myFolder = mDir + "/JOY/EventLogger/";
                 tr.Close();
             }
             catch (Exception)
             {
                 // Without AppDir.config, the roaming application data folder of the account
                 // running the service is used.
-                myFolder =  Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\JOY\\EventLogger\\";
+                myFolder =  Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "/JOY/EventLogger/";
                 logger.Info("AppDir.config not found");
             }
             logger.Info("AppDir used "+myFolder);

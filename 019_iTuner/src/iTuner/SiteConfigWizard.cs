@@ -31,7 +31,7 @@ namespace iTuner
         public UsbStateChange State { get; private set; }
     }
 }
-namespace Config_Wizard
+namespace DataLogConf
 {
     public class USB : Form
     {
@@ -66,6 +66,8 @@ namespace Config_Wizard
             // Drive enumeration runs off the UI thread so the dialog can open before the list is
             // filled.
             oThread = new Thread(new ThreadStart(usbthread));
+            // the list is filled through Invoke, which needs the window handle
+            CreateHandle();
             oThread.Start();
         }
 
@@ -88,6 +90,11 @@ namespace Config_Wizard
         /// </summary>
         private void DoStateChanged(iTuner.UsbStateChangedEventArgs e)
         {
+            if (InvokeRequired)
+            {
+                BeginInvoke((MethodInvoker)delegate() { DoStateChanged(e); });
+                return;
+            }
             lvwUSB.Items.Clear();
             foreach (iTuner.UsbDisk drv in manager.disks)
             {

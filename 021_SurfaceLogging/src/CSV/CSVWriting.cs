@@ -98,7 +98,7 @@ namespace SurfaceLogging.CSV
             string finalMinute = minute > 9 ? minute.ToString() : "0" + minute.ToString();
             string finalSecond = second > 9 ? second.ToString() : "0" + second.ToString();
 
-            string fileName = year + finalMonth + finalDay + "_" + finalHour + finalMinute + finalSecond + millisecond + "_" + machine.Type + "_" + machine.Serial;
+            string fileName = year + finalMonth + finalDay + "_" + finalHour + finalMinute + finalSecond + millisecond.ToString("000") + "_" + machine.Type + "_" + machine.Serial;
             using (var mstream = File.AppendText(fileName + ".mcg"))
             using (var writer = new CsvWriter(mstream))
             {
@@ -721,7 +721,7 @@ namespace SurfaceLogging.CSV
                 string finalHour = hour > 9 ? hour.ToString() : "0" + hour.ToString();
                 string finalMinute = minute > 9 ? minute.ToString() : "0" + minute.ToString();
                 string finalSecond = second > 9 ? second.ToString() : "0" + second.ToString();
-                string fileName = year + finalMonth + finalDay + "_" + finalHour + finalMinute + finalSecond + millisecond + "_" + machine.Type + "_" + machine.Serial;
+                string fileName = year + finalMonth + finalDay + "_" + finalHour + finalMinute + finalSecond + millisecond.ToString("000") + "_" + machine.Type + "_" + machine.Serial;
                 using (var fileStream = File.AppendText(LogMachineHandler.Instance._Config.ClientDir + fileName + ".csv"))
                 using (var writer = new CsvWriter(fileStream))
                 {
@@ -773,7 +773,7 @@ namespace SurfaceLogging.CSV
                 string finalHour = hour > 9 ? hour.ToString() : "0" + hour.ToString();
                 string finalMinute = minute > 9 ? minute.ToString() : "0" + minute.ToString();
                 string finalSecond = second > 9 ? second.ToString() : "0" + second.ToString();
-                string fileName = year + finalMonth + finalDay + "_" + finalHour + finalMinute + finalSecond + millisecond + "_" + machine.Type + "_" + machine.Serial;
+                string fileName = year + finalMonth + finalDay + "_" + finalHour + finalMinute + finalSecond + millisecond.ToString("000") + "_" + machine.Type + "_" + machine.Serial;
                 using (var fileStream = File.AppendText(LogMachineHandler.Instance._Config.ClientDir + fileName + ".csv"))
                 using (var writer = new CsvWriter(fileStream))
                 {
@@ -837,7 +837,7 @@ namespace SurfaceLogging.CSV
                 string finalHour = hour > 9 ? hour.ToString() : "0" + hour.ToString();
                 string finalMinute = minute > 9 ? minute.ToString() : "0" + minute.ToString();
                 string finalSecond = second > 9 ? second.ToString() : "0" + second.ToString();
-                string fileName = year + finalMonth + finalDay + "_" + finalHour + finalMinute + finalSecond + millisecond + "_" + machine.Type + "_" + machine.Serial;
+                string fileName = year + finalMonth + finalDay + "_" + finalHour + finalMinute + finalSecond + millisecond.ToString("000") + "_" + machine.Type + "_" + machine.Serial;
                 using (var fileStream = File.AppendText(fileName + ".csv"))
                 using (var writer = new CsvWriter(fileStream))
                 {
@@ -887,7 +887,7 @@ namespace SurfaceLogging.CSV
                 string finalHour = hour > 9 ? hour.ToString() : "0" + hour.ToString();
                 string finalMinute = minute > 9 ? minute.ToString() : "0" + minute.ToString();
                 string finalSecond = second > 9 ? second.ToString() : "0" + second.ToString();
-                string fileName = year + finalMonth + finalDay + "_" + finalHour + finalMinute + finalSecond + millisecond + "_" + machine.Type + "_" + machine.Serial;
+                string fileName = year + finalMonth + finalDay + "_" + finalHour + finalMinute + finalSecond + millisecond.ToString("000") + "_" + machine.Type + "_" + machine.Serial;
                 using (var fileStream = File.AppendText(fileName + ".csv"))
                 using (var writer = new CsvWriter(fileStream))
                 {
@@ -951,7 +951,7 @@ namespace SurfaceLogging.CSV
                 string finalHour = hour > 9 ? hour.ToString() : "0" + hour.ToString();
                 string finalMinute = minute > 9 ? minute.ToString() : "0" + minute.ToString();
                 string finalSecond = second > 9 ? second.ToString() : "0" + second.ToString();
-                string fileName = year + finalMonth + finalDay + "_" + finalHour + finalMinute + finalSecond + millisecond + "_" + machine.Type + "_" + machine.Serial;
+                string fileName = year + finalMonth + finalDay + "_" + finalHour + finalMinute + finalSecond + millisecond.ToString("000") + "_" + machine.Type + "_" + machine.Serial;
                 using (var fileStream = File.AppendText(fileName + ".par"))
                 using (var writer = new CsvWriter(fileStream))
                 {
@@ -1025,7 +1025,7 @@ namespace SurfaceLogging.CSV
                 string finalHour = hour > 9 ? hour.ToString() : "0" + hour.ToString();
                 string finalMinute = minute > 9 ? minute.ToString() : "0" + minute.ToString();
                 string finalSecond = second > 9 ? second.ToString() : "0" + second.ToString();
-                string fileName = year + finalMonth + finalDay + "_" + finalHour + finalMinute + finalSecond + millisecond + "_" + machine.Type + "_" + machine.Serial;
+                string fileName = year + finalMonth + finalDay + "_" + finalHour + finalMinute + finalSecond + millisecond.ToString("000") + "_" + machine.Type + "_" + machine.Serial;
                 using (var fileStream = File.AppendText(fileName + ".alm"))
                 using (var writer = new CsvWriter(fileStream))
                 {
@@ -1232,7 +1232,7 @@ namespace SurfaceLogging.CSV
             string finalHour = hour > 9 ? hour.ToString() : "0" + hour.ToString();
             string finalMinute = minute > 9 ? minute.ToString() : "0" + minute.ToString();
             string finalSecond = second > 9 ? second.ToString() : "0" + second.ToString();
-            string fileName = year + finalMonth + finalDay + "_" + finalHour + finalMinute + finalSecond + millisecond + "_" + machineTagValues.MachineDetails.Type + "_" + machineTagValues.MachineDetails.Serial;
+            string fileName = year + finalMonth + finalDay + "_" + finalHour + finalMinute + finalSecond + millisecond.ToString("000") + "_" + machineTagValues.MachineDetails.Type + "_" + machineTagValues.MachineDetails.Serial;
             string date = year + "/" + month + "/" + day + " " + hour + ":" + minute + ":" + second;
             using (var fileStream = File.AppendText(fileName + ".csv"))
             using (var writer = new CsvWriter(fileStream))

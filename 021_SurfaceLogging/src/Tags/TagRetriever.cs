@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Joy.TagDefinition.Client.data;
 using Joy.TagDefinition;
-using SurfaceLogging.WCF;
+using WCF;
 using Quartz;
 
 namespace SurfaceLogging.Tags
@@ -867,8 +867,7 @@ namespace SurfaceLogging.Tags
         }
 
         /// <summary>
-        /// Alarm variant. The staleness limit is read from AlarmLogInterval, while the window
-        /// length below is read from DataLogInterval, so the two can differ.
+        /// Alarm variant. The staleness limit and the window length are read from AlarmLogInterval.
         /// </summary>
         public static List<TagVariable> RetrieveAlarmDetailedIntervalledTags(DataloggerClient client, Machine machine, List<TagDetails> tagDetails)
         {
@@ -889,12 +888,12 @@ namespace SurfaceLogging.Tags
 
                     //check this value against local datetime
                     TimeSpan diff = DateTime.Now - locaService;
-                    // For example, with an AlarmLogInterval of 10 and a DataLogInterval of 5, an
-                    // entry up to 12 minutes old passes this check, and the window then spans 7
-                    // minutes ending 2 minutes before that entry.
+                    // For example, with an AlarmLogInterval of 10, an entry up to 12 minutes old
+                    // passes this check, and the window then spans 10 minutes ending 2 minutes
+                    // before that entry.
                     if (Math.Floor(diff.TotalMinutes) <= Convert.ToInt32(LogMachineHandler.Instance._Config.AlarmLogInterval) + 2)
                     {
-                        fromDate = locaService.AddMinutes(-(Convert.ToInt32(LogMachineHandler.Instance._Config.DataLogInterval) + 2));
+                        fromDate = locaService.AddMinutes(-(Convert.ToInt32(LogMachineHandler.Instance._Config.AlarmLogInterval) + 2));
                         toDate = locaService.AddMinutes(-2);
                     }
                     else
@@ -932,7 +931,7 @@ namespace SurfaceLogging.Tags
 
         /// <summary>
         /// Alarm backfill anchored on dateTime, treated as UTC, with the window sized by
-        /// DataLogInterval and no staleness check.
+        /// AlarmLogInterval and no staleness check.
         /// </summary>
         public static List<TagVariable> RetrieveAlarmDetailedWithDateIntervalledTags(DataloggerClient client, Machine machine, List<TagDetails> tagDetails, DateTime dateTime)
         {
@@ -950,7 +949,7 @@ namespace SurfaceLogging.Tags
                     DateTime serverTime = DateTime.SpecifyKind(dateTime, DateTimeKind.Utc);
                     DateTime locaService = serverTime.ToLocalTime();
                     
-                    fromDate = locaService.AddMinutes(-(Convert.ToInt32(LogMachineHandler.Instance._Config.DataLogInterval) + 2));
+                    fromDate = locaService.AddMinutes(-(Convert.ToInt32(LogMachineHandler.Instance._Config.AlarmLogInterval) + 2));
                     toDate = locaService.AddMinutes(-2);
                 }
                 else

@@ -1,6 +1,3 @@
-using DataLogger;
-using DataLogger.geom;
-using Joy.TagDefinition.Client.proxy;
 using Joy.TagDefinition.Client.data;
 
 

@@ -19,5 +19,17 @@ namespace Joy.TagDefinition.Client.data
 		
 		[EnumMemberAttribute()]
 		Disabled = 3,
+
+		[EnumMemberAttribute()]
+		Unknown = 4,
+
+		[EnumMemberAttribute()]
+		Logging = 5,
+
+		[EnumMemberAttribute()]
+		Uploading = 6,
+
+		[EnumMemberAttribute()]
+		Idle = 7,
 	}
 }

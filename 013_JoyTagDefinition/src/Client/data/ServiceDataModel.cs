@@ -328,7 +328,13 @@ namespace Joy.TagDefinition.Client.data
       {
         UTC,
         SYSTEM,
-        DEFINED
+        DEFINED,
+        Local = SYSTEM,
+        DefinedTimeZone = DEFINED,
+        LOCAL = SYSTEM,
+        SPECIFY = DEFINED,
+        Server = DEFINED,
+        Filling
       }
     }
 

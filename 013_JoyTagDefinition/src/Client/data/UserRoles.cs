@@ -28,5 +28,22 @@ namespace Joy.TagDefinition.Client.data
 		
 		[EnumMemberAttribute()]
 		FTPUser = 6,
+
+		// names the service gives the RoleTypeId values of its default users (DataLoggerService.5.cs)
+		[EnumMemberAttribute()]
+		AdminPortal = 1,
+
+		[EnumMemberAttribute()]
+		CustomerPortal = 5,
+
+		[EnumMemberAttribute()]
+		FTPProcessor = 6,
+
+		[EnumMemberAttribute()]
+		LinkMonitor = 7,
+
+		// TagViewer user without the export options (022 TagViewerSettings)
+		[EnumMemberAttribute()]
+		Viewer = 8,
 	}
 }

@@ -566,6 +566,17 @@ namespace Joy.TagDefinition.Client.data
             set { _TagDisplayUnit = value; }
         }
 
+        private bool _InternalOnly;
+        /// <summary>
+        /// Set by the service when the tag depends on a variable marked for internal use only.
+        /// </summary>
+        [DataMember]
+        public bool InternalOnly
+        {
+            get { return _InternalOnly; }
+            set { _InternalOnly = value; }
+        }
+
         /// <summary>
         /// Returns only the name, so list controls show TagName. The result is null when no name
         /// has been set.

@@ -20,7 +20,7 @@ namespace SurfaceLogging.Quartz.TimeClasses
         /// in-memory entry is found by Type, Model and Serial. If several match, the last one wins;
         /// if none matches, the job does nothing.
         /// </summary>
-        public virtual void Execute(IJobExecutionContext context)
+        public virtual System.Threading.Tasks.Task Execute(IJobExecutionContext context)
         {
             Machine machineObject = (Machine)(context.JobDetail.JobDataMap.Get("machine"));
 
@@ -44,6 +44,7 @@ namespace SurfaceLogging.Quartz.TimeClasses
                     GetAlarmData(machine);
                 }
             }
+            return System.Threading.Tasks.Task.CompletedTask;
         }
 
         /// <summary>
@@ -179,13 +180,13 @@ namespace SurfaceLogging.Quartz.TimeClasses
                     return client.ServerUp();
                 });
 
-                if (connectionCheck.Wait(TimeSpan.FromSeconds(30)))
+                if (Task.WaitAny(new Task[] { connectionCheck }, TimeSpan.FromSeconds(30)) == 0 && !connectionCheck.IsFaulted)
                 {
                     var result = connectionCheck.Result;
                 }
                 else
                 {
-                    // A 30-second timeout is taken as the server being down. While ServerUp is
+                    // A 30-second timeout or a failed call is taken as the server being down. While ServerUp is
                     // false, later timeouts do not start further reconnect threads; each one just
                     // returns.
                     if (LogMachineHandler.Instance.ServerUp == true)

@@ -17,7 +17,7 @@ namespace SurfaceLogging.Quartz.TimeClasses
         /// Finds the in-memory entry by Type, Model and Serial (the last match wins) and polls it
         /// under MachineLock. With no match, nothing runs.
         /// </summary>
-        public virtual void Execute(IJobExecutionContext context)
+        public virtual System.Threading.Tasks.Task Execute(IJobExecutionContext context)
         {
             Machine machineObject = (Machine)(context.JobDetail.JobDataMap.Get("machine"));
 
@@ -39,6 +39,7 @@ namespace SurfaceLogging.Quartz.TimeClasses
                     GetClientTagData(machine);
                 }
             }
+            return System.Threading.Tasks.Task.CompletedTask;
         }
 
         /// <summary>
@@ -62,13 +63,13 @@ namespace SurfaceLogging.Quartz.TimeClasses
                     return client.ServerUp();
                 });
 
-                if (connectionCheck.Wait(TimeSpan.FromSeconds(30)))
+                if (Task.WaitAny(new Task[] { connectionCheck }, TimeSpan.FromSeconds(30)) == 0 && !connectionCheck.IsFaulted)
                 {
                     var result = connectionCheck.Result;
                 }
                 else
                 {
-                    // A timeout marks the server down and starts a reconnect thread. While
+                    // A timeout or a failed call marks the server down and starts a reconnect thread. While
                     // ServerUp stays false, later timeouts only return.
                     if (LogMachineHandler.Instance.ServerUp == true)
                     {

@@ -11,9 +11,10 @@ namespace SurfaceLogging.Quartz.TimeClasses
     {
         private static readonly ILog log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 
-        public virtual void Execute(IJobExecutionContext context)
+        public virtual System.Threading.Tasks.Task Execute(IJobExecutionContext context)
         {
             CheckConnection();
+            return System.Threading.Tasks.Task.CompletedTask;
         }
 
         /// <summary>
@@ -21,12 +22,12 @@ namespace SurfaceLogging.Quartz.TimeClasses
         /// </summary>
         private void CheckConnection()
         {
-            // Only a 30-second timeout marks the server down here.
+            // A 30-second timeout or a failed call marks the server down here.
             Task<bool> serverUpTask = Task.Factory.StartNew<bool>(() =>
             {
                 return LogMachineHandler.Instance.client.ServerUp();
             });
-            if (serverUpTask.Wait(TimeSpan.FromSeconds(30)))
+            if (Task.WaitAny(new Task[] { serverUpTask }, TimeSpan.FromSeconds(30)) == 0 && !serverUpTask.IsFaulted)
             {
                 var result = serverUpTask.Result;
                 log.Info("Server still up.");
@@ -91,13 +92,21 @@ namespace SurfaceLogging.Quartz.TimeClasses
                     return LogMachineHandler.Instance.client.ServerUp();
                 });
                                 
-                if (serverUpTask.Wait(TimeSpan.FromSeconds(30)))
+                try
                 {
-                    isConnected = serverUpTask.Result;
+                    if (serverUpTask.Wait(TimeSpan.FromSeconds(30)))
+                    {
+                        isConnected = serverUpTask.Result;
+                    }
+                    else
+                    {
+                        log.Error("Unable to connect to the server, retrying...");
+                    }
                 }
-                else
+                catch (AggregateException ex)
                 {
-                    log.Error("Unable to connect to the server, retrying...");
+                    log.Error("Unable to connect to the server (" + ex.InnerException.Message + "), retrying...");
+                    System.Threading.Thread.Sleep(TimeSpan.FromSeconds(5));
                 }
             } while (isConnected == false);
 
@@ -137,6 +146,8 @@ namespace SurfaceLogging.Quartz.TimeClasses
 
             // Set last, so no timeout during reconnection can start another retry.
             LogMachineHandler.Instance.ServerUp = true;
+            // StopAllSchedules removed this watchdog with every other job
+            new Connection().Scheduler();
         }
 
         private void StopAllSchedules()

@@ -25,7 +25,7 @@ namespace SurfaceLogging.Quartz.TimeClasses
 
         #region IJob Members
 
-        public virtual void Execute(IJobExecutionContext context)
+        public virtual System.Threading.Tasks.Task Execute(IJobExecutionContext context)
         {
             // The job's data map must hold a Machine under "machine". Its Type, Model and Serial
             // are called with Equals, so none of them may be null.
@@ -54,6 +54,7 @@ namespace SurfaceLogging.Quartz.TimeClasses
                     GetMachineConfiguration(machineTag);
                 }
             }
+            return System.Threading.Tasks.Task.CompletedTask;
         }
 
         /// <summary>
@@ -72,13 +73,13 @@ namespace SurfaceLogging.Quartz.TimeClasses
                 // seconds here. A probe that times out is not cancelled and may keep running in
                 // the background.
                 Task<bool> taskFromResult = Task.Factory.StartNew<bool>(() => client.ServerUp());
-                if (taskFromResult.Wait(TimeSpan.FromSeconds(30.0)))
+                if (Task.WaitAny(new Task[] { taskFromResult }, TimeSpan.FromSeconds(30.0)) == 0 && !taskFromResult.IsFaulted)
                 {
                     bool result = taskFromResult.Result;
                 }
                 else
                 {
-                    // Only a timeout seen while the shared flag is still true marks the server
+                    // Only a timeout or failed call seen while the shared flag is still true marks the server
                     // offline and starts a reconnect. Later timeouts from other jobs then return
                     // without starting another retry thread.
                     if (LogMachineHandler.Instance.ServerUp)

@@ -16,7 +16,7 @@ namespace SurfaceLogging.Quartz.TimeClasses
 
         #region IJob Members
 
-        public virtual void Execute(IJobExecutionContext context)
+        public virtual System.Threading.Tasks.Task Execute(IJobExecutionContext context)
         {
             Machine machine = (Machine)context.JobDetail.JobDataMap.Get("machine");
 
@@ -39,6 +39,7 @@ namespace SurfaceLogging.Quartz.TimeClasses
                     GetParameterData(machineTag);
                 }
             }
+            return System.Threading.Tasks.Task.CompletedTask;
         }
 
         /// <summary>

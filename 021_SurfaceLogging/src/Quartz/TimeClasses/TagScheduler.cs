@@ -21,7 +21,7 @@ namespace SurfaceLogging.Quartz.TimeClasses
         private static readonly ILog log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 
         #region IJob Members
-        public virtual void Execute(IJobExecutionContext context)
+        public virtual System.Threading.Tasks.Task Execute(IJobExecutionContext context)
         {
             Machine machine = (Machine)context.JobDetail.JobDataMap.Get("machine");
 
@@ -45,6 +45,7 @@ namespace SurfaceLogging.Quartz.TimeClasses
                 }
 
             }
+            return System.Threading.Tasks.Task.CompletedTask;
         }
 
         /// <summary>
@@ -107,9 +108,8 @@ namespace SurfaceLogging.Quartz.TimeClasses
                         }
                     }
 
-                    // This is set even when the retriever returned null. This method sets
-                    // ParameterLogLastRetrieved, while GetTagData sets DataLogLastRetrieved.
-                    machineTagValue.ParameterLogLastRetrieved = DateTime.Now;
+                    // This is set even when the retriever returned null.
+                    machineTagValue.DataLogLastRetrieved = DateTime.Now;
                 }
             }
             catch (Exception e)
@@ -128,13 +128,13 @@ namespace SurfaceLogging.Quartz.TimeClasses
                 DataloggerClient client = machineTagValue.Client;
 
                 Task<bool> taskFromResult = Task.Factory.StartNew<bool>(() => client.ServerUp());
-                if (taskFromResult.Wait(TimeSpan.FromSeconds(30.0)))
+                if (Task.WaitAny(new Task[] { taskFromResult }, TimeSpan.FromSeconds(30.0)) == 0 && !taskFromResult.IsFaulted)
                 {
                     bool result = taskFromResult.Result;
                 }
                 else
                 {
-                    // Only a timeout seen while the shared flag is still true marks the server
+                    // Only a timeout or failed call seen while the shared flag is still true marks the server
                     // offline and starts a reconnect thread.
                     if (LogMachineHandler.Instance.ServerUp)
                     {

@@ -1,4 +1,5 @@
 using System.Data;
+using System.Data.Common;
 using NHibernate.Connection;
 using NHibernate.Driver;
 
@@ -7,12 +8,12 @@ namespace WCFServer.ConnectionProvider
     public class SqliteMemoryProvider : DriverConnectionProvider
     {
         #region Properties ///////////////////////////////////////////////////////////////
-        private static IDbConnection m_Connection = null;
+        private static DbConnection m_Connection = null;
         #endregion Properties ////////////////////////////////////////////////////////////
 
 
         #region Functions ////////////////////////////////////////////////////////////////
-        public override IDbConnection GetConnection()
+        public override DbConnection GetConnection()
         {
             if (m_Connection == null)
             {
@@ -23,7 +24,7 @@ namespace WCFServer.ConnectionProvider
             return m_Connection;
         }
 
-        public override void CloseConnection(IDbConnection conn)
+        public override void CloseConnection(DbConnection conn)
         {
             //Do nothing
         }

@@ -45,6 +45,7 @@ namespace com.callevio.joy.TagViewer
             if (!ushort.TryParse(txtServicePort.Text, out port))
             {
                 txtNotification.Text = "Port value invalid...setting to default 18000";
+                port = 18000;
                 result = false;
             }
             Configuration.Instance.Config.HostPort = port;
