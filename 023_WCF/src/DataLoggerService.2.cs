@@ -237,7 +237,7 @@ namespace WCF
                 string finalPath = "";
                 for (int i = 0; i < arrPath.Count() - 1; i++)
                 {
-                    finalPath = finalPath.TrimStart('\\') + System.IO.Path.DirectorySeparatorChar + arrPath[i];
+                    finalPath = (i == 0) ? arrPath[0] : finalPath + System.IO.Path.DirectorySeparatorChar + arrPath[i];
                 }
                 DirectoryInfo d = new DirectoryInfo(finalPath);
                 if (!d.Exists)
@@ -320,7 +320,7 @@ namespace WCF
                 string finalPath = "";
                 for (int i = 0; i < arrPath.Count() - 1; i++)
                 {
-                    finalPath = finalPath.TrimStart('\\') + System.IO.Path.DirectorySeparatorChar + arrPath[i];
+                    finalPath = (i == 0) ? arrPath[0] : finalPath + System.IO.Path.DirectorySeparatorChar + arrPath[i];
                 }
                 DirectoryInfo d = new DirectoryInfo(finalPath);
                 if (!d.Exists)
@@ -466,7 +466,7 @@ namespace WCF
                 string finalPath = "";
                 for (int i = 0; i < arrPath.Count() - 1; i++)
                 {
-                    finalPath = finalPath.TrimStart('\\') + System.IO.Path.DirectorySeparatorChar + arrPath[i];
+                    finalPath = (i == 0) ? arrPath[0] : finalPath + System.IO.Path.DirectorySeparatorChar + arrPath[i];
                 }
                 DirectoryInfo d = new DirectoryInfo(finalPath);
                 if (!d.Exists)
@@ -610,7 +610,7 @@ namespace WCF
                 string finalPath = "";
                 for (int i = 0; i < arrPath.Count() - 1; i++)
                 {
-                    finalPath = finalPath.TrimStart('\\') + System.IO.Path.DirectorySeparatorChar + arrPath[i];
+                    finalPath = (i == 0) ? arrPath[0] : finalPath + System.IO.Path.DirectorySeparatorChar + arrPath[i];
                 }
                 DirectoryInfo d = new DirectoryInfo(finalPath);
                 if (!d.Exists)

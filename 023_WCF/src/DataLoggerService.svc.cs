@@ -575,7 +575,7 @@ namespace WCF
                     // The initialization flag must be reset, otherwise
                     // ActiveRecordStarter.Initialize refuses to run a second time.
                     ActiveRecordStarter.ResetInitializationFlag();
-                    ActiveRecordStarter.Initialize(source, typeof(Files), typeof(Machines), typeof(DataLoggerConfig), typeof(LinkMonitor), typeof(Users), typeof(CanHistory), typeof(TagHistory), typeof(PeerHistory), typeof(Versioning));
+                    ActiveRecordStarter.Initialize(source, typeof(Files), typeof(Machines), typeof(DataLoggerConfig), typeof(LinkMonitor), typeof(Users), typeof(CanHistory), typeof(TagHistory), typeof(PeerHistory), typeof(Versioning), typeof(EventTags), typeof(WifiAccessPoints), typeof(WifiAccessPointType), typeof(SiteConfig), typeof(NTPTable));
                 }
                 else
                 {

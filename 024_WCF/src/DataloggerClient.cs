@@ -28,7 +28,8 @@ namespace WCF {
             }
         }        
         ~DataloggerClient() {
-            CloseConnection();
+            // a second close (after an explicit CloseConnection) throws under Mono; nothing may escape a finalizer
+            try { CloseConnection(); } catch (Exception) { }
         }
 
         private Int32 Role = -1;
@@ -71,6 +72,9 @@ namespace WCF {
                 }
 
                 client = myChannelFactory.CreateChannel();               
+                // Mono's channel factory leaves an ambient transaction on the calling thread, which the
+                // caller's own database work would then try to enlist in
+                System.Transactions.Transaction.Current = null;
             } catch (Exception) {
 
             }

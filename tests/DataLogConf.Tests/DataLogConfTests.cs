@@ -94,10 +94,17 @@ namespace DataLogConf.Tests
             List<string> texts = new List<string>();
             HashSet<Form> done = new HashSet<Form>();
             System.Windows.Forms.Timer t = new System.Windows.Forms.Timer { Interval = 250 };
+            DateTime until = DateTime.Now.AddSeconds(60);
             t.Tick += (s, e) =>
             {
                 foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
                 {
+                    if (DateTime.Now > until)
+                    {
+                        texts.Add("stuck at " + f.GetType().Name);
+                        f.Close();
+                        continue;
+                    }
                     if (done.Contains(f) || !f.Visible)
                         continue;
                     if (f.GetType().Name.Contains("MessageBox"))
@@ -335,7 +342,7 @@ namespace DataLogConf.Tests
         }
 
         /// <summary>
-        /// Export TagDef, To USB: the tag definition goes to the stick as joy.tdf with the joy.dlm
+        /// Export TagDef, To USB (past its file dialog): the tag definition goes to the stick as joy.tdf with the joy.dlm
         /// built from it (+ checksum); From USB to Database then uploads it for a machine
         /// (UploadTag_M) and the service gives it back.
         /// </summary>
@@ -367,18 +374,19 @@ namespace DataLogConf.Tests
                     sync.BeginInvoke((MethodInvoker)(() => sync.btnGet.PerformClick()));
                     return true;
                 }
-                if (f.GetType().Name.Contains("FileDialog"))
-                {
-                    // the picked file stands in ImportPath already; cancel keeps it
-                    f.Close();
-                    return true;
-                }
                 if (!(f is Form1) || Application.OpenForms.Count > 1)
                     return false;
                 if (stage == 0)
                 {
+                    // To USB after its file dialog (which the timer cannot reach) picked the file
                     f.GetType().GetField("ImportPath", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(f, tdf);
-                    f.BeginInvoke((MethodInvoker)(() => ((ToolStripMenuItem)Get(f, "toUSBToolStripMenuItem2")).PerformClick()));
+                    f.BeginInvoke((MethodInvoker)(() =>
+                    {
+                        USB u = new USB("TagExport");
+                        f.GetType().GetField("USBForm", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(f, u);
+                        u.button1.Click += (s, e) => Call(f, "TagExport", s, e);
+                        u.ShowDialog();
+                    }));
                 }
                 else if (stage == 1)
                     f.BeginInvoke((MethodInvoker)(() => ((ToolStripMenuItem)Get(f, "fromUSBToDatabaseToolStripMenuItem1")).PerformClick()));

@@ -51,6 +51,8 @@ namespace DataLoggerService.Tests
             Assert.IsFalse(admin.AddUser(new UserClass("Vic", "other", UserRoles.Viewer, true)));
 
             DataloggerClient vic = Login("Vic", "pw1");
+            // the login leaves no ambient transaction for the caller's own database work
+            Assert.IsNull(System.Transactions.Transaction.Current);
             Assert.AreEqual((int)UserRoles.Viewer, vic.getUserRole());
             Assert.Throws<WCF.Exceptions.LoginException>(() => vic.GetUsers());
             Assert.Throws<WCF.Exceptions.LoginException>(() => vic.DeleteUser(new UserClass("Admin", "", UserRoles.AdminPortal, true)));

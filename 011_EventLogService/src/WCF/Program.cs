@@ -258,9 +258,6 @@ namespace WCF
                     string password="FTP";
                     
                     wcfclient = new DataloggerClient(Host+":"+Port,username,password);
-                    // Under Mono the client's constructor leaves an ambient transaction on this thread,
-                    // which the database work below cannot enlist in.
-                    System.Transactions.Transaction.Current = null;
                     result=wcfclient.ServerUp();
                     // Callbacks and the refresh thread are added once, after the server answered.
                     if (!result)
