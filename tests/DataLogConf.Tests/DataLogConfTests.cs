@@ -22,7 +22,7 @@ namespace DataLogConf.Tests
     /// open window to the test's step, and closes message boxes, keeping their texts.
     /// </summary>
     [TestFixture, NonParallelizable]
-    public partial class DataLogConfTests
+    public class DataLogConfTests
     {
         private string dir, stick, address;
         private WCF.DataLoggerService service;

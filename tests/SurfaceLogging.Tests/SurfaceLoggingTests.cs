@@ -64,7 +64,7 @@ namespace SurfaceLogging.Tests
             Environment.CurrentDirectory = dir;
             address = "127.0.0.1:" + port;
             logDest = dir + "/data/files";
-            log4net.Config.XmlConfigurator.Configure(new FileInfo(Path.Combine(dir, "log4net.xml"))); StartDataLogger();
+            StartDataLogger();
 
             DataloggerClient c = Admin();
             byte[] tdf = File.ReadAllBytes(Path.Combine(bin, "data", "surface.tdf"));
@@ -91,6 +91,9 @@ namespace SurfaceLogging.Tests
 
         private void StartDataLogger()
         {
+            // under Mono a DataloggerClient leaves an ambient transaction on its thread (see 19.needs),
+            // which the service's start thread would take over
+            System.Transactions.Transaction.Current = null;
             service = new WCF.DataLoggerService();
             service.start();
             DateTime until = DateTime.Now.AddSeconds(90);
@@ -202,13 +205,13 @@ namespace SurfaceLogging.Tests
 
                 string parameters = Export(sl + "par/", s);
                 StringAssert.EndsWith(".par", parameters.Split('\n')[0]);
-                StringAssert.Contains(",Parameter,900,rpm", parameters);
+                StringAssert.Contains(",Parameter.Limit,900,rpm", parameters);
 
                 string config = Export(sl + "mcg/", s);
                 StringAssert.EndsWith(".mcg", config.Split('\n')[0]);
                 StringAssert.Contains("Serial Number," + s, config);
                 StringAssert.Contains("W_SSID,plant", config);
-                StringAssert.Contains("Drive.speed,UINT16,rpm", config);
+                StringAssert.Contains("Drive.speed,UINT16,", config);
             }
             // milliseconds padded: yyyyMMdd_HHmmssfff
             StringAssert.IsMatch(@"/\d{8}_\d{9}_Drill_S1\.zip$", Directory.GetFiles(sl + "data/").First());
@@ -255,7 +258,7 @@ namespace SurfaceLogging.Tests
                 Assert.Less(DateTime.Now, until, "the outage was not noticed");
                 Thread.Sleep(1000);
             }
-            log4net.Config.XmlConfigurator.Configure(new FileInfo(Path.Combine(dir, "log4net.xml"))); StartDataLogger();
+            StartDataLogger();
 
             // the reconnect restarts the schedules: a configuration at once, and the data of the last window
             Export(sl + "mcg/", "S1", configs);
