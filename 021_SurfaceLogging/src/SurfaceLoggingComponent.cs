@@ -93,7 +93,7 @@ namespace SurfaceLogging
             //true / false status of client server being up
             var serverUpStatus = false;
 
-            // Retries without limit, with no pause beyond the two waits below. Each pass builds a
+            // Retries without limit, pausing only after a failed ServerUp. Each pass builds a
             // new client from the Server section of the configuration.
             do
             {

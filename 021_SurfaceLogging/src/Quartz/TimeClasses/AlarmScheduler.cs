@@ -180,13 +180,13 @@ namespace SurfaceLogging.Quartz.TimeClasses
                     return client.ServerUp();
                 });
 
-                if (Task.WaitAny(new Task[] { connectionCheck }, TimeSpan.FromSeconds(30)) == 0 && !connectionCheck.IsFaulted)
+                if (connectionCheck.Wait(TimeSpan.FromSeconds(30)))
                 {
                     var result = connectionCheck.Result;
                 }
                 else
                 {
-                    // A 30-second timeout or a failed call is taken as the server being down. While ServerUp is
+                    // A 30-second timeout is taken as the server being down. While ServerUp is
                     // false, later timeouts do not start further reconnect threads; each one just
                     // returns.
                     if (LogMachineHandler.Instance.ServerUp == true)

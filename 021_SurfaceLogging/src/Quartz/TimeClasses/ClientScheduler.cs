@@ -63,13 +63,13 @@ namespace SurfaceLogging.Quartz.TimeClasses
                     return client.ServerUp();
                 });
 
-                if (Task.WaitAny(new Task[] { connectionCheck }, TimeSpan.FromSeconds(30)) == 0 && !connectionCheck.IsFaulted)
+                if (connectionCheck.Wait(TimeSpan.FromSeconds(30)))
                 {
                     var result = connectionCheck.Result;
                 }
                 else
                 {
-                    // A timeout or a failed call marks the server down and starts a reconnect thread. While
+                    // A timeout marks the server down and starts a reconnect thread. While
                     // ServerUp stays false, later timeouts only return.
                     if (LogMachineHandler.Instance.ServerUp == true)
                     {

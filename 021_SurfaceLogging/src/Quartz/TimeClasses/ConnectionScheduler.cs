@@ -22,12 +22,12 @@ namespace SurfaceLogging.Quartz.TimeClasses
         /// </summary>
         private void CheckConnection()
         {
-            // A 30-second timeout or a failed call marks the server down here.
+            // Only a 30-second timeout marks the server down here.
             Task<bool> serverUpTask = Task.Factory.StartNew<bool>(() =>
             {
                 return LogMachineHandler.Instance.client.ServerUp();
             });
-            if (Task.WaitAny(new Task[] { serverUpTask }, TimeSpan.FromSeconds(30)) == 0 && !serverUpTask.IsFaulted)
+            if (serverUpTask.Wait(TimeSpan.FromSeconds(30)))
             {
                 var result = serverUpTask.Result;
                 log.Info("Server still up.");
@@ -69,7 +69,7 @@ namespace SurfaceLogging.Quartz.TimeClasses
             Models.ConfigModel config = LogMachineHandler.Instance._Config;
             bool isConnected = false;
 
-            // Retries with no pause beyond the two 30-second waits and no attempt limit. The loop
+            // Retries with no attempt limit, pausing only after a failed ServerUp. The loop
             // ends only when ServerUp returns true.
             do
             {

@@ -73,13 +73,13 @@ namespace SurfaceLogging.Quartz.TimeClasses
                 // seconds here. A probe that times out is not cancelled and may keep running in
                 // the background.
                 Task<bool> taskFromResult = Task.Factory.StartNew<bool>(() => client.ServerUp());
-                if (Task.WaitAny(new Task[] { taskFromResult }, TimeSpan.FromSeconds(30.0)) == 0 && !taskFromResult.IsFaulted)
+                if (taskFromResult.Wait(TimeSpan.FromSeconds(30.0)))
                 {
                     bool result = taskFromResult.Result;
                 }
                 else
                 {
-                    // Only a timeout or failed call seen while the shared flag is still true marks the server
+                    // Only a timeout seen while the shared flag is still true marks the server
                     // offline and starts a reconnect. Later timeouts from other jobs then return
                     // without starting another retry thread.
                     if (LogMachineHandler.Instance.ServerUp)
