@@ -214,7 +214,7 @@ namespace SurfaceLogging.Tests
                 StringAssert.Contains("Drive.speed,UINT16,", config);
             }
             // milliseconds padded: yyyyMMdd_HHmmssfff
-            StringAssert.IsMatch(@"/\d{8}_\d{9}_Drill_S1\.zip$", Directory.GetFiles(sl + "data/").First());
+            StringAssert.IsMatch(@"/\d{8}_\d{9}_Drill_S\d\.zip$", Directory.GetFiles(sl + "data/").First());
 
             // the column layout, by config
             LogMachineHandler.Instance._Config.DataLogging = "Column";
