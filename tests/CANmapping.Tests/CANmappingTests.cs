@@ -3,15 +3,13 @@ using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
-using System.Threading;
 using System.Windows.Forms;
 using com.callevio.joy.can;
 using com.callevio.joy.project;
 using NUnit.Framework;
+using TestSupport;
 using CANmapping;
 
 namespace CANmapping.Tests
@@ -26,48 +24,25 @@ namespace CANmapping.Tests
     {
         private string dir;
         private string address;
-        private WCF.DataLoggerService service;
+        private HostedDataLoggerService service;
 
         [OneTimeSetUp]
         public void StartService()
         {
-            string bin = TestContext.CurrentContext.TestDirectory;
-            dir = Path.Combine(Path.GetTempPath(), "cvt-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(Path.Combine(dir, "JOY", "Datalogger"));
-            foreach (string f in new[] { "AppDir.config", "castlefig.xml", "log4net.xml" })
-                File.Copy(Path.Combine(bin, f), Path.Combine(dir, f));
-            var l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            int port = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
-            File.WriteAllText(Path.Combine(dir, "JOY", "Datalogger", "WCFserver.config"),
-                "Port=" + port + "\nLogPath=" + Path.Combine(dir, "data") + "\nFile_type=.jlg\nFlatFileStructure=no\nCopyLogFileLocation=\n");
-            Environment.CurrentDirectory = dir;
-            address = "127.0.0.1:" + port;
+            service = new HostedDataLoggerService();
+            dir = service.Dir;
+            address = service.Address;
             // the viewer's %APPDATA% (Mono: XDG_CONFIG_HOME), holding LogViewer.config and LMuserdata.dat
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(dir, "appdata"));
             Directory.CreateDirectory(Path.Combine(dir, "appdata", "ACME", "Datalogger"));
-            File.WriteAllText(Path.Combine(dir, "appdata", "ACME", "Datalogger", "LogViewer.config"), "Host=127.0.0.1\nPort=" + port + "\n");
-
-            service = new WCF.DataLoggerService();
-            service.start();
-            DateTime until = DateTime.Now.AddSeconds(90);
-            while (true)
-            {
-                try { if (new WCF.DataloggerClient(address, "Admin", "Admin").ServerUp()) break; }
-                catch (Exception) { if (DateTime.Now > until) throw; }
-                Thread.Sleep(1000);
-            }
+            File.WriteAllText(Path.Combine(dir, "appdata", "ACME", "Datalogger", "LogViewer.config"), "Host=127.0.0.1\nPort=" + service.Port + "\n");
             // the viewer's texts, loaded as a start that is closed at the login dialog loads them
             File.Delete(UserFile);
             Drive(() => new runner(), CloseOthers);
         }
 
         [OneTimeTearDown]
-        public void StopService()
-        {
-            try { service.stop(); } catch (Exception) { }
-        }
+        public void StopService() { service.Stop(); }
 
         /// <summary>
         /// Runs action while each window that opens is written down ("Type|caption|text") and then

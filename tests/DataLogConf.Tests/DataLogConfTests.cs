@@ -3,14 +3,13 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using com.callevio.joy.can;
 using com.callevio.joy.project;
 using NUnit.Framework;
+using TestSupport;
 using WCF;
 
 namespace DataLogConf.Tests
@@ -25,48 +24,26 @@ namespace DataLogConf.Tests
     public class DataLogConfTests
     {
         private string dir, stick, address;
-        private WCF.DataLoggerService service;
+        private HostedDataLoggerService service;
 
         [OneTimeSetUp]
         public void Start()
         {
+            service = new HostedDataLoggerService();
+            dir = service.Dir;
+            address = service.Address;
             string bin = TestContext.CurrentContext.TestDirectory;
-            dir = Path.Combine(Path.GetTempPath(), "dlc-" + Guid.NewGuid().ToString("N"));
             stick = Path.Combine(dir, "stick");
             string conf = Path.Combine(dir, "config", "JOY", "Datalogger");
             Directory.CreateDirectory(conf);
             Directory.CreateDirectory(stick);
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(dir, "config"));
-            foreach (string f in new[] { "AppDir.config", "castlefig.xml", "log4net.xml" })
-                File.Copy(Path.Combine(bin, f), Path.Combine(dir, f));
-            var l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            int port = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
-            Directory.CreateDirectory(Path.Combine(dir, "JOY", "Datalogger"));
-            File.WriteAllText(Path.Combine(dir, "JOY", "Datalogger", "WCFserver.config"),
-                "Port=" + port + "\nLogPath=" + Path.Combine(dir, "data") + "\nFile_type=.jlg\nFlatFileStructure=no\nCopyLogFileLocation=\n");
             File.Copy(Path.Combine(bin, "config", "ConfigDefault.config"), Path.Combine(conf, "ConfigDefault.config"));
-            File.WriteAllText(Path.Combine(conf, "ConfigTool.config"), "Host=127.0.0.1\nPort=" + port + "\nUsbFolder=" + stick + "\n");
-            address = "127.0.0.1:" + port;
-            Environment.CurrentDirectory = dir;
-
-            service = new WCF.DataLoggerService();
-            service.start();
-            DateTime until = DateTime.Now.AddSeconds(90);
-            while (true)
-            {
-                try { if (new DataloggerClient(address, "Admin", "Admin").ServerUp()) break; }
-                catch (Exception) { if (DateTime.Now > until) throw; }
-                Thread.Sleep(1000);
-            }
+            File.WriteAllText(Path.Combine(conf, "ConfigTool.config"), "Host=127.0.0.1\nPort=" + service.Port + "\nUsbFolder=" + stick + "\n");
         }
 
         [OneTimeTearDown]
-        public void Stop()
-        {
-            try { service.stop(); } catch (Exception) { }
-        }
+        public void Stop() { service.Stop(); }
 
         private static object Get(object o, string name)
         {

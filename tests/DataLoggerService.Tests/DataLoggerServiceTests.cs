@@ -3,12 +3,11 @@ using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using Joy.TagDefinition.Client.data;
 using NUnit.Framework;
+using TestSupport;
 using WCF;
 
 namespace DataLoggerService.Tests
@@ -23,42 +22,19 @@ namespace DataLoggerService.Tests
         private string dir;
         internal string address;
         internal string logDest;
-        private WCF.DataLoggerService service;
+        private HostedDataLoggerService service;
 
         [OneTimeSetUp]
         public void StartService()
         {
-            string bin = TestContext.CurrentContext.TestDirectory;
-            dir = Path.Combine(Path.GetTempPath(), "dls-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(Path.Combine(dir, "JOY", "Datalogger"));
-            foreach (string f in new[] { "AppDir.config", "castlefig.xml", "log4net.xml" })
-                File.Copy(Path.Combine(bin, f), Path.Combine(dir, f));
-            var l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            int port = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
-            File.WriteAllText(Path.Combine(dir, "JOY", "Datalogger", "WCFserver.config"),
-                "Port=" + port + "\nLogPath=" + Path.Combine(dir, "data") + "\nFile_type=.jlg\nFlatFileStructure=no\nCopyLogFileLocation=\n");
-            Environment.CurrentDirectory = dir;
-            logDest = Path.Combine(dir, "data") + "/files";
-            address = "127.0.0.1:" + port;
-
-            service = new WCF.DataLoggerService();
-            service.start();
-            DateTime until = DateTime.Now.AddSeconds(90);
-            while (true)
-            {
-                try { if (Admin().ServerUp()) break; }
-                catch (Exception) { if (DateTime.Now > until) throw; }
-                Thread.Sleep(1000);
-            }
+            service = new HostedDataLoggerService();
+            dir = service.Dir;
+            address = service.Address;
+            logDest = service.LogDest;
         }
 
         [OneTimeTearDown]
-        public void StopService()
-        {
-            try { service.stop(); } catch (Exception) { }
-        }
+        public void StopService() { service.Stop(); }
 
         private DataloggerClient Admin() { return new DataloggerClient(address, "Admin", "Admin"); }
 

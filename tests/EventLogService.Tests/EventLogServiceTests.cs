@@ -3,13 +3,12 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.IO.Compression;
-using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using Joy.TagDefinition.Client.data;
 using Mono.Data.Sqlite;
 using NUnit.Framework;
+using TestSupport;
 using WCF;
 
 namespace EventLogService.Tests
@@ -25,34 +24,23 @@ namespace EventLogService.Tests
         private static readonly DateTime Day = new DateTime(2021, 3, 1, 10, 0, 0);
         private string dir, elDir, logDest;
         private int port;
-        private WCF.DataLoggerService dataLogger;
+        private HostedDataLoggerService dataLogger;
         private DataloggerClient admin;
         private Process eventLogger;
 
         [OneTimeSetUp]
         public void StartServices()
         {
+            dataLogger = new HostedDataLoggerService();
+            dir = dataLogger.Dir;
+            port = dataLogger.Port;
+            logDest = dataLogger.LogDest;
+            admin = dataLogger.Admin;
             string bin = TestContext.CurrentContext.TestDirectory;
-            dir = Path.Combine(Path.GetTempPath(), "els-" + Guid.NewGuid().ToString("N"));
             elDir = Path.Combine(dir, "el");
-            Directory.CreateDirectory(Path.Combine(dir, "JOY", "Datalogger"));
             Directory.CreateDirectory(Path.Combine(elDir, "JOY", "EventLogger"));
-            foreach (string f in new[] { "AppDir.config", "castlefig.xml", "log4net.xml" })
-                File.Copy(Path.Combine(bin, f), Path.Combine(dir, f));
             foreach (string f in new[] { "AppDir.config", "log4net.xml", "JOY/EventLogger/castlefig.xml" })
                 File.Copy(Path.Combine(bin, f), Path.Combine(elDir, f));
-            var l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            port = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
-            File.WriteAllText(Path.Combine(dir, "JOY", "Datalogger", "WCFserver.config"),
-                "Port=" + port + "\nLogPath=" + Path.Combine(dir, "data") + "\nFile_type=.jlg\nFlatFileStructure=no\nCopyLogFileLocation=\n");
-            Environment.CurrentDirectory = dir;
-            logDest = Path.Combine(dir, "data") + "/files";
-
-            dataLogger = new WCF.DataLoggerService();
-            dataLogger.start();
-            Assert.IsTrue(WaitFor(() => (admin = new DataloggerClient("127.0.0.1:" + port, "Admin", "Admin")).ServerUp(), 90));
 
             byte[] tdf = File.ReadAllBytes(Path.Combine(bin, "data", "loader.tdf"));
             foreach (string serial in new[] { "T1", "T2" })
@@ -74,7 +62,7 @@ namespace EventLogService.Tests
         public void StopServices()
         {
             StopEventLogger();
-            try { dataLogger.stop(); } catch (Exception) { }
+            dataLogger.Stop();
         }
 
         private void StartEventLogger(int timeDelete)

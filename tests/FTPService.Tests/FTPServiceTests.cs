@@ -2,14 +2,13 @@ using System;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
 using System.Threading;
 using FluentFTP;
 using FluentFTP.Exceptions;
 using NUnit.Framework;
+using TestSupport;
 using WCF;
 
 namespace FTPService.Tests
@@ -24,49 +23,20 @@ namespace FTPService.Tests
         private string dir;
         private string address;
         private string logDest;
-        private WCF.DataLoggerService dataLogger;
-
-        private static int FreePort()
-        {
-            var l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            int port = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
-            return port;
-        }
+        private HostedDataLoggerService dataLogger;
 
         [OneTimeSetUp]
         public void StartDataLoggerService()
         {
-            string bin = TestContext.CurrentContext.TestDirectory;
-            dir = Path.Combine(Path.GetTempPath(), "ftps-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(Path.Combine(dir, "JOY", "Datalogger"));
+            dataLogger = new HostedDataLoggerService();
+            dir = dataLogger.Dir;
+            address = dataLogger.Address;
+            logDest = dataLogger.LogDest;
             Directory.CreateDirectory(Path.Combine(dir, "JOY", "FTPServer"));
-            foreach (string f in new[] { "AppDir.config", "castlefig.xml", "log4net.xml" })
-                File.Copy(Path.Combine(bin, f), Path.Combine(dir, f));
-            int port = FreePort();
-            File.WriteAllText(Path.Combine(dir, "JOY", "Datalogger", "WCFserver.config"),
-                "Port=" + port + "\nLogPath=" + Path.Combine(dir, "data") + "\nFile_type=.jlg\nFlatFileStructure=no\nCopyLogFileLocation=\n");
-            Environment.CurrentDirectory = dir;
-            logDest = Path.Combine(dir, "data") + "/files";
-            address = "127.0.0.1:" + port;
-
-            dataLogger = new WCF.DataLoggerService();
-            dataLogger.start();
-            DateTime until = DateTime.Now.AddSeconds(90);
-            while (true)
-            {
-                try { if (new DataloggerClient(address, "Admin", "Admin").ServerUp()) break; }
-                catch (Exception) { if (DateTime.Now > until) throw; }
-                Thread.Sleep(1000);
-            }
         }
 
         [OneTimeTearDown]
-        public void StopDataLoggerService()
-        {
-            try { dataLogger.stop(); } catch (Exception) { }
-        }
+        public void StopDataLoggerService() { dataLogger.Stop(); }
 
         /// <summary>Writes FTPserver.config and starts a FTPService the way Program.Main's Topshelf host does.</summary>
         private object StartFtpService(string ftpServerConfig)
@@ -92,7 +62,7 @@ namespace FTPService.Tests
         [Test]
         public void StandAloneServesUploadsChecksLoginsAndIsRestartedByTheWatchdog()
         {
-            int ftpPort = FreePort();
+            int ftpPort = HostedDataLoggerService.FreePort();
             object service = StartFtpService("StandAlone=1\nFTPPort=" + ftpPort + "\nUsername=logger\nPassword=secret\n");
             Func<FtpClient> login = () => { var c = new FtpClient("127.0.0.1", "logger", "secret", ftpPort); c.Connect(); return c; };
             Assert.IsTrue(WaitFor(() => { login().Disconnect(); return true; }, 30));

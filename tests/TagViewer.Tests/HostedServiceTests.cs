@@ -2,15 +2,13 @@ using System;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
-using System.Threading;
 using System.Windows.Forms;
 using com.callevio.joy.TagViewer;
 using Joy.TagDefinition.Client.data;
 using NUnit.Framework;
+using TestSupport;
 using WCF;
 
 namespace TagViewer.Tests
@@ -23,33 +21,14 @@ namespace TagViewer.Tests
     public class HostedServiceTests
     {
         string address;
-        WCF.DataLoggerService service;
+        HostedDataLoggerService service;
 
         [OneTimeSetUp]
         public void StartService()
         {
+            service = new HostedDataLoggerService();
+            address = service.Address;
             string bin = TestContext.CurrentContext.TestDirectory;
-            string dir = Path.Combine(Path.GetTempPath(), "tvs-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(Path.Combine(dir, "JOY", "Datalogger"));
-            foreach (string f in new[] { "AppDir.config", "castlefig.xml", "log4net.xml" })
-                File.Copy(Path.Combine(bin, f), Path.Combine(dir, f));
-            var l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            int port = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
-            File.WriteAllText(Path.Combine(dir, "JOY", "Datalogger", "WCFserver.config"),
-                "Port=" + port + "\nLogPath=" + Path.Combine(dir, "data") + "\nFile_type=.jlg\nFlatFileStructure=no\nCopyLogFileLocation=\n");
-            Environment.CurrentDirectory = dir;
-            address = "127.0.0.1:" + port;
-            service = new WCF.DataLoggerService();
-            service.start();
-            DateTime until = DateTime.Now.AddSeconds(90);
-            while (true)
-            {
-                try { if (new DataloggerClient(address, "Admin", "Admin").ServerUp()) break; }
-                catch (Exception) { if (DateTime.Now > until) throw; }
-                Thread.Sleep(1000);
-            }
 
             // the machine's tag definition and one log: speed 385 kph, 385 again, then 390
             DataloggerClient c = new DataloggerClient(address, "Admin", "Admin");
@@ -59,7 +38,7 @@ namespace TagViewer.Tests
                 "1600000000.000 can0 18F 8 01 02 03 04 05 06 07 08\n" +
                 "1600000001.000 can0 18F 8 01 02 03 04 05 06 07 08\n" +
                 "1600000002.000 can0 18F 8 01 0C 03 04 05 06 07 08\n";
-            string temp = Path.Combine(dir, "data", "files", "ftp", "temp") + "/";
+            string temp = service.LogDest + "/ftp/temp/";
             Directory.CreateDirectory(temp);
             using (var gz = new GZipStream(File.Create(temp + "1_upload.jlg"), CompressionMode.Compress))
             {
@@ -70,10 +49,7 @@ namespace TagViewer.Tests
         }
 
         [OneTimeTearDown]
-        public void StopService()
-        {
-            try { service.stop(); } catch (Exception) { }
-        }
+        public void StopService() { service.Stop(); }
 
         static T Ctl<T>(Form f, string name)
         {
