@@ -62,6 +62,16 @@ namespace DataLogConf.Tests
             s.BeginInvoke((MethodInvoker)(() => s.btnSave.PerformClick()));
         }
 
+        // picks the first stick the USB dialog lists, once it lists one
+        private static bool PickStick(USB usb)
+        {
+            if (usb.lvwUSB.Items.Count == 0)
+                return false;
+            usb.lvwUSB.Items[0].Selected = true;
+            usb.BeginInvoke((MethodInvoker)(() => usb.button1.PerformClick()));
+            return true;
+        }
+
         /// <summary>
         /// Runs the program's start; step gets each open window once per tick and returns true when
         /// it has handled it for good. Gives back the texts of the message boxes shown.
@@ -155,13 +165,7 @@ namespace DataLogConf.Tests
                     }
                     USB usb = f as USB;
                     if (usb != null)
-                    {
-                        if (usb.lvwUSB.Items.Count == 0)
-                            return false;
-                        usb.lvwUSB.Items[0].Selected = true;
-                        usb.BeginInvoke((MethodInvoker)(() => usb.button1.PerformClick()));
-                        return true;
-                    }
+                        return PickStick(usb);
                     if (!(f is Form1) || Application.OpenForms.Count > 1)
                         return false;
                     if (stage == 0)
@@ -229,13 +233,7 @@ namespace DataLogConf.Tests
                 }
                 USB usb = f as USB;
                 if (usb != null)
-                {
-                    if (usb.lvwUSB.Items.Count == 0)
-                        return false;
-                    usb.lvwUSB.Items[0].Selected = true;
-                    usb.BeginInvoke((MethodInvoker)(() => usb.button1.PerformClick()));
-                    return true;
-                }
+                    return PickStick(usb);
                 MachineConfigs sync = f as MachineConfigs;
                 if (sync != null && picked)
                 {
@@ -337,13 +335,7 @@ namespace DataLogConf.Tests
                 }
                 USB usb = f as USB;
                 if (usb != null)
-                {
-                    if (usb.lvwUSB.Items.Count == 0)
-                        return false;
-                    usb.lvwUSB.Items[0].Selected = true;
-                    usb.BeginInvoke((MethodInvoker)(() => usb.button1.PerformClick()));
-                    return true;
-                }
+                    return PickStick(usb);
                 MachineConfigs sync = f as MachineConfigs;
                 if (sync != null)
                 {
