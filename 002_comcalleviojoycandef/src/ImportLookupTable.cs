@@ -71,7 +71,7 @@ namespace com.callevio.joy.candef {
       col.CellTemplate = new DataGridViewComboBoxCell();
       col.ContextMenuStrip = ctxEditColumn;
       ((DataGridViewComboBoxCell)col.CellTemplate).DataSource = culturelist;
-      ((DataGridViewComboBoxCell)col.CellTemplate).ValueType = typeof(UserCultureSelection);
+      ((DataGridViewComboBoxCell)col.CellTemplate).ValueType = typeof(string);
       ((DataGridViewComboBoxCell)col.CellTemplate).ValueMember = "CultureInfoId";
       ((DataGridViewComboBoxCell)col.CellTemplate).DisplayMember = "CultureText";
       col.Width = 150;
@@ -93,6 +93,7 @@ namespace com.callevio.joy.candef {
     private void ImportLookupTable_Load(object sender, EventArgs e) {
       _BG_Exporter.DoWork += new DoWorkEventHandler(_BG_Exporter_DoWork);
       _BG_Exporter.RunWorkerCompleted += new RunWorkerCompletedEventHandler(_BG_Exporter_RunWorkerCompleted);
+      dgImportLookupTable.CellValueChanged += new DataGridViewCellEventHandler(dgImportLookupTable_CellValueChanged);
 
       // Row 0 is the definition row and, with adding rows disabled, the only row; validation and
       // import read language choices from it alone.
@@ -130,6 +131,13 @@ namespace com.callevio.joy.candef {
     }
     private void dgImportLookupTable_DataError(object sender, DataGridViewDataErrorEventArgs e){
       
+    }
+    // Mono's combo cell commits the chosen item's display text; the cell keeps its culture id
+    // (the ValueMember) instead.
+    private void dgImportLookupTable_CellValueChanged(object sender, DataGridViewCellEventArgs e) {
+      ComboBox cb = dgImportLookupTable.EditingControl as ComboBox;
+      if (cb != null && cb.SelectedValue != null && !cb.SelectedValue.Equals(dgImportLookupTable[e.ColumnIndex, e.RowIndex].Value))
+        dgImportLookupTable[e.ColumnIndex, e.RowIndex].Value = cb.SelectedValue;
     }
 
 

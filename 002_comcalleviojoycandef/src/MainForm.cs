@@ -172,6 +172,7 @@ namespace com.callevio.joy.candef
             {
                 if (ProjectController.Get().ActiveProject != null)
                 {
+                    int before = ProjectController.Get().Messages.Count;
                     if (Configuration.Instance.Config.ImportCANDefinition == ConfigData.eImportCANDefition.ADD_ALL)
                     {
                         ProjectController.Get().Messages.AddRange(messages);
@@ -196,6 +197,9 @@ namespace com.callevio.joy.candef
                         } // end for
                     } // end if 
 
+                    if (ProjectController.Get().Messages.Count > before)
+                        ProjectController.Get().SaveRequired = true;
+
 
 
                     ProjectController.Get().ActiveProject = ProjectController.Get().ActiveProject; // Raise event ... 
@@ -214,7 +218,7 @@ namespace com.callevio.joy.candef
             {
                 if (ProjectController.Get().ActiveProject != null)
                 {
-
+                    int before = ProjectController.Get().Tags.Count;
                     if (Configuration.Instance.Config.ImportCANDefinition == ConfigData.eImportCANDefition.ADD_ALL)
                     {
                         ProjectController.Get().Tags.AddRange(tags);
@@ -239,6 +243,9 @@ namespace com.callevio.joy.candef
                                 ProjectController.Get().Tags.Add(tag);
                         }
                     }
+
+                    if (ProjectController.Get().Tags.Count > before)
+                        ProjectController.Get().SaveRequired = true;
 
                     ProjectController.Get().ActiveProject = ProjectController.Get().ActiveProject; // Raise event ... 
                 }
@@ -1496,6 +1503,7 @@ namespace com.callevio.joy.candef
 
             ProjectController.Get().ActiveProject.ProjectFileName = dialog.FileName;
             new ProjectFileXML(Properties.Settings.Default.CANdefSchema).WriteProjectFile(ProjectController.Get().ActiveProject);
+            ProjectController.Get().SaveRequired = false;
         }
         #endregion
 

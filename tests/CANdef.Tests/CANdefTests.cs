@@ -208,6 +208,27 @@ namespace CANdef.Tests
             Assert.AreEqual(0x123, msg.CANMessageId);
             Assert.AreEqual("rpm", msg.MessageVariables.Single().Variable.VariableName);
             Assert.AreEqual(file, Config.RecentProjects[0].ProjectFile);
+
+            // File > Save As: the name goes into the (Mono) save dialog; the project is then saved, no "*"
+            string other = Path.Combine(dir, "q.jproj");
+            ProjectController.Get().SaveRequired = true;
+            var t = new Timer { Interval = 200 };
+            t.Tick += (s, e) =>
+            {
+                Form f = Application.OpenForms.Cast<Form>().FirstOrDefault(x => x.GetType().Name == "DialogForm" && x.Visible);
+                if (f == null)
+                    return;
+                t.Stop();
+                object owner = f.GetType().GetField("owner", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(f);
+                Func<string, object> part = name => typeof(FileDialog).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
+                ((ComboBox)part("fileNameComboBox")).Text = other;
+                f.BeginInvoke((Action)((Button)part("openSaveButton")).PerformClick);
+            };
+            t.Start();
+            Click(mf, "tsmiProjectSaveAs_Click");
+            Assert.IsTrue(File.Exists(other));
+            Assert.IsFalse(ProjectController.Get().SaveRequired);
+            Assert.IsFalse(mf.Text.EndsWith("*"));
         }
 
         static object ImportArg(string file)
@@ -248,14 +269,26 @@ namespace CANdef.Tests
 
             Config.ImportCANDefinition = ConfigData.eImportCANDefition.ADD_MISSING;
             ProjectController.Get().Messages.Add(Message(0x10, Var(CANVariableType.UINT8, "old")));
+            ProjectController.Get().SaveRequired = false;
             Import(mf, "_BGImportCANDef", jcm);
             CollectionAssert.AreEquivalent(new[] { 0x10, 0x20 }, ProjectController.Get().Messages.Select(m => m.CANMessageId).ToArray());
             Assert.AreEqual("old", ((CANMessageSingle)ProjectController.Get().Messages[0]).MessageVariables[0].Variable.VariableName);
+            // something was added, so closing asks to save
+            Assert.IsTrue(ProjectController.Get().SaveRequired);
+            Assert.IsTrue(mf.Text.EndsWith("*"));
 
             ProjectController.Get().ActiveProject = JoyProject.CreateNewEmptyProject();
             Import(mf, "_BGImportTagDef", tdf);
             Assert.AreEqual(2, ProjectController.Get().Messages.Count);
             Assert.AreEqual("{b}", ProjectController.Get().Tags.Single().ConversionScript);
+
+            // nothing new: no save asked; only the tag new: a save asked
+            ProjectController.Get().SaveRequired = false;
+            Import(mf, "_BGImportTagDef", tdf);
+            Assert.IsFalse(ProjectController.Get().SaveRequired);
+            ProjectController.Get().Tags.Clear();
+            Import(mf, "_BGImportTagDef", tdf);
+            Assert.IsTrue(ProjectController.Get().SaveRequired);
         }
 
         // Job 4: event messages from a CSV with hex ids land in the chosen lookup table.
@@ -281,6 +314,24 @@ namespace CANdef.Tests
             CollectionAssert.AreEquivalent(new uint[] { 0x1F, 0xA0 }, table.Keys.ToArray());
             Assert.AreEqual("Oil low", table[0x1F]["en"]);
             Assert.AreEqual(2, table[0x1F].LookupSeverity);
+        }
+
+        // Job 4: the language picked in a column's combo is stored by its culture id.
+        [Test]
+        public void EventMessageLanguageIsPickedByCultureId()
+        {
+            ProjectController.Get().ActiveProject.Lookups.Add("events", new LookupTable());
+            using (var dialog = new ImportLookupTable())
+            {
+                dialog.Show();
+                DataGridView grid = Field<DataGridView>(dialog, "dgImportLookupTable");
+                grid.CurrentCell = grid.Rows[0].Cells[2];
+                grid.BeginEdit(false);
+                var combo = (ComboBox)grid.EditingControl;
+                combo.SelectedIndex = combo.FindStringExact(new System.Globalization.CultureInfo("en").DisplayName);
+                grid.EndEdit();
+                Assert.AreEqual("en", grid.Rows[0].Cells[2].Value);
+            }
         }
 
         static List<string> Validate(MainForm mf)

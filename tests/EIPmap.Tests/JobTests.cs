@@ -198,6 +198,8 @@ namespace EIPmap.tests
             assembly.Add(Variable(EIPVariableType.UINT16, "Speed", 0, "{Speed} >> 2"));
             project.ProjectEIPMessages.Add(assembly);
             project.ProjectName = "Hauler";
+            project.ProjectCANMessages[0].LogRate = 100;
+            project.ProjectCANMessages[0].StreamRate = 50;
             string file = Path.Combine(Data.Home, "hauler.jeproj");
             File.Delete(file);
             project.ProjectFileName = file;
@@ -210,6 +212,7 @@ namespace EIPmap.tests
             Assert.AreNotSame(project, opened);
             Assert.AreEqual("Hauler", opened.ProjectName);
             Assert.AreEqual(2, opened.ProjectCANMessages.Cast<CANMessageSingle>().Single().MessageVariables.Count);
+            Assert.AreEqual("100/50", opened.ProjectCANMessages[0].LogRate + "/" + opened.ProjectCANMessages[0].StreamRate);
             Assembly reopened = opened.ProjectEIPMessages.Single();
             Assert.AreEqual(100, reopened.AssemblyId);
             Assert.AreEqual("{Speed} >> 2", reopened.Single().ConversionScript);

@@ -690,7 +690,14 @@ namespace com.callevio.joy.LibJoyEIP.eip
 													if (message != null) canmsgs.Add(message);
 												}
 												
-												
+												// Log and stream rates as the CAN importer reads them: a
+												// missing or bad rate gives 0.
+												ushort msglograte = 0;
+												ushort.TryParse(msgIterator.Current.GetAttribute("lograte",string.Empty), out msglograte);
+												message.LogRate = msglograte;
+												ushort msgstreamrate = 0;
+												ushort.TryParse(msgIterator.Current.GetAttribute("streamrate",string.Empty), out msgstreamrate);
+												message.StreamRate = msgstreamrate;
 											}
 										}
 										#endregion
