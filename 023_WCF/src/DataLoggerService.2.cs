@@ -121,6 +121,7 @@ namespace WCF
                         var tagDetails = new TagDetails();
                         tagDetails.TagName = conversionTag.TagVariableName;
                         tagDetails.TagType = TagVariableType.TAGMAPPING[conversionTag.TagVariableType];
+                        tagDetails.TagDisplayUnit = conversionTag.DisplayUnit;
                         bool AddToList = false;
                         foreach (var tagdepends in conversionTag.Dependencies)
                         {

@@ -75,7 +75,7 @@ namespace WCF
             //
             NetTcpBinding tcpBinding = new NetTcpBinding(SecurityMode.None, true);
 
-            //Message - Protecting only the information being communicated using encryption and signatures
+            //Message - unused under SecurityMode.None: nothing is encrypted or signed
             tcpBinding.Security.Message.ClientCredentialType = MessageCredentialType.UserName;
             tcpBinding.TransferMode = TransferMode.Buffered;
             tcpBinding.ReceiveTimeout = new TimeSpan(10, 10, 10);

@@ -452,7 +452,7 @@ namespace WCF {
         }
 
         public void CloseConnection() {
-            instance = null;
+            if (instance == this) instance = null;
             myChannelFactory.Abort();
             myChannelFactory.Close();
         }

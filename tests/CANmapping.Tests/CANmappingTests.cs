@@ -110,6 +110,21 @@ namespace CANmapping.Tests
             Assert.IsTrue(seen.Any(s => s.StartsWith("Form1|Log Viewer")), string.Join("\n", seen));
         }
 
+        [Test]
+        public void CloseInTheLoginDialogEndsTheStart()
+        {
+            File.Delete(UserFile);
+            int clicks = 0;
+            List<string> seen = Drive(() => new runner(), f =>
+            {
+                Settings login = f as Settings;
+                if (login == null || ++clicks > 5) { CloseOthers(f); return; }
+                login.btnclose.PerformClick();
+            });
+            Assert.AreEqual(1, clicks, string.Join("\n", seen));
+            Assert.IsFalse(seen.Any(s => s.StartsWith("Form1")), string.Join("\n", seen));
+        }
+
         // a gzip-compressed datalogger log: header lines, then CAN frames
         private static byte[] Log(string serial, int seq, long uptime, params string[] frames)
         {

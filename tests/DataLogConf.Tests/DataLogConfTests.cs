@@ -117,6 +117,7 @@ namespace DataLogConf.Tests
             int logins = 0;
             Form1 opened = null;
             bool dbMenus = false;
+            WCF.DataloggerClient client = null;
             List<string> texts = Drive(f =>
             {
                 if (f is CANmapping.Settings)
@@ -128,11 +129,16 @@ namespace DataLogConf.Tests
                 {
                     opened = (Form1)f;
                     dbMenus = !((ToolStripMenuItem)Get(f, "toDatabaseToolStripMenuItem")).IsDisposed;
+                    // the refused login's client, finalized, leaves the live one in place
+                    GC.Collect();
+                    GC.WaitForPendingFinalizers();
+                    client = WCF.DataloggerClient.Instance;
                     f.BeginInvoke((MethodInvoker)f.Close);
                     return true;
                 }
                 return false;
             });
+            Assert.IsNotNull(client);
             Assert.AreEqual(2, logins);
             Assert.That(texts.Any(x => x.Contains("The user does not have the permission to use the Config tool")), string.Join(" | ", texts));
             Assert.IsNotNull(opened);

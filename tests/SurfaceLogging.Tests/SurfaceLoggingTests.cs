@@ -194,10 +194,13 @@ namespace SurfaceLogging.Tests
                 StringAssert.Contains(",Drive.speed,1201,rpm", data);
                 StringAssert.Contains(",Drive.secret,77,", data);
                 StringAssert.DoesNotContain("Drive.temp", data);
+                // an event tag's value is its number
+                StringAssert.Contains(",Alarm.event,10,", data);
 
                 string client = Export(sl + "client/", s);
                 StringAssert.Contains(",Drive.speed,1200,rpm", client);
                 StringAssert.DoesNotContain("Drive.secret", client);
+                StringAssert.DoesNotContain("TagEventData", client);
 
                 string alarm = Export(sl + "alarm/", s);
                 StringAssert.EndsWith(".alm", alarm.Split('\n')[0]);
@@ -211,7 +214,7 @@ namespace SurfaceLogging.Tests
                 StringAssert.EndsWith(".mcg", config.Split('\n')[0]);
                 StringAssert.Contains("Serial Number," + s, config);
                 StringAssert.Contains("W_SSID,plant", config);
-                StringAssert.Contains("Drive.speed,UINT16,", config);
+                StringAssert.Contains("Drive.speed,UINT16,rpm", config);
             }
             // milliseconds padded: yyyyMMdd_HHmmssfff
             StringAssert.IsMatch(@"/\d{8}_\d{9}_Drill_S\d\.zip$", Directory.GetFiles(sl + "data/").First());
@@ -244,7 +247,35 @@ namespace SurfaceLogging.Tests
             Assert.AreEqual(before, Count(sl + "mcg/", "S2") - 1);
         }
 
+        /// <summary>
+        /// The alarm backfill of a log dated inside an outage goes through the machine's own client: the
+        /// shared one delivers the callbacks, and the next callback may hold it while it waits for the
+        /// machine lock that the backfill holds.
+        /// </summary>
         [Test, Order(3)]
+        public void AlarmBackfillDoesWithoutTheSharedClient()
+        {
+            DateTime t = DateTime.UtcNow.AddMinutes(-10);
+            FileLog(Admin(), "S1", t.AddMinutes(-2.5), Alarm(t.AddMinutes(-2.5), 12, true, 2));
+            // once this old log is the machine's last, the scheduled alarm export has nothing to write
+            MachineTagValues s1 = LogMachineHandler.Instance.dataLogging._MemoryMachines.Single(m => m.MachineDetails.Serial == "S1");
+            DateTime until = DateTime.Now.AddSeconds(60);
+            while (s1.MachineDetails.LogDataLastEntry > t)
+            {
+                Assert.Less(DateTime.Now, until, "the log was not recorded");
+                Thread.Sleep(500);
+            }
+            Thread.Sleep(2000);
+            int alarms = Count(sl + "alarm/", "S1");
+            DataloggerClient shared = LogMachineHandler.Instance.client;
+            LogMachineHandler.Instance.client = null;
+            try { LogMachineHandler.Instance.CompleteBackfill("Drill", "D1", "S1", t); }
+            finally { LogMachineHandler.Instance.client = shared; }
+            Assert.AreEqual(alarms + 1, Count(sl + "alarm/", "S1"));
+            StringAssert.Contains(",12,", Export(sl + "alarm/", "S1", alarms));
+        }
+
+        [Test, Order(4)]
         public void AfterTheDataLoggerRestartsTheServiceReconnectsAndExportsGoOn()
         {
             FileWindow(Admin(), DateTime.UtcNow, 2400);
@@ -271,5 +302,6 @@ namespace SurfaceLogging.Tests
                 Thread.Sleep(500);
             }
         }
+
     }
 }

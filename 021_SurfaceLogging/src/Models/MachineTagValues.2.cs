@@ -38,11 +38,15 @@ namespace SurfaceLogging.Models
             output[time].Add(tagVariable.TagVariableName + "," + Convert.ToString(value, CultureInfo.InvariantCulture) + "," + tagVariable.DisplayUnit);
         }
 
-        /// <summary>The Value of a TagVariable&lt;T&gt;.</summary>
+        /// <summary>
+        /// The Value of a TagVariable&lt;T&gt;; of an event, its number (text and state go to the
+        /// alarm export).
+        /// </summary>
         public static object ValueOf(TagVariable tagVariable)
         {
             var property = tagVariable.GetType().GetProperty("Value");
-            return property == null ? null : property.GetValue(tagVariable, null);
+            object value = property == null ? null : property.GetValue(tagVariable, null);
+            return value is TagEventData ? ((TagEventData)value).EventId : value;
         }
     }
 }

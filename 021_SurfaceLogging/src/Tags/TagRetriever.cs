@@ -969,6 +969,7 @@ namespace SurfaceLogging.Tags
                 while (offset < (int)count)
                 {
                     List<TagVariable> setOfTags = client.GetTagDataIntervalled(fromDate, toDate, machine, tagDetails, minutesHistory, offset, limit);
+                    tags = tags.Concat(setOfTags).ToList();
                     offset = offset + limit;
                 }
                 return tags;

@@ -96,7 +96,7 @@ namespace SurfaceLogging.Quartz.TimeClasses
 
                     if (tagDetails.Count > 0)
                     {
-                        alarmTags = PrepareOutputWithDate(tagDetails, machineTagValues.MachineDetails, dateTime);
+                        alarmTags = PrepareOutputWithDate(client, tagDetails, machineTagValues.MachineDetails, dateTime);
                          //Write Csv File
                          CSV.CsvWriting.WriteAlarmLogCsvFile(GetAlarmOutputVariables(alarmTags), machineTagValues.MachineDetails);
 
@@ -116,17 +116,17 @@ namespace SurfaceLogging.Quartz.TimeClasses
         /// <summary>
         /// prepare output
         /// </summary>
-        public Dictionary<string, List<TagVariable>> PrepareOutputWithDate(List<TagDetails> alarmDetails, Machine machine, DateTime dateTime)
+        public Dictionary<string, List<TagVariable>> PrepareOutputWithDate(WCF.DataloggerClient client, List<TagDetails> alarmDetails, Machine machine, DateTime dateTime)
         {
             // Groups the alarms returned from dateTime by their TagLocalTime. Retrieval goes
-            // through the shared LogMachineHandler client, not the machine's own client.
+            // through the machine's own client, not the shared LogMachineHandler client.
             Task<List<TagVariable>> alarmTask;
 
             Dictionary<string, List<TagVariable>> alarmMachine = new Dictionary<string, List<TagVariable>>();
 
             alarmTask = Task.Factory.StartNew<List<TagVariable>>(() =>
             {
-                return Tags.TagRetriever.RetrieveAlarmDetailedWithDateIntervalledTags(LogMachineHandler.Instance.client, machine, alarmDetails, dateTime);
+                return Tags.TagRetriever.RetrieveAlarmDetailedWithDateIntervalledTags(client, machine, alarmDetails, dateTime);
             });
 
             List<TagVariable> AlarmData;
