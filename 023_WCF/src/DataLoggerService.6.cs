@@ -181,7 +181,9 @@ namespace WCF
         {
             try
             {
-                arg.GetCallbackChannel<ICallback>().Notify(type, model, serial, date, Seq, FilePath);
+                // one call at a time per session: Mono opens the session's callback channel on its first
+                // call, unguarded, and a second call meanwhile fails ("not at created state")
+                lock (arg) arg.GetCallbackChannel<ICallback>().Notify(type, model, serial, date, Seq, FilePath);
             }
             catch (Exception e)
             {
@@ -193,7 +195,7 @@ namespace WCF
 
         private void DoNewTagWork(OperationContext arg, string type, string model, string serial)
         {
-            arg.GetCallbackChannel<ICallback>().NewTagDef(type, model, serial);
+            lock (arg) arg.GetCallbackChannel<ICallback>().NewTagDef(type, model, serial);
         }
     }
 

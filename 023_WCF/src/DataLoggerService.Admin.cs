@@ -224,7 +224,7 @@ namespace WCF
         {
             try
             {
-                arg.GetCallbackChannel<ICallback>().MachineConfigUpdated(change, type, model, serial, checksum);
+                lock (arg) arg.GetCallbackChannel<ICallback>().MachineConfigUpdated(change, type, model, serial, checksum);
             }
             catch (Exception e)
             {
