@@ -67,6 +67,10 @@ namespace ActiveMqManager {
                     connected = true;
                 }
                 catch(Exception) {
+                    if(connection != null) {
+                        connection.Dispose();
+                        connection = null;
+                    }
                     Thread.Sleep(1);
                 }
             } while(!connected);
