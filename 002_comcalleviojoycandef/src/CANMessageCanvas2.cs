@@ -629,19 +629,9 @@ namespace com.callevio.joy.candef
                     }
 
 
-                    // The right cap goes in the start row. For a FRAGUINT32 whose size is not
-                    // whole bytes it sits on the start column; otherwise it sits on column (start
-                    // + size) mod 8, so start 0 with size 16 gives column 0.
-                    if ((mV.Variable.VariableType == CANVariableType.FRAGUINT32)
-                        && (mV.Variable.VariableSize % 8 != 0))
-                    {
-                        startI = mV.VariableStartBit % 8;
-                    }
-                    else
-                    {
-                        startI = (mV.VariableStartBit + mV.Variable.VariableSize) % 8;
-                    }
-
+                    // The right cap goes on the start cell, in the start row and start column,
+                    // whatever the type and size.
+                    startI = mV.VariableStartBit % 8;
                     startJ = mV.VariableStartBit / 8;
                     segMatrix[startI + startJ * 8] = mV.Variable is CANSegment;
                     DrawRightEnd(g, (7 - startI) * WIDTH + WIDTH, startJ * HEIGHT + HEIGHT, WIDTH, HEIGHT);
@@ -863,6 +853,11 @@ namespace com.callevio.joy.candef
                             {
                                 if (!dV.Visible)
                                     continue;
+                                if (it != swap)
+                                {
+                                    it++;
+                                    continue;
+                                }
                                 CANMessageVariable mV = dV.MessageVariable;
                                 bool flag = false;
 
