@@ -54,7 +54,7 @@ namespace com.callevio.joy.candef {
 
             bool use_default_config = false;
             
-            // Only a successful read sets ConfigFile. Save() depends on that.
+            // Only a successful read or default write sets ConfigFile. Save() depends on that.
             try {
                 using (StreamReader sr = new StreamReader(file)) {
                     ConfigData config = (ConfigData)s.Deserialize(sr);
@@ -75,7 +75,10 @@ namespace com.callevio.joy.candef {
             // We'll do this outside the Try..catch block. If SaveToFile 
             // throws an exception, we don't really want to report that we couldn't
             // find the Configuration File.
-            if (use_default_config) SaveToFile(file);
+            if (use_default_config) {
+                SaveToFile(file);
+                Instance.ConfigFile = file;
+            }
         }
 
         /// <summary>
