@@ -258,6 +258,12 @@ namespace com.callevio.joy.candef
         /// </summary>
         private void _BGImportTagDef_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            if (e.Error != null)
+            {
+                logger.Error("Tag definition import failed. " + e.Error.Message);
+                ImportEnableControls();
+                return;
+            }
             var r = (ImportDefinitionResult)e.Result;
             ImportCANMessages(r.ImportedMessages);
             ImportTags(r.Tags);
@@ -286,6 +292,12 @@ namespace com.callevio.joy.candef
 
         private void _BGImportCANDef_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            if (e.Error != null)
+            {
+                logger.Error("CAN definition import failed. " + e.Error.Message);
+                ImportEnableControls();
+                return;
+            }
             var r = (ImportDefinitionResult)e.Result;
             ImportCANMessages(r.ImportedMessages);
 
@@ -646,19 +658,18 @@ namespace com.callevio.joy.candef
             int result = 0;
             var loadResult = new LoadProjectResult();
 
-            // Current messages are cleared before the file is read, so they are gone even when the
-            // load then fails.
-            if (ProjectController.Get().Messages != null)
-            {
-                ProjectController.Get().ClearMessages();
-            }
-
             // report message / chagne activeproject
             try
             {
                 // Every load takes at least two seconds because of this pause.
                 Thread.Sleep(2000);
                 var activeProject = new ProjectFileXML(Properties.Settings.Default.CANdefSchema).ReadProjectFile(projectFile);
+                // Current messages are cleared only once the file has been read, so a failed load
+                // leaves them in place.
+                if (ProjectController.Get().Messages != null)
+                {
+                    ProjectController.Get().ClearMessages();
+                }
                 // ActiveProject is set here from the worker thread and set again from the UI
                 // thread on completion.
                 ProjectController.Get().ActiveProject = activeProject;
@@ -728,7 +739,9 @@ namespace com.callevio.joy.candef
         /// </summary>
         private void worker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            var loadResult = (LoadProjectResult)e.Result;
+            if (e.Error != null)
+                logger.Error("Could not load project. " + e.Error.Message);
+            var loadResult = e.Error == null ? (LoadProjectResult)e.Result : new LoadProjectResult { ResultCode = -1 };
             int result = loadResult.ResultCode;
             switch (result)
             {
@@ -780,6 +793,18 @@ namespace com.callevio.joy.candef
                     mainMenu.Enabled = true;
                     tsinfoProgressBar.MarqueeAnimationSpeed = 0;
                     tsinfoProgressBar.Visible = false;
+
+                    if (VF != null)
+                        VF.Enabled = true;
+
+                    if (PCF != null)
+                        PCF.Enabled = true;
+
+                    if (NPF != null)
+                        NPF.Enabled = true;
+
+                    if (SU != null)
+                        SU.Enabled = true;
                     break;
                 default:
                     tsinfoNotification.Text = string.Format("Could not load project.");
