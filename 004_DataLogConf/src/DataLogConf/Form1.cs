@@ -256,6 +256,7 @@ namespace DataLogConf
 
                 try
                 {
+                    Directory.CreateDirectory(USBForm.lvwUSB.SelectedItems[0].Text + DirectoryPath);
                     // Copying a file onto itself would fail, so the copy is skipped when the user
                     // picked the file already on the drive.
                     if (ImportPath != outputdr)
@@ -271,7 +272,9 @@ namespace DataLogConf
                 }
                 catch (Exception f)
                 {
-
+                    MessageBox.Show(LangImp.Labels["ERROR_OCCURED"] + "\r\n" + f.Message);
+                    USBForm.Close();
+                    return;
                 }
 
                 try
@@ -614,7 +617,7 @@ namespace DataLogConf
 
         /// <summary>
         /// Fields are cleared first so settings absent from the file end up blank and not left from
-        /// the last load. A read error is only written to the console.
+        /// the last load. A read error is written to the console and passed on to the caller.
         /// </summary>
         private void readsettings(string drive)
         {
@@ -628,6 +631,7 @@ namespace DataLogConf
             catch (Exception e)
             {
                 Console.WriteLine(e.Message);
+                throw;
             }
         }
 
@@ -675,8 +679,8 @@ namespace DataLogConf
         }
 
         /// <summary>
-        /// Settings are read only when exactly one drive is selected. readsettings catches its own
-        /// errors, so the failure message here shows only for errors outside it.
+        /// Settings are read only when exactly one drive is selected. readsettings passes its read
+        /// errors on, so they show the failure message here.
         /// </summary>
         private void usbimport(Object sender, EventArgs e)
         {
@@ -690,6 +694,7 @@ namespace DataLogConf
             }
             catch (Exception e1)
             {
+                USBForm.Close();
                 MessageBox.Show(LangImp.Labels["FILE_NOT_IMPORTED"]);
             }
         }
