@@ -50,8 +50,8 @@ namespace DataLogConf
 
         public runner()
         {
-            // Settings from the config file override the defaults above; the file must exist, as
-            // readconfig opens it with no check.
+            // Settings from the config file override the defaults above; a missing file keeps the
+            // defaults.
             readconfig(confpath);
 
             Dictionary<String, String> LangDefs = new Dictionary<String, String>();
@@ -390,13 +390,15 @@ namespace DataLogConf
         private void readconfig(string filename)
         {
             List<string> ip = new List<string>();
+            if (!File.Exists(filename))
+                return;
             StreamReader sr = new StreamReader(filename);
             string read = string.Empty;
             while ((read = sr.ReadLine()) != null)
             {
-                // The value is only the text between the first and second '=', so an '=' inside a
-                // value cuts it short. A known key with no '=' makes temp[1] throw.
-                string[] temp = read.Split('=');
+                // The value is all the text after the first '='. A known key with no '=' makes
+                // temp[1] throw.
+                string[] temp = read.Split(new char[] { '=' }, 2);
                 switch (temp[0])
                 {
                     case "Port":
