@@ -17,7 +17,7 @@ namespace DiagnosticService
 		public static void setup(AppDetails app_details, string log_file_dir, string log_file_name = null)
 		{
 			if (log_file_name == null)
-				log_file_name = new Uri(Path.GetFileNameWithoutExtension(Assembly.GetExecutingAssembly().CodeBase)).LocalPath;
+				log_file_name = Path.GetFileNameWithoutExtension(new Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath);
 
 			var conf_finder = new ConfigurationFinder ("log4net.xml",new List<string> { Path.Combine (Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), Program.appdata_confpath),AppDetails.app_directory});
 			var file_exists = conf_finder.fileExists ();
