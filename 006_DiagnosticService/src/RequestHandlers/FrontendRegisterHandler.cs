@@ -136,7 +136,7 @@ namespace DiagnosticService.RequestHandlers
             reply.IsLoginSuccess = true;
             FrontendListener.Replier.SendObject(reply, new ActiveMQQueue("Frontend-" + frontend_guid));
 
-            FrontendGuids[frontend_guid] = DateTime.Now;
+            lock (FrontendLock) { FrontendGuids[frontend_guid] = DateTime.Now; }
 
             ReqScriptTests rst = new ReqScriptTests();
             rst.FrontendGUID = frontend_guid;
