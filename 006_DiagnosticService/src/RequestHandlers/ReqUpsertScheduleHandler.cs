@@ -53,6 +53,9 @@ namespace DiagnosticService.RequestHandlers
 				var exist = DB.Schedule.TryFind(request.schedule.ID);
 				if (exist != null)
 				{
+					// The script test is looked up before the old record goes, so an unknown one
+					// leaves the stored schedule in place.
+					DiagnosticService.DB.ScriptTest.Find(request.schedule.ScriptTestId);
 					exist.Delete();
 					create_schedule_from_req(request.schedule);
 				}
