@@ -105,6 +105,8 @@ namespace DiagnosticService.Scheduling
 
             minute_checker = new System.Threading.Timer((e) =>
             {
+                try
+                {
                 DFService.logger.Info("Scheduler is checking if any jobs need to be run.");
                 foreach(ScheduleManager sm in schedule_managers.Values)
                 {
@@ -116,6 +118,11 @@ namespace DiagnosticService.Scheduling
                             Job.Run();
                         }
                     }
+                }
+                }
+                catch (Exception ex)
+                {
+                    DFService.logger.Info("Scheduler failed while running jobs: " + ex);
                 }
             }, null, 0, (int)TimeSpan.FromMinutes(1).TotalMilliseconds);
         }
