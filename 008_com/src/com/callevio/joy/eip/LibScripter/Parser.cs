@@ -470,9 +470,8 @@ namespace com.callevio.joy.eip.LibScripter
                 {
                     if (ParseState == ParseStateEnum.OPERATION)
                     {
-                        // complete is never set to true, so this folding never happens. In "1 + 2
-                        // + 3" the second "+" overwrites SelectedOp, and 3 replaces 2 on the
-                        // right.
+                        // Once an operator has been seen, each later operator folds the operands
+                        // so far into the left side, so "1 + 2 + 3" becomes "(1 + 2) + 3".
                         if (complete)
                         {
                             OpRes = new OperationTree();
@@ -481,10 +480,12 @@ namespace com.callevio.joy.eip.LibScripter
                             OpRes.Operation = SelectedOp;
 
                             leftOP = OpRes;
+                            OpRes = new OperationTree();
                         }
 
                         ParseState = ParseStateEnum.OPERAND_RIGHT;
                         SelectedOp = ToOperationEnum(Token);
+                        complete = true;
 
                     }
                     else
@@ -500,9 +501,11 @@ namespace com.callevio.joy.eip.LibScripter
                         int nextdex = 0;
                         Console.WriteLine("Start of Scope @: " + (index + 1));
                         IOperationTree scope = ParseToFirstWaveTreeNode(RawTokens, index + 1, out nextdex);
-                        // The sub-tree always becomes the left side, even when "(" stands in the
-                        // right operand position.
-                        leftOP = scope;
+                        // The sub-tree becomes the side whose operand position "(" stands in.
+                        if (ParseState == ParseStateEnum.OPERAND_RIGHT)
+                            rightOP = scope;
+                        else
+                            leftOP = scope;
                         index = nextdex;
                         ParseState = ParseStateEnum.OPERATION;
                     }
@@ -524,6 +527,8 @@ namespace com.callevio.joy.eip.LibScripter
 
             // When the loop runs out of tokens with no ")", EndIndex equals RawTokens.Count.
             EndIndex = index;
+            if (!complete)
+                return leftOP;
             OpRes.LeftHandSide = leftOP;
             OpRes.Operation = SelectedOp;
             OpRes.RightHandSide = rightOP;
@@ -608,10 +613,12 @@ namespace com.callevio.joy.eip.LibScripter
                             scope.Op = SelectedOp;
 
                             leftOP = scope;
+                            scope = new Scope();
                         }
 
                         ParseState = ParseStateEnum.OPERAND_RIGHT;
                         SelectedOp = ToOperationEnum(Token);
+                        complete = true;
 
                     }
                     else
@@ -643,7 +650,10 @@ namespace com.callevio.joy.eip.LibScripter
                         int nextdex = 0;
                         Console.WriteLine("Start of Scope @: " + (index + 1));
                         Scope childScope = ParseToScope(RawTokens, index + 1, out nextdex);
-                        leftOP = childScope;
+                        if (ParseState == ParseStateEnum.OPERAND_RIGHT)
+                            rightOP = childScope;
+                        else
+                            leftOP = childScope;
                         index = nextdex;
                         ParseState = ParseStateEnum.OPERATION;
                     }
