@@ -750,6 +750,7 @@ namespace EIPmap
 							int index=0;
 							foreach (com.callevio.joy.eip.EIPVariable eip in _Vars)
 							{
+								if (index != swap) { index++; continue; }
 								bool error = false;
 								for (int k = 0; k < eip.VariableSize; k++)
 								{
@@ -807,9 +808,8 @@ namespace EIPmap
 								else
 								{
 									// Only the variable picked in MouseDown gets a new StartBit.
-									// Every variable before it in the list is also tested at the
-									// drop cell with its own size, and any error ends the loop
-									// before the move.
+									// Only it is tested at the drop cell with its own size, and
+									// any error ends the loop before the move.
 									if (index == swap)
 									{
 										if (DrawDirection == eDrawDirection.LTR)
