@@ -420,14 +420,14 @@ namespace EIPmap
                             if (varLen <= (currentVar.StartBit - priorVar.StartBit - priorVarLen))
                             {
                                 maxPos = priorVar.StartBit + priorVarLen;
-                                // A gap whose start is not byte aligned is rejected by skipping to
-                                // the next variable. maxPos keeps the gap start for that
-                                // iteration, and the end-of-variable update below is skipped as
-                                // well.
-                                if ((maxPos % 8) != 0)
-                                    continue;
-                                Console.WriteLine("Inbetweener at {0}...", maxPos);
-                                break;
+                                // A gap whose start is not byte aligned is rejected. maxPos keeps
+                                // the gap start only until the end-of-variable update below moves
+                                // it past the current variable.
+                                if ((maxPos % 8) == 0)
+                                {
+                                    Console.WriteLine("Inbetweener at {0}...", maxPos);
+                                    break;
+                                }
                             }
                         }
                     }
@@ -1416,10 +1416,10 @@ namespace EIPmap
         }
 
         /// <summary>
-        /// Rebuilds the EIP tree from copies of assemblies holding only variables whose name starts
-        /// with the filter. The comparison is case-sensitive. Assemblies without a match are left
-        /// out. Copies share variable objects with the project, so edits in the filtered view
-        /// change the real variables.
+        /// Rebuilds the EIP tree showing only variables whose name starts with the filter. The
+        /// comparison is case-sensitive. Assemblies without a match are left out. Nodes refer to
+        /// the project's own assemblies and variables, so edits in the filtered view change the
+        /// project.
         /// </summary>
         private void txtFilterCANMessages_TextChanged(object sender, EventArgs e)
         {
@@ -1429,40 +1429,35 @@ namespace EIPmap
                 var filter = txtEIPVariableFilter.Text;
 
                 var srcMessages = EIPProjectController.Get().ActiveProject.ProjectEIPMessages;
-                var msgs = new List<Assembly>();
                 // An empty filter shows the project's own assemblies.
                 if (String.IsNullOrEmpty(filter))
                 {
-                    msgs = srcMessages;
+                    InitAssemblyTree(srcMessages);
                 }
                 else
                 {
+                    treeEIPView.Nodes.Clear();
                     foreach (var m in srcMessages)
                     {
                         ImplicitAssembly imp = m as ImplicitAssembly;
-                        ImplicitAssembly addassembly = null;
+                        TreeNodeImplicitAssembly addassembly = null;
                         foreach (var v in imp)
                         {
                             if (v.VariableName.StartsWith(filter))
                             {
                                 if (addassembly == null)
                                 {
-                                    addassembly = new ImplicitAssembly();
-                                    addassembly.AssemblyConfigId = imp.AssemblyConfigId;
-                                    addassembly.AssemblyId = imp.AssemblyId;
-                                    addassembly.AssemblyName = imp.AssemblyName;
-                                    addassembly.AssemblyOutputId = imp.AssemblyOutputId;
+                                    addassembly = new TreeNodeImplicitAssembly(imp);
+                                    addassembly.ContextMenuStrip = ctxAssembly;
+                                    treeEIPView.Nodes.Add(addassembly);
                                 }
-                                addassembly.Add(v);
+                                var treenode = new EIPVariableTreeNode(v);
+                                treenode.ContextMenuStrip = ctxEIPVariable;
+                                addassembly.Nodes.Add(treenode);
                             }
-                        }
-                        if (addassembly != null)
-                        {
-                            msgs.Add(addassembly);
                         }
                     }
                 }
-                InitAssemblyTree(msgs);
             }
         }
 
@@ -1927,6 +1922,9 @@ namespace EIPmap
                 components.Dispose();
             }
             EIPProjectController.Get().ActiveProjectChanged -= EIPMapForm_ActiveProjectChanged;
+            EIPProjectController.Get().AddAssemblyPressed -= EIPMapForm_AddAssemblyPressed;
+            EIPProjectController.Get().UndoAction -= EIPMapForm_UndoAction;
+            EIPProjectController.Get().ShortcutKeyPressed -= EIPMapForm_ShortcutKeyPressed;
             base.Dispose(disposing);
         }
 
