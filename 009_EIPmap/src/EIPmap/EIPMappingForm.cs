@@ -320,6 +320,8 @@ namespace EIPmap
 			// Only the first MachineVersioning entry is taken, and its messages replace the
 			// current list.
 			EIPProjectController.Get().Messages = importProject.MachineVersioning[0].Messages;
+			if (EIPProjectController.Get().ActiveProject != null)
+				EIPProjectController.Get().ActiveProject.ProjectCANMessages = EIPProjectController.Get().Messages;
 			
 			InitTreeView(EIPProjectController.Get().Messages);
 		}
@@ -474,7 +476,7 @@ namespace EIPmap
 			projectSave.ProjectEIPMessages = EIPProjectController.Get().Assemblies;
 			
 			var exporter = new EIPMappingExporter(projectSave.ProjectFileName);
-			exporter.ExportEIPMapping(EIPProjectController.Get().ActiveProject, eEIPMapType.Project);
+			exporter.ExportEIPMapping(projectSave, eEIPMapType.Project);
 		}
 		
 		void tsmiFileNew_Click(object sender, EventArgs e)
