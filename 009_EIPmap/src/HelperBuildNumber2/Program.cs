@@ -123,8 +123,8 @@ namespace HelperBuildNumber2 {
                 foreach (Match match in matches) {
                     major = Int32.Parse(match.Groups["major"].Value);
                     minor = Int32.Parse(match.Groups["minor"].Value);
-                    build = Int32.Parse(match.Groups["build"].Value);
-                    revision = Int32.Parse(match.Groups["revision"].Value);
+                    Int32.TryParse(match.Groups["build"].Value, out build);
+                    Int32.TryParse(match.Groups["revision"].Value, out revision);
 
                     if (dt.on && inc.on == false) {
                         DateTime current = DateTime.UtcNow;
@@ -155,8 +155,13 @@ namespace HelperBuildNumber2 {
                 string cPath = System.AppDomain.CurrentDomain.BaseDirectory.TrimEnd('\\', '/');
                 // Edit the config.xml
                 if (dt.on || inc.on) {
-                    string versionPath = cPath.Replace("Release", "Config.xml");
-                    versionPath = versionPath.Replace("Debug", "Config.xml");
+                    string versionPath = cPath.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
+                    string lastDir = Path.GetFileName(versionPath);
+                    if (lastDir == "Release" || lastDir == "Debug") {
+                        versionPath = Path.Combine(Path.GetDirectoryName(versionPath), "Config.xml");
+                    } else {
+                        versionPath = cPath;
+                    }
                     XmlTextReader reader = new XmlTextReader(versionPath);
                     reader.XmlResolver = null;
                     MemoryStream ms = new MemoryStream();
@@ -179,6 +184,10 @@ namespace HelperBuildNumber2 {
                                 switch (reader.NodeType) {
                                     case XmlNodeType.Element:
                                         writer.WriteStartElement(reader.LocalName);
+                                        writer.WriteAttributes(reader, true);
+                                        if (reader.IsEmptyElement) {
+                                            writer.WriteEndElement();
+                                        }
                                         break;
                                     case XmlNodeType.Text:
                                         writer.WriteString(reader.Value);
@@ -215,6 +224,10 @@ namespace HelperBuildNumber2 {
                                 switch ( reader.NodeType ) {
                                     case XmlNodeType.Element:
                                         writer.WriteStartElement(reader.LocalName);
+                                        writer.WriteAttributes(reader, true);
+                                        if (reader.IsEmptyElement) {
+                                            writer.WriteEndElement();
+                                        }
                                         break;
                                     case XmlNodeType.Text:
                                         writer.WriteString(reader.Value);
