@@ -28,7 +28,7 @@ class SetBuildNumber
                 // reading the individual groups of matches to get the version
                 major = Int32.Parse ( match.Groups[ "major" ].Value );
                 minor = Int32.Parse ( match.Groups[ "minor" ].Value );
-                build = Int32.Parse ( match.Groups[ "build" ].Value );
+                Int32.TryParse ( match.Groups[ "build" ].Value, out build );
 
                 // increment any group to automatically increment the build number
                 build++;
@@ -40,7 +40,10 @@ class SetBuildNumber
                 outString = outString + Environment.NewLine + String.Format ( "[assembly: AssemblyFileVersion(\"{0}\")]", summary );
                 Console.WriteLine ( summary );
 
-                // now replacing the previous version info with the updated one
+                // removing any previous file version info, then replacing the previous version info with the updated one
+                _fileContents = System.Text.RegularExpressions.Regex.Replace ( _fileContents,
+                @"\[\s*assembly\s*:\s*AssemblyFileVersion\s*\([^)]*\)\s*\]", "",
+                System.Text.RegularExpressions.RegexOptions.IgnoreCase );
                 _fileContents = _fileContents.Replace ( match.Groups[ 0 ].Value, outString );
 
                 // break after the first match because there should only be one match
