@@ -131,7 +131,7 @@ namespace com.callevio.joy.EIPmap {
             0,
             0});
 
-            this.numericUpDown1.Maximum = new decimal(100000);
+            this.numericUpDown1.Maximum = new decimal(255);
             this.numericUpDown1.ValueChanged += new System.EventHandler(this.numericUpDown1_ValueChanged);
             // 
             // numByteOffset

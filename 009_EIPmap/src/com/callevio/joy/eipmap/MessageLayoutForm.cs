@@ -173,8 +173,7 @@ namespace com.callevio.joy.EIPmap {
             List<Assembly> aeipmessages = EIPProjectController.Get().Assemblies;
             foreach (Assembly messageDefinition in aeipmessages) {
                 if (this.MessageId == string.Format("0x{0:X}", messageDefinition.AssemblyId)) {
-                    // The cast to byte keeps only the low 8 bits, and the control allows up to
-                    // 100000. A value of 300 is stored as 44.
+                    // The control stops at 255 rows, so the whole count fits the byte size.
                     messageDefinition.AssemblySize = (byte)this.numericUpDown1.Value;
                     break;
                 }
