@@ -99,6 +99,7 @@ namespace WCF
         private List<EventTag> ListenTags;
         private List<Machine> listemMachines;
         private List<Eventstruct> Filelist=new List<Eventstruct>();
+        private readonly object FilelistLock = new object();
         private bool startup = true;
         private List<Eventstruct> seqfiles = new List<Eventstruct>();
         private Thread SizeThread;
@@ -296,6 +297,8 @@ namespace WCF
             // Files gathered during startup go through the same queue and worker as live notices.
             if (seqfiles.Count > 0)
             {
+                lock (FilelistLock)
+                {
                 foreach (Eventstruct ee in seqfiles) {
                     Filelist.Add(ee);
                 }
@@ -307,6 +310,7 @@ namespace WCF
                 else if (oThread.IsAlive == false) {
                     oThread = new Thread(startThread); 
                     oThread.Start();
+                }
                 }
             }
         }
@@ -322,12 +326,19 @@ namespace WCF
                 // Rows whose dbEntryCreated is more than DBMaxDays days before now (UTC) are
                 // removed. With 30, anything entered over 30 days ago goes. Age is taken from when
                 // the row was stored, not from the event's own time.
-                ICriterion[] criteria ={ Expression.Le("dbEntryCreated",DateTime.UtcNow.Add(new TimeSpan((DBMaxDays * -1), 0, 0, 0))) };
-                Order[] order = { Order.Asc("dbEntryCreated") };
-                EventLog[] logs = ActiveRecordBase<EventLog>.FindAll(order, criteria);
-                for (int i = 0; i < logs.Count(); i++)
+                try
                 {
-                    logs[i].Delete();
+                    ICriterion[] criteria ={ Expression.Le("dbEntryCreated",DateTime.UtcNow.Add(new TimeSpan((DBMaxDays * -1), 0, 0, 0))) };
+                    Order[] order = { Order.Asc("dbEntryCreated") };
+                    EventLog[] logs = ActiveRecordBase<EventLog>.FindAll(order, criteria);
+                    for (int i = 0; i < logs.Count(); i++)
+                    {
+                        logs[i].Delete();
+                    }
+                }
+                catch (Exception e)
+                {
+                    logger.Error("Date cleanup error:" + e.Message);
                 }
                 Thread.Sleep(new TimeSpan(12, 0, 0));//12 hours 
             }
@@ -664,6 +675,8 @@ namespace WCF
         public void call_MyCallback(string type, string model, string serial, DateTime date, string seq, string filename)
         {
             // Convert.ToInt32 throws on a non-numeric seq before anything is queued.
+            lock (FilelistLock)
+            {
             Filelist.Add(new Eventstruct(type, model, serial, filename, Convert.ToInt32(seq), date));
 
             // A new worker is started only when none is running. A running worker picks this item
@@ -677,6 +690,7 @@ namespace WCF
             else if (oThread.IsAlive == false) {
                 oThread = new Thread(startThread);
                 oThread.Start();
+            }
             }
         }
 
@@ -756,25 +770,43 @@ namespace WCF
             }
         }
 
+        private bool FileQueued()
+        {
+            lock (FilelistLock)
+            {
+                if (Filelist.Count > 0) return true;
+                oThread = null;
+                return false;
+            }
+        }
+
         public void startThread()
         {
             // The worker always takes the head of Filelist. Every path removes it, so one failing
             // file cannot stall the queue.
-            while (Filelist.Count > 0)
+            while (FileQueued())
             {
                 List<string> taglist = buildtaglist(Filelist[0].type, Filelist[0].model, Filelist[0].serial);
                 // With no listen tags configured for the machine, the file is dropped without
                 // being read.
                 if (taglist == null || taglist.Count==0)
                 {
-                    Filelist.RemoveAt(0);
+                    lock (FilelistLock) Filelist.RemoveAt(0);
                 }
                 else
                 {
-                    List<TagVariable> tags = wcfclient.GetTagFromLogFile(Filelist[0].type, Filelist[0].model, Filelist[0].serial, Filelist[0].filename, taglist);
+                    List<TagVariable> tags = null;
+                    try
+                    {
+                        tags = wcfclient.GetTagFromLogFile(Filelist[0].type, Filelist[0].model, Filelist[0].serial, Filelist[0].filename, taglist);
+                    }
+                    catch (Exception e)
+                    {
+                        logger.Error("GetTagFromLogFile - " + e.Message);
+                    }
                     if (tags == null)
                     {
-                        Filelist.RemoveAt(0);
+                        lock (FilelistLock) Filelist.RemoveAt(0);
                         continue;
                     }
                     
@@ -820,7 +852,7 @@ namespace WCF
                         }
                     }
                     logger.Info("InTags - " + tags.Count);
-                    Filelist.RemoveAt(0);
+                    lock (FilelistLock) Filelist.RemoveAt(0);
                 }
             }    
         }
