@@ -697,8 +697,8 @@ namespace Joy.TagDefinition
 
 		public override string ToString()
 		{
-			// Throws NullReferenceException when Value is null, because no initial value is set.
-			return Value.Trim();
+			// Returns an empty string when Value is null, because no initial value is set.
+			return Value == null ? String.Empty : Value.Trim();
 		}
 	}
 	#endregion TagString
