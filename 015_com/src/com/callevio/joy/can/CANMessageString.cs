@@ -72,7 +72,7 @@ namespace com.callevio.joy.can
                 else if (variable.Variable.VariableType == CANVariableType.STRING)
                 {
                     CANString strVar = (CANString)variable.Variable;
-                    UTF8Encoding enc = new UTF8Encoding();
+                    Encoding enc = Encoding.GetEncoding("iso-8859-1");
                     // The final segment is shorter; e.g. 12 characters give segment 1 a length of
                     // 5.
                     int strLength = 7;
@@ -82,8 +82,8 @@ namespace com.callevio.joy.can
                     }
                     string strSeg = strVar.VariableValue.Substring((segment * 7), strLength);
 
-                    // Length is counted in chars while the frame holds UTF-8 bytes, so non-ASCII
-                    // text can put more than 7 bytes after the segment number.
+                    // Each char becomes one byte, so at most 7 bytes follow the segment number,
+                    // matching how UpdateVariableData reads them back.
                     stringConverter = enc.GetBytes(strSeg);
         
                 }
@@ -142,7 +142,7 @@ namespace com.callevio.joy.can
                         
                         // The text is padded with spaces so every write position below exists (the
                         // frame holds the segment byte and up to seven characters).
-                        if (dataPos >= sb.Length - 1 )
+                        if (sb.Length < dataPos + dataLength - 1)
                         {
                             for (int i = sb.Length; i < (dataPos + dataLength - 1); i++) sb.Append(" "); 
                         }
