@@ -62,7 +62,7 @@ namespace com.callevio.joy.gui
 
         /// <summary>
         /// Creates a new version from the selected one. The dialog closes only on success, so
-        /// either error message leaves it open for another try.
+        /// each error message leaves it open for another try.
         /// </summary>
         private void btnBaseOnCreate_Click(object sender, EventArgs e)
         {
@@ -73,6 +73,10 @@ namespace com.callevio.joy.gui
             if (string.IsNullOrEmpty(version))
             {
                 MessageBox.Show("Please enter a valid version tag.");
+            }
+            else if (vm == null)
+            {
+                MessageBox.Show("Please select a version to base the new one on.");
             }
             else
             {
