@@ -567,10 +567,10 @@ namespace com.callevio.joy.gui
                         if (defaultMessage.CANConfiguration != null)
                         {
 
-                            // The combos hold the strings "40" to "1000", so a stored speed only
-                            // shows as selected when it is one of those exact strings.
-                            cmbCAN1Speed.SelectedItem = defaultMessage.CANConfiguration.CAN0Speed;
-                            cmbCAN2SPeed.SelectedItem = defaultMessage.CANConfiguration.CAN1Speed;
+                            // The combos list the strings "40" to "1000"; a stored speed that is
+                            // not one of them still shows as typed text.
+                            cmbCAN1Speed.Text = defaultMessage.CANConfiguration.CAN0Speed;
+                            cmbCAN2SPeed.Text = defaultMessage.CANConfiguration.CAN1Speed;
                         }
                         // Setting SelectedItem raises SelectedIndexChanged when the selection
                         // changes, which notifies the controller and refreshes the entry list for
@@ -585,8 +585,8 @@ namespace com.callevio.joy.gui
                     if (defaultMessage.CANConfiguration != null)
                     {
 
-                        cmbCAN1Speed.SelectedItem = defaultMessage.CANConfiguration.CAN0Speed;
-                        cmbCAN2SPeed.SelectedItem = defaultMessage.CANConfiguration.CAN1Speed;
+                        cmbCAN1Speed.Text = defaultMessage.CANConfiguration.CAN0Speed;
+                        cmbCAN2SPeed.Text = defaultMessage.CANConfiguration.CAN1Speed;
                     }
                     lstProjectVersion.SelectedItem = defaultMessage;
                 }
@@ -624,8 +624,8 @@ namespace com.callevio.joy.gui
                 if (vMsg.CANConfiguration != null)
                 {
 
-                    cmbCAN1Speed.SelectedItem = vMsg.CANConfiguration.CAN0Speed;
-                    cmbCAN2SPeed.SelectedItem = vMsg.CANConfiguration.CAN1Speed;
+                    cmbCAN1Speed.Text = vMsg.CANConfiguration.CAN0Speed;
+                    cmbCAN2SPeed.Text = vMsg.CANConfiguration.CAN1Speed;
                 }
                 refreshCANConfigList();
             }
@@ -733,7 +733,7 @@ namespace com.callevio.joy.gui
 
         private void btnRemoveVersion_Click(object sender, EventArgs e)
         {
-            if (lstProjectVersion.SelectedItem != null)
+            if (lstProjectVersion.SelectedItem != null && _ActiveProject != null)
             {
                 if (_ActiveProject.MachineVersioning != null)
                 {
@@ -748,6 +748,7 @@ namespace com.callevio.joy.gui
                             // the list.
                             _ActiveProject.MachineVersioning.Remove(lstProjectVersion.SelectedItem as VersionedMessage);
                             lstProjectVersion.Items.Remove(lstProjectVersion.SelectedItem);
+                            lstProjectVersion.SelectedItem = _ActiveProject.MachineVersioning[0];
                         }
                     }
                     else
@@ -779,7 +780,12 @@ namespace com.callevio.joy.gui
             if (_ActiveProject != null)
             {
                 if (_ActiveProject.CANConfiguration == null)
+                {
                     _ActiveProject.CANConfiguration = new CANConfig();
+                    VersionedMessage selected = lstProjectVersion.SelectedItem as VersionedMessage;
+                    if (selected != null && selected.CANConfiguration == null)
+                        selected.CANConfiguration = _ActiveProject.CANConfiguration;
+                }
 
                 lstCANCfgEntries.BeginUpdate();
                 lstCANCfgEntries.Items.Clear();
