@@ -376,8 +376,7 @@ namespace com.callevio.joy.tag.exporter
                     writer.WriteStartElement("CAN"); // CAN
 
                     // Counts message elements, not definitions: each multi segment becomes its own
-                    // element. Param messages are not counted even though one element is written
-                    // per parameter, so the count can fall short of the elements present.
+                    // element. Each parameter of a param message likewise becomes its own element.
                     int msgCount = 0;
                     foreach (CANMessage msg in definition.Messages)
                     {
@@ -391,6 +390,10 @@ namespace com.callevio.joy.tag.exporter
                         else if (message is CANMessageMulti)
                         {
                             msgCount += (message as CANMessageMulti).MessageSegments.Count;
+                        }
+                        else if (message is CANMessageParam)
+                        {
+                            msgCount += (message as CANMessageParam).MessageParams.Count;
                         }
                     } // foreach
                     writer.WriteAttributeString("count", msgCount.ToString());
