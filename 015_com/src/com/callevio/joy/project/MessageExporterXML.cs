@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Xml;
 using com.callevio.joy.can;
@@ -85,7 +86,7 @@ namespace com.callevio.joy.project
                     xmlWriter.WriteAttributeString("bitsize", cv.VariableSize.ToString());
                 }
                 xmlWriter.WriteAttributeString("offset", cv.ConversionOffset.ToString());
-                xmlWriter.WriteAttributeString("scaling", cv.ConversionFactor.ToString());
+                xmlWriter.WriteAttributeString("scaling", cv.ConversionFactor.ToString(CultureInfo.InvariantCulture));
                 xmlWriter.WriteAttributeString("internalonly", cv.InternalUseOnly.ToString());
                 xmlWriter.WriteAttributeString("endian", cv.VariableEndianness == CANVariable.VariableDataEndianness.LITTLE ? "le" : "be");
                 if (cv.VariableType == CANVariableType.LOOKUPUINT16)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Xml;
 using System.IO;
@@ -302,9 +303,8 @@ namespace com.callevio.joy.tag.exporter
                             // "scale" holds the flag saying whether conversion is used, and
                             // "scaling" holds the factor itself; the two names are easy to swap.
                             writer.WriteAttributeString("scale", sVar.UseConversionDetails.ToString());
-                            // Factor and offset are formatted with the current culture, so a comma
-                            // decimal separator can end up in the file.
-                            writer.WriteAttributeString("scaling", sVar.ConversionFactor.ToString());
+                            // The factor is written in the invariant culture, as the importer reads it.
+                            writer.WriteAttributeString("scaling", sVar.ConversionFactor.ToString(CultureInfo.InvariantCulture));
                             writer.WriteAttributeString("offset", sVar.ConversionOffset.ToString());
                         }
                         else if (tagVar is TagConversionEvent)

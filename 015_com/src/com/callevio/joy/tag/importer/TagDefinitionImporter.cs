@@ -365,11 +365,11 @@ namespace com.callevio.joy.tag.importer
 
                                                         var.DisplayUnit = nodeIterator.Current.GetAttribute("unit", string.Empty);
                                                         float vscalefactor = 1.0f;
-                                                        // On a missing or non-numeric "scaling", TryParse
-                                                        // writes 0, so the factor becomes 0, not 1. Parsing
-                                                        // uses the current culture: "0.25" may fail where
-                                                        // the decimal separator is a comma.
-                                                        float.TryParse(nodeIterator.Current.GetAttribute("scaling", string.Empty), out vscalefactor);
+                                                        // On a missing or non-numeric "scaling", the factor
+                                                        // stays 1. Parsing uses the invariant culture, so
+                                                        // "0.25" reads the same on every machine.
+                                                        if (!float.TryParse(nodeIterator.Current.GetAttribute("scaling", string.Empty), NumberStyles.Float, CultureInfo.InvariantCulture, out vscalefactor))
+                                                            vscalefactor = 1.0f;
                                                         var.ConversionFactor = vscalefactor;
 
                                                         int vconversionoffset = 0;
@@ -450,10 +450,11 @@ namespace com.callevio.joy.tag.importer
                                                     {
                                                         ScalableTagConversionVariable cvar = var as ScalableTagConversionVariable;
                                                         float vscalefactor = 1.0f;
-                                                        // Unlike bus variables, a missing or invalid scaling
-                                                        // here is reset to 1 after TryParse has written 0.
+                                                        // As for bus variables, a missing or invalid scaling
+                                                        // is reset to 1 after TryParse has written 0, and
+                                                        // the invariant culture reads "0.25" everywhere.
                                                         // For example, scaling="abc" gives factor 1.0.
-                                                        if(!float.TryParse(nodeIterator.Current.GetAttribute("scaling", string.Empty), out vscalefactor))
+                                                        if(!float.TryParse(nodeIterator.Current.GetAttribute("scaling", string.Empty), NumberStyles.Float, CultureInfo.InvariantCulture, out vscalefactor))
                                                         {
                                                             vscalefactor = 1.0f;
                                                         }
@@ -1123,12 +1124,13 @@ namespace com.callevio.joy.tag.importer
                                                         cfgEntry = new CANConfigParameterEntry();
                                                         int reqId = 0x420;  //  default param request message
                                                         // Request and response ids are hex without a prefix.
-                                                        // A missing attribute overwrites the default with 0,
-                                                        // because TryParse writes 0 on failure.
-                                                        int.TryParse(nodeIterator.Current.GetAttribute("reqid", string.Empty), NumberStyles.HexNumber, new NumberFormatInfo(), out reqId);
+                                                        // A missing or invalid attribute keeps the default.
+                                                        if (!int.TryParse(nodeIterator.Current.GetAttribute("reqid", string.Empty), NumberStyles.HexNumber, new NumberFormatInfo(), out reqId))
+                                                            reqId = 0x420;
                                                         (cfgEntry as CANConfigParameterEntry).RequestId = reqId;
                                                         reqId = 0x422;  //  default param response message 
-                                                        int.TryParse(nodeIterator.Current.GetAttribute("resid", string.Empty), NumberStyles.HexNumber, new NumberFormatInfo(), out reqId);
+                                                        if (!int.TryParse(nodeIterator.Current.GetAttribute("resid", string.Empty), NumberStyles.HexNumber, new NumberFormatInfo(), out reqId))
+                                                            reqId = 0x422;
                                                         (cfgEntry as CANConfigParameterEntry).ResponseId = reqId;
                                                         int paramId = 0;
                                                         // The parameter id is decimal, unlike the request
