@@ -206,10 +206,10 @@ namespace com.callevio.joy.LibJoyEIP.can
 											canvar.DisplayUnit = nodeIteratorVars.Current.GetAttribute("unit", string.Empty);
 											//The scaling factor of the variable
 											float varScaling = 1.0f;
-											// float.TryParse uses the current culture, so the
-											// decimal separator depends on the machine. A missing
+											// float.TryParse uses the invariant culture, so the
+											// decimal separator is the same on every machine. A missing
 											// or bad value gives 0, not 1.0.
-											float.TryParse(nodeIteratorVars.Current.GetAttribute("scaling", string.Empty), out varScaling);
+											float.TryParse(nodeIteratorVars.Current.GetAttribute("scaling", string.Empty), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out varScaling);
 											canvar.ConversionFactor = varScaling;
 											//The offset to be added to the scaling factor
 											int varOffset = 0;
@@ -1128,7 +1128,7 @@ namespace com.callevio.joy.LibJoyEIP.can
 								CANMessageString canMsgString = cm as CANMessageString;
 								//Don't count the first as it's the counter, which we do artificially
 								//since it has no programmatical base
-								int strSize = canMsgString.MessageVariables[1].Variable.VariableSize;
+								int strSize = canMsgString.MessageVariables.Count > 1 ? canMsgString.MessageVariables[1].Variable.VariableSize : 0;
 								// A string message is always written as one 8-byte segment.
 								var segments = 1;
 								xmlWriter.WriteAttributeString("segments", segments.ToString());

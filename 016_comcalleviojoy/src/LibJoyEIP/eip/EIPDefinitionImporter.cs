@@ -387,10 +387,10 @@ namespace com.callevio.joy.LibJoyEIP.eip
 													Console.WriteLine(variable.VariableName);
 			
 													float scaling = 1;
-													// Parsed with the current culture, so a decimal
-													// separator that doesn't match the culture gives 0
-													// rather than 1.
-													float.TryParse(varIterator.Current.GetAttribute("scaling",string.Empty), out scaling);
+													// Parsed with the invariant culture, so the decimal
+													// separator is the same on every machine; a bad
+													// value gives 0 rather than 1.
+													float.TryParse(varIterator.Current.GetAttribute("scaling",string.Empty), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out scaling);
 													variable.ConversionFactor = scaling;
 													
 													int offset = 0;
