@@ -73,7 +73,7 @@ namespace com.callevio.joy.eip
                     int byteIndex = var.StartBit / 8;
                     if (data.Length > byteIndex)
                     {
-                        sbyte b = Convert.ToSByte(data[byteIndex]);
+                        sbyte b = unchecked((sbyte)data[byteIndex]);
 
                     }
                 }
