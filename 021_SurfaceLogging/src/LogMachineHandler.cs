@@ -433,7 +433,16 @@ namespace SurfaceLogging
             // separate threads.
             lock (Instance.LockObj)
             {
-                machineConfiguration.GetMachineConfig(machine);
+                // This runs on its own thread, so a failed export is logged here; a file that
+                // could not be zipped stays on disk.
+                try
+                {
+                    machineConfiguration.GetMachineConfig(machine);
+                }
+                catch (Exception e)
+                {
+                    log.Error("Error occurred while exporting machine configuration : " + e.Message);
+                }
             }
         }
 

@@ -1288,7 +1288,10 @@ namespace SurfaceLogging.CSV
                 }
             }
             catch (Exception excep)
-            { log.Error("Error occurred when trying to compress file : " + excep.StackTrace + " :: " + excep.Message + " :: " + excep.ToString()); }
+            {
+                log.Error("Error occurred when trying to compress file : " + excep.StackTrace + " :: " + excep.Message + " :: " + excep.ToString());
+                throw;
+            }
         }
 
         /// <summary>
