@@ -107,6 +107,10 @@ namespace SurfaceLogging
                 else
                     log.Error("Failed to connect to datalogger client within timespan, retrying...");
 
+                //no client has been created yet, try creating one again
+                if (client == null)
+                    continue;
+
                 //check for client status
                 var serverProcess = Task.Factory.StartNew(() => client.ServerUp());
                 // ServerUp gets 30 seconds. A timeout or a failure (server down, connection
