@@ -156,8 +156,8 @@ namespace com.callevio.joy.TagViewer
 
         private Configuration()
         {
-            // Instance.Config is never null before a load; ConfigFile stays null until a load
-            // succeeds.
+            // Instance.Config is never null before a load; ConfigFile stays null until
+            // InitializeFromFile succeeds.
             Config = new ConfigData();
         }
 
@@ -205,9 +205,13 @@ namespace com.callevio.joy.TagViewer
                 throw ioe;
             }
 
-            // This runs after the reader is closed. SaveToFile does not set ConfigFile, so Save()
-            // keeps throwing after defaults are written.
-            if (newConfig) SaveToFile(file);
+            // This runs after the reader is closed. SaveToFile does not set ConfigFile, so it is
+            // set here once defaults are written.
+            if (newConfig)
+            {
+                SaveToFile(file);
+                Instance.ConfigFile = file;
+            }
         }
 
         /// <summary>
