@@ -24,7 +24,7 @@ namespace com.callevio.joy.eipmap
             MD5 md5Hash = MD5.Create("MD5");
             UTF8Encoding utf8 = new UTF8Encoding();
             md5Hash.ComputeHash(utf8.GetBytes(ProjectFile + ProjectName));
-            return utf8.GetString(md5Hash.Hash);
+            return System.BitConverter.ToString(md5Hash.Hash).Replace("-", "");
         }
     }
 }

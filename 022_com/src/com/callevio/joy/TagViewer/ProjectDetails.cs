@@ -1,3 +1,4 @@
+using System;
 using System.Security.Cryptography;
 using System.Text;
 
@@ -19,7 +20,7 @@ namespace com.callevio.joy.TagViewer
 
             UTF8Encoding encoder = new UTF8Encoding();
             md5.ComputeHash(encoder.GetBytes(ProjectFile + ProjectName));
-            return encoder.GetString(md5.Hash);
+            return BitConverter.ToString(md5.Hash).Replace("-", "");
         }
     }
 }
