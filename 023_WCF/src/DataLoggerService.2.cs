@@ -196,7 +196,7 @@ namespace WCF
                 CurrentMachine.MachineModel = model;
 
                 TagDefinitionImporter tagDefinitionImporter = new TagDefinitionImporter();
-                TagDefinition tag = tagDefinitionImporter.ImportFromFile(MachineTagPath);
+                TagDefinition tag = tagDefinitionImporter.ImportFromFile(LogDestPath + MachineTagPath);
                 Assert.IsTrue(tag.ConversionVariables.Count != 0);
                 Assert.IsTrue(tag.Messages.Count != 0);
                 foreach (var conversionTag in tag.ConversionVariables)
