@@ -270,6 +270,10 @@ namespace WCF
                     logger.Error("GetData - " + ex);
                 }
             }
+            catch (FaultException)
+            {
+                throw;
+            }
             catch (Exception ex)
             {
                 logger.Error("GetData - " + ex);
@@ -352,8 +356,8 @@ namespace WCF
 
             try
             {
-                // With no tags given, every non-output tag name is collected. In that branch
-                // mem_tags and outputTagVariables stay empty, so nothing is counted.
+                // With no tags given, every non-output tag name is collected and then processed
+                // like a given list.
                 if (tags == null)
                 {
                     Int32 i = 0;
@@ -373,7 +377,7 @@ namespace WCF
                     }
 
                 }
-                else
+
                 {
 
                     foreach (String tag in tags)     // Loop through the list of tags which we wish to populate the data for.
@@ -740,10 +744,9 @@ namespace WCF
                                             Byte segmentId;
 
                                             log.UpdateVariableData(data.Data);
-                                            // Byte 0 selects the segment. The check allows a value
-                                            // equal to Count, which then indexes past the list.
+                                            // Byte 0 selects the segment and must index within the list.
                                             segmentId = data.Data[0];
-                                            if (segmentId <= log.MessageSegments.Count)
+                                            if (segmentId < log.MessageSegments.Count)
                                             {
                                                 foreach (CANMessageVariable messageVar in log.MessageSegments[segmentId].MessageVariables)
                                                 {
