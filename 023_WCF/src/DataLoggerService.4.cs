@@ -157,7 +157,7 @@ namespace WCF
 
                 for (int i = 0; i < configArray.Count(); i++)
                 {
-                    string[] sections = configArray[i].Split('=');
+                    string[] sections = configArray[i].Split(new char[] { '=' }, 2);
                     try
                     {
                         switch (sections[0])
@@ -445,7 +445,7 @@ namespace WCF
             string line = String.Empty;
             while ((line = reader.ReadLine()) != null)
             {
-                string[] sections = line.Split('=');
+                string[] sections = line.Split(new char[] { '=' }, 2);
                 switch (sections[0])
                 {
                     case "Port":
