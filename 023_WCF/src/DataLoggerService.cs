@@ -312,6 +312,8 @@ namespace WCF {
 
                         for (int j = 0; j < contentlines.Count(); j++) {
                             string[] lines = contentlines[j].Split('=');
+                            if (lines.Length < 2)
+                                continue;
                             lines[1] = lines[1].Trim();
 
                             try {
