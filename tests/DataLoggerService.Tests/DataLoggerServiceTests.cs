@@ -150,6 +150,7 @@ namespace DataLoggerService.Tests
                 CollectionAssert.AreEqual(jcm, c.GetCanDefinition(m.Type, m.Model, m.Serial));
                 CollectionAssert.AreEqual(peers, c.GetPeerDefinition(m.Type, m.Model, m.Serial));
                 CollectionAssert.AreEquivalent(new[] { "Eng.speed", "Eng.fuel" }, c.GetTagDefinitions(m.Type, m.Model, m.Serial).Select(t => t.TagName));
+                CollectionAssert.AreEquivalent(new[] { "Eng.speed", "Eng.fuel" }, c.GetTags(m.Type, m.Model, m.Serial));
 
                 string config = logDest + "/ftp/config/Hauler/H1/S4/";
                 Assert.IsTrue(File.Exists(config + "joy.tdf"));

@@ -224,6 +224,9 @@ namespace DiagnosticService.Tests
             fe.Send(new ReqUpsertSchedule { schedule = schedule });
             Assert.IsNotNull(fe.Next<List<Schedule>>(l => l.Any(s => s.ID == schedule.ID && s.ScriptTestName == name)), "upserted schedule");
             Assert.IsNotNull(fe.Ask<List<Schedule>>(new ReqSchedules(), l => l.Any(s => s.ID == schedule.ID)), "ReqSchedules");
+            // an upsert naming an unknown script test leaves the stored schedule as it was
+            fe.Send(new ReqUpsertSchedule { schedule = new Schedule { ID = schedule.ID, Name = "Lost" + Run, CrontabExpression = "0 0 1 1 *", Parameters = "@a@", ScriptTestId = Guid.NewGuid(), MachineIDs = new List<Guid>(), Description = "d" } });
+            Assert.IsNotNull(fe.Ask<List<Schedule>>(new ReqSchedules(), l => l.Any(s => s.ID == schedule.ID && s.Name == schedule.Name)), "schedule lost by a failed upsert");
             fe.Send(new ReqDeleteSchedule { ScheduleId = schedule.ID });
             Assert.IsNotNull(fe.Next<List<Schedule>>(l => l.All(s => s.ID != schedule.ID)), "deleted schedule");
 

@@ -344,6 +344,18 @@ namespace DorbeDex.Tests
             rx.UpdateVariableData(tx.ToByteArray(0));
 
             Assert.AreEqual("KSES-ELECTROEL", rxText.VariableValue);
+
+            // one byte a character, so a frame keeps to 8 bytes with non-ASCII text too
+            CANMessageString txUmlaut = new CANMessageString(new CANString(21) { VariableValue = "Müller-Bäcker" });
+            CANString rxUmlaut = new CANString(21);
+            CANMessageString rxU = new CANMessageString(rxUmlaut);
+            foreach (int segment in new[] { 1, 0 })
+            {
+                byte[] frame = txUmlaut.ToByteArray(segment);
+                Assert.LessOrEqual(frame.Length, 8);
+                rxU.UpdateVariableData(frame);
+            }
+            Assert.AreEqual("Müller-Bäcker", rxUmlaut.VariableValue);
         }
 
         [Test]

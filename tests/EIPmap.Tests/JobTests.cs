@@ -168,6 +168,16 @@ namespace EIPmap.tests
             eip.Focus();
             CtrlKey(keys, 'Z');
             Assert.AreSame(converted, assembly.Single());
+
+            // With a filter typed, a variable added in the filtered tree lands in the project.
+            TextBox filter = Find<TextBox>(map, "txtEIPVariableFilter");
+            filter.Text = "Sp";
+            eip.SelectedNode = eip.Nodes[0];
+            can.SelectedNode = canVariables.First(n => n.Text.Contains("Temp"));
+            Find<Button>(map, "btnAddCANVariable").PerformClick();
+            filter.Text = "";
+            Assert.AreEqual(2, assembly.Count);
+            Assert.AreEqual(2, eip.Nodes[0].Nodes.Count);
         }
 
         [Test]
