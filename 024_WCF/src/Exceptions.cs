@@ -10,7 +10,7 @@ namespace WCF.Exceptions
         public LoginException(string message) : base(message) { }
     }
 
-    // moved here from 023 DataLoggerService.5.cs so that client and service share one copy
+    // moved here from 023 DataLoggerService.Startup.cs so that client and service share one copy
     [Serializable]
     public class FileNotFoundException : System.ServiceModel.FaultException
     {

@@ -29,7 +29,7 @@ namespace Joy.TagDefinition.Client.data
 		[EnumMemberAttribute()]
 		FTPUser = 6,
 
-		// names the service gives the RoleTypeId values of its default users (DataLoggerService.5.cs)
+		// names the service gives the RoleTypeId values of its default users (DataLoggerService.Startup.cs)
 		[EnumMemberAttribute()]
 		AdminPortal = 1,
 
