@@ -2205,7 +2205,7 @@ namespace DataLogConf
         string ImportPath;
         string[] filePaths;
         string Importdata;
-        // used only by the login handlers left in Form1.3.cs
+        // used only by the login handlers left in Form1.Menus.cs
         CANmapping.Settings frmChild;
         string Username;
         string Password;
