@@ -71,7 +71,7 @@ namespace WCF {
                         dataContractBehavior.MaxItemsInObjectGraph = Int32.MaxValue;
                 }
 
-                client = LockedChannel.Wrap(myChannelFactory.CreateChannel());
+                client = myChannelFactory.CreateChannel();               
                 // Mono's channel factory leaves an ambient transaction on the calling thread, which the
                 // caller's own database work would then try to enlist in
                 System.Transactions.Transaction.Current = null;
