@@ -246,6 +246,9 @@ namespace WCF
                 string reason = fe != null ? fe.Reason.ToString()
                     : "The server was unable to process the request due to an internal error.";
                 string code = fe != null && fe.Code != null ? fe.Code.Name : "InternalServiceFault";
+                // an error while a reply is written leaves no request to answer
+                if (OperationContext.Current == null)
+                    return;
                 // Mono's duplex client takes a message as the reply only when it carries the reply action
                 MessageHeaders request = OperationContext.Current.IncomingMessageHeaders;
                 fault = Message.CreateMessage(version, request.Action + "Response");
