@@ -350,7 +350,7 @@ namespace com.callevio.joy.candef {
                   iItemPos++;
                 }
                 DataImported = true;
-              } catch (FormatException) {
+              } catch (Exception ex) when (ex is FormatException || ex is OverflowException) {
                 er.ResultCode = "SFC_ERR_EVT_PARSE";
                 er.ResultMessage = "Could not parse event code in first column";
                 foundError = true;

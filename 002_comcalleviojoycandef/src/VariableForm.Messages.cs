@@ -120,7 +120,9 @@ namespace com.callevio.joy.candef
                                     // is a different object.
                                     int id = (activeCANMsgTreeNode as SingleMessageTreeNode).CANMessage.CANMessageId;
 
-                                    (activeCANMsgTreeNode as SingleMessageTreeNode).CANMessage = new CANMessageString(new CANString(setSize));
+                                    (activeCANMsgTreeNode as SingleMessageTreeNode).CANMessage = new CANMessageString(new CANString(setSize) { VariableName = messageVariable.Variable.VariableName,
+                                        VariableDescription = messageVariable.Variable.VariableDescription, ConversionFactor = messageVariable.Variable.ConversionFactor,
+                                        ConversionOffset = messageVariable.Variable.ConversionOffset, DisplayUnit = messageVariable.Variable.DisplayUnit });
                                     (activeCANMsgTreeNode as SingleMessageTreeNode).CANMessage.CANMessageId = id;
 
                                     ProjectController.Get().Messages.Add((activeCANMsgTreeNode as SingleMessageTreeNode).CANMessage);
@@ -140,7 +142,9 @@ namespace com.callevio.joy.candef
 
                                 int id = (activeCANMsgTreeNode as SingleMessageTreeNode).CANMessage.CANMessageId;
 
-                                (activeCANMsgTreeNode as SingleMessageTreeNode).CANMessage = new CANMessageString(new CANString(setSize));
+                                (activeCANMsgTreeNode as SingleMessageTreeNode).CANMessage = new CANMessageString(new CANString(setSize) { VariableName = messageVariable.Variable.VariableName,
+                                    VariableDescription = messageVariable.Variable.VariableDescription, ConversionFactor = messageVariable.Variable.ConversionFactor,
+                                    ConversionOffset = messageVariable.Variable.ConversionOffset, DisplayUnit = messageVariable.Variable.DisplayUnit });
                                 (activeCANMsgTreeNode as SingleMessageTreeNode).CANMessage.CANMessageId = id;
 
                                 ProjectController.Get().Messages.Add((activeCANMsgTreeNode as SingleMessageTreeNode).CANMessage);

@@ -140,6 +140,17 @@ namespace CANdef.Tests
                 Call(vf, "HandleNodeSelected", tree.Nodes.Cast<TreeNode>().Last().Nodes[1]);
                 Click(vf, "tsmiSegMsgAddBool_Click");
                 Assert.AreEqual(CANVariableType.BOOLEAN, multi.MessageSegments[1].MessageVariables.Last().Variable.VariableType);
+
+                // A lone variable turned into a string keeps the name and unit saved with it.
+                Click(vf, "btnAddMessage_Click");
+                Click(vf, "tsmiAddVarUint8_Click");
+                Field<TextBox>(vf, "txtVariableName").Text = "label";
+                Field<TextBox>(vf, "txtVariableUnit").Text = "txt";
+                Field<NumericUpDown>(vf, "txtVariableOtherSize").Value = 10;
+                Field<ComboBox>(vf, "comboVariableSize").SelectedItem = CANVariableType.STRING;
+                Click(vf, "btnSaveVariable_Click");
+                CANVariable text = ProjectController.Get().Messages.OfType<CANMessageString>().Single().MessageVariables[1].Variable;
+                Assert.AreEqual("label txt", text.VariableName + " " + text.DisplayUnit);
             }
         }
 
@@ -314,6 +325,20 @@ namespace CANdef.Tests
             CollectionAssert.AreEquivalent(new uint[] { 0x1F, 0xA0 }, table.Keys.ToArray());
             Assert.AreEqual("Oil low", table[0x1F]["en"]);
             Assert.AreEqual(2, table[0x1F].LookupSeverity);
+
+            // An id past 65535 ends the import with the parse error.
+            File.WriteAllLines(csv, new[] { "1,1,Ok", "70000,2,Too big" });
+            using (var dialog = new ImportLookupTable())
+            {
+                Type t = typeof(ImportLookupTable).GetNestedType("ExportArg", BindingFlags.NonPublic);
+                object arg = Activator.CreateInstance(t);
+                t.GetField("Filename").SetValue(arg, csv);
+                t.GetField("LookupTable").SetValue(arg, "events");
+                t.GetField("LanguageIds").SetValue(arg, new List<string> { "en" });
+                var work = new DoWorkEventArgs(arg);
+                Call(dialog, "_BG_Exporter_DoWork", null, work);
+                Assert.AreEqual("SFC_ERR_EVT_PARSE", work.Result.GetType().GetField("ResultCode").GetValue(work.Result));
+            }
         }
 
         // Job 4: the language picked in a column's combo is stored by its culture id.
