@@ -38,7 +38,8 @@ namespace DataLogConf.Tests
             Directory.CreateDirectory(conf);
             Directory.CreateDirectory(stick);
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(dir, "config"));
-            File.Copy(Path.Combine(bin, "config", "ConfigDefault.config"), Path.Combine(conf, "ConfigDefault.config"));
+            // the shipped defaults, with a Wi-Fi key that holds '='
+            File.WriteAllText(Path.Combine(conf, "ConfigDefault.config"), File.ReadAllText(Path.Combine(bin, "config", "ConfigDefault.config")).Replace("W_Key=YOUR_WIFI_KEY", "W_Key=YOUR=KEY"));
             File.WriteAllText(Path.Combine(conf, "ConfigTool.config"), "Host=127.0.0.1\nPort=" + service.Port + "\nUsbFolder=" + stick + "\n");
         }
 
@@ -155,7 +156,8 @@ namespace DataLogConf.Tests
             CultureInfo culture = Thread.CurrentThread.CurrentCulture;
             Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
             string[] boxes = { "tbxWID", "tbxWKEY", "tbxTimeout", "cbxWTransRate", "cbxWSampleRate", "tbxFTPPort", "tbxRTCUTCRXCANID", "tbxMSNum", "tbxDLMinStream", "cbxLogUSB", "txbFTPPass" };
-            string[] values = { "Pit", "Key123", "45", "2.5", "0:30", "2121", "1AB", "S9", "100", "No", "pw" };
+            // the key and password hold '=', which a setting's value may
+            string[] values = { "Pit", "Key=123", "45", "2.5", "0:30", "2121", "1AB", "S9", "100", "No", "p=w" };
             Dictionary<string, string> read = new Dictionary<string, string>();
             int stage = 0;
             string cfg = Path.Combine(stick, "config", "joy.cfg");
@@ -176,6 +178,7 @@ namespace DataLogConf.Tests
                         return false;
                     if (stage == 0)
                     {
+                        read["default"] = ((Control)Get(f, "tbxWKEY")).Text;
                         for (int i = 0; i < boxes.Length; i++)
                             ((Control)Get(f, boxes[i])).Text = values[i];
                         ((NumericUpDown)Get(f, "sedGenLogBuff")).Value = 64;
@@ -206,13 +209,23 @@ namespace DataLogConf.Tests
             {
                 Thread.CurrentThread.CurrentCulture = culture;
             }
-            StringAssert.Contains("W_Encryption_Key=Key123\r\n", read["file"]);
+            StringAssert.Contains("W_Encryption_Key=Key=123\r\n", read["file"]);
             StringAssert.Contains("Wifi_Transmit=250\r\n", read["file"]);
             StringAssert.Contains("  joy.cfg\n", read["checksum"]);
             Assert.AreEqual("", read["cleared"]);
+            Assert.AreEqual("YOUR=KEY", read["default"]);
             for (int i = 0; i < boxes.Length; i++)
                 Assert.AreEqual(values[i], read[boxes[i]], boxes[i]);
             Assert.AreEqual("64", read["sedGenLogBuff"]);
+        }
+
+        // The USB dialog built without a caption starts no list thread, and still closes.
+        [Test, Apartment(ApartmentState.STA)]
+        public void UsbDialogWithoutItsListThreadCloses()
+        {
+            USB usb = new USB();
+            usb.Show();
+            Assert.DoesNotThrow(usb.Close);
         }
 
         /// <summary>

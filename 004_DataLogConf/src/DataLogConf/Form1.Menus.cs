@@ -30,10 +30,10 @@ namespace DataLogConf
             string line = string.Empty;
             while ((line = cf.ReadLine()) != null)
             {
-                // Only the first '=' separates key from value; anything after a second '=' is
-                // dropped, because only dpair[1] is read. A line with no '=' throws
-                // IndexOutOfRange on dpair[1], and the catch below skips that line.
-                string[] dpair = line.Split('=');
+                // Only the first '=' separates key from value, so a value may itself contain '='.
+                // A line with no '=' throws IndexOutOfRange on dpair[1], and the catch below skips
+                // that line.
+                string[] dpair = line.Split(new char[] { '=' }, 2);
                 try
                 {
                     switch (dpair[0])

@@ -215,9 +215,8 @@ namespace DataLogConf
                 String[] parts;
 
 
-                // Only the text between the first and second '=' is kept. A value that itself
-                // contains '=' is cut short.
-                parts = buffer.Split(new char[] { '=' });
+                // Only the first '=' separates key from value, so a value may itself contain '='.
+                parts = buffer.Split(new char[] { '=' }, 2);
                 // Lines without '=' (blank lines, stray text) are skipped.
                 if (parts.Length < 2)
                 {

@@ -231,7 +231,8 @@ namespace DataLogConf
         }
         private void USB_FormClosing(object sender, FormClosingEventArgs e)
         {
-            oThread.Abort();
+            if (oThread != null)
+                oThread.Abort();
         }
         private void usbthread()
         {
