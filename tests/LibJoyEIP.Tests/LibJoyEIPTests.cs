@@ -186,6 +186,12 @@ namespace LibJoyEIP.Tests
         public void EIPProjectSavedAndReadBack()
         {
             EIPProject project = Project();
+            // four 64-byte lookup strings make an assembly of 256 bytes
+            ImplicitAssembly big = new ImplicitAssembly { AssemblyId = 0x66, AssemblyName = "Big", AssemblyPrefix = "B_" };
+            for (int i = 0; i < 4; i++)
+                big.Add(new EIPVariable(EIPVariableType.LOOKUPSTRING) { VariableName = "Text" + i, StartBit = i * 512 });
+            project.ProjectEIPMessages.Add(big);
+            Assert.AreEqual(256, big.AssemblySize);
             new EIPMappingExporter(_File).ExportEIPMapping(project, eEIPMapType.PROJECT);
 
             EIPProject read = new EIPDefinitionImporter().FromCANDefinitionFile(_File);

@@ -25,7 +25,7 @@ namespace com.callevio.joy.eip
         protected ushort _AssemblyConfigSize;
 
         [ReadOnly(true)]
-        protected byte _AssemblySize;
+        protected ushort _AssemblySize;
 
         /// <summary>
         /// Running sum of variable sizes in bits, kept apart from AssemblySize; it is not lowered
@@ -65,7 +65,7 @@ namespace com.callevio.joy.eip
         public ushort AssemblyConfigSize { get { return _AssemblyConfigSize; } set { _AssemblyConfigSize = value; if (AssemblyDetailsUpdated != null) AssemblyDetailsUpdated(this); } }
 
         [TypeConverter(typeof(AssemblyIdConverter))]
-        public byte AssemblySize { get { return _AssemblySize; } set { _AssemblySize = value; } }
+        public ushort AssemblySize { get { return _AssemblySize; } set { _AssemblySize = value; } }
         
 
         /// <summary>
@@ -94,7 +94,7 @@ namespace com.callevio.joy.eip
 
             // Example: a variable at bit 10 of 16 bits ends at 26, so Ceiling(26/8) gives 4 bytes.
             // An empty assembly gives 0.
-            AssemblySize = (byte)Math.Ceiling((double)max / 8);
+            AssemblySize = (ushort)Math.Ceiling((double)max / 8);
         }
 
         /// <summary>
@@ -117,7 +117,7 @@ namespace com.callevio.joy.eip
                     max = v.StartBit + v.VariableSize;
             }
 
-            AssemblySize = (byte)Math.Ceiling((double)max / 8);
+            AssemblySize = (ushort)Math.Ceiling((double)max / 8);
         }
         
         /// <summary>
@@ -135,7 +135,7 @@ namespace com.callevio.joy.eip
                     max = v.StartBit + v.VariableSize;
             }
 
-            AssemblySize = (byte)Math.Ceiling((double)max / 8);
+            AssemblySize = (ushort)Math.Ceiling((double)max / 8);
 
         }
     }

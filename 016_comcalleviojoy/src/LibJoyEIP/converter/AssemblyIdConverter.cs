@@ -23,7 +23,7 @@ namespace LibJoyEIP.converter
             {
                 uint returnVal = 0;
                 uint.TryParse((value as string), NumberStyles.HexNumber, new NumberFormatInfo(), out returnVal);
-                // The grid sets ushort ids and a byte size, so hand back the property's own type.
+                // The grid sets ushort ids and sizes, so hand back the property's own type.
                 Type target = (context != null && context.PropertyDescriptor != null) ? context.PropertyDescriptor.PropertyType : typeof(ushort);
                 return Convert.ChangeType(returnVal, target);
             }

@@ -774,10 +774,7 @@ namespace com.callevio.joy.LibJoyEIP.eip
 												assembly.AssemblyConfigSize = (ushort) configSize;
 												assembly.AssemblyOutputId = (ushort) outid;
 												assembly.AssemblyOutputSize = (ushort) outSize;
-												
-												// Explicitly wraps to a byte. For example, a size of
-												// 300 becomes 44.
-												assembly.AssemblySize = unchecked ( (byte) size );
+												assembly.AssemblySize = (ushort) size;
 												// An unnamed assembly gets a name from its id, for
 												// example "Assembly id 100".
 												if (name == string.Empty) assembly.AssemblyName = "Assembly id "+assembly.AssemblyId; else assembly.AssemblyName = name;
