@@ -302,6 +302,9 @@ namespace DorbeDex.Tests
             Assert.AreEqual(0x1234, ((CANUInt16)rx.MessageSegments[0].MessageVariables[1].Variable).VariableValue);
             Assert.AreEqual(-300, ((CANInt16)rx.MessageSegments[1].MessageVariables[1].Variable).VariableValue);
             Assert.AreEqual(0xDEADBEEF, ((CANUInt32)rx.MessageSegments[1].MessageVariables[2].Variable).VariableValue);
+            // a copy numbers its next segment after the ones it copied
+            CANMessageMulti copy = (CANMessageMulti)tx.Clone();
+            Assert.AreEqual(2, copy.AddSegment().SegmentId);
         }
 
         [Test]
@@ -330,6 +333,8 @@ namespace DorbeDex.Tests
             Assert.AreEqual(new DateTime(2023, 5, 17), ((CANParamDate)rx.MessageParams[0].MessageVariables[1].Variable).VariableValue);
             Assert.AreEqual(new TimeSpan(13, 45, 30), ((CANParamTime)rx.MessageParams[1].MessageVariables[1].Variable).VariableValue);
             Assert.AreEqual(0x11223344u, ((CANUInt32)rx.MessageParams[2].MessageVariables[1].Variable).VariableValue);
+            // a copy numbers its next parameter after the ones it copied
+            Assert.AreEqual(3, ((CANMessageParam)tx.Clone()).AddParam().ParamId);
         }
 
         [Test]

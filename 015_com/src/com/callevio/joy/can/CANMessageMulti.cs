@@ -122,13 +122,14 @@ namespace com.callevio.joy.can
         {
             CANMessageMulti obj = (CANMessageMulti)this.MemberwiseClone();
             // MemberwiseClone would share the segment list, so a new list of cloned segments is
-            // built to keep the copy independent.
-            obj._SegmentCounter = this.SegmentCounter;
+            // built to keep the copy independent. The counter is copied after the list, whose
+            // setter resets it.
             obj.MessageSegments = new List<CANMessageSegment>();
             foreach (CANMessageSegment segment in this.MessageSegments.ToList())
             {
                 obj.MessageSegments.Add((CANMessageSegment)segment.Clone());
             }
+            obj._SegmentCounter = this.SegmentCounter;
             return obj;
         }
 

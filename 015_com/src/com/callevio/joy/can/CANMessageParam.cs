@@ -163,13 +163,13 @@ namespace com.callevio.joy.can
         {
             CANMessageParam msg = (CANMessageParam)this.MemberwiseClone();
             // The shallow copy would share the parameter list; the list and each parameter are
-            // cloned.
-            msg._ParamCounter = this.ParameterCounter;
+            // cloned. The counter is copied after the list, whose setter resets it.
             msg.MessageParams = new List<CANParam>();
             foreach (CANParam entry in MessageParams.ToList())
             {
                 msg.MessageParams.Add((CANParam)entry.Clone());
             }
+            msg._ParamCounter = this.ParameterCounter;
             return msg;
         } // function Clone
 
