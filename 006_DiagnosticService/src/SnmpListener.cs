@@ -71,12 +71,12 @@ namespace DiagnosticService
                 }
                 catch(Exception e)
                 {
-                    DFService.logger.Error("A Datalogger requested a test with ID: " + new Guid(text).ToString() + ". An exception occured and we were unable to respond. Exception read: " + e.Message);
+                    DFService.logger.Error("A Datalogger requested a test with ID: " + text + ". An exception occured and we were unable to respond. Exception read: " + e.Message);
                 }
             }
             else
             {
-                DFService.logger.Error("A Datalogger requested a test with ID: " + new Guid(text).ToString() + ". We are unable to respond as we cannot determine the datalogger to send the test to by the PIPE ID of the datalogger connection.");
+                DFService.logger.Error("A Datalogger requested a test with ID: " + text + ". We are unable to respond as we cannot determine the datalogger to send the test to by the PIPE ID of the datalogger connection.");
             }
         }
     }

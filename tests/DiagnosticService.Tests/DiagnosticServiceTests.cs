@@ -275,6 +275,14 @@ namespace DiagnosticService.Tests
                 dl.SendText("ReqTest", test_id.ToString());
                 Assert.AreEqual(test_id + ";line1\nline2\n", dl.NextScript(20));
 
+                // a request whose body is no test id is logged with that body
+                dl.SendText("ReqTest", "no-such-test");
+                string log = "";
+                for (var until = DateTime.Now.AddSeconds(20); !log.Contains("ID: no-such-test.") && DateTime.Now < until; Thread.Sleep(500))
+                    using (var reader = new StreamReader(new FileStream(Path.Combine(run_dir, "logs", "DiagnosticService.log"), FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+                        log = reader.ReadToEnd();
+                StringAssert.Contains("requested a test with ID: no-such-test. An exception occured", log);
+
                 var run_time = new DateTime(2024, 6, 1, 12, 0, 0, DateTimeKind.Utc);
                 dl.SendText("Results", parts[0] + ";" + (long)(run_time - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds + ";3;out;with;semicolons");
                 var results = fe.Poll<ReplyScriptTestResult>(() => new ReqTestResults
