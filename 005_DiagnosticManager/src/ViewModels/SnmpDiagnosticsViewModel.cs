@@ -189,7 +189,8 @@ namespace DiagnosticManager.ViewModels
             ChangeMachineCommand = new DelegateCommand(ExecuteChangeMachine);
             FetchCommand = new DelegateCommand(ExecuteFetch, CanExecuteFetch)
                 .ObservesProperty(() => CurrentMachine);
-            ExportCommand = new DelegateCommand(ExecuteExport, CanExecuteExport);
+            ExportCommand = new DelegateCommand(ExecuteExport, CanExecuteExport)
+                .ObservesProperty(() => CurrentMachine);
 
             // Builds a fresh table per reply and swaps it in whole on the UI thread, so the grid
             // never sees a half-filled table. Each reply row holds the sample time at index 0 and
@@ -393,7 +394,7 @@ namespace DiagnosticManager.ViewModels
 
         private bool CanExecuteExport()
         {
-            return SnmpData.Rows.Count != 0;
+            return SnmpData.Rows.Count != 0 && CurrentMachine != null;
         }
 
         private void ExecuteExport()
