@@ -396,6 +396,8 @@ namespace WCF
         private string LogDestPath = @"C:\Data\logfiles";
         private string Port = "18000";
         private string FileType = ".jlg";
+        // the password of mycertificate.p12, from WCFserver.config
+        private string CertificatePassword;
         private int UserRoleTypeId = -1;
         private string CopyLogFileLocation = String.Empty;
         private List<Joy.TagDefinition.TagVariable> OutputTags = new List<Joy.TagDefinition.TagVariable>();
@@ -463,6 +465,9 @@ namespace WCF
                     case "X509":
                         Host = sections[1];
                         logger.Info("X509=" + Host);
+                        break;
+                    case "CertificatePassword":
+                        CertificatePassword = sections[1];
                         break;
                     case "FlatFileStructure":
                         FlatFileStructure = sections[1] == "yes" || sections[1] == "true";

@@ -175,7 +175,7 @@ namespace WCF
                     {
 
                         myServiceHost.Credentials.ServiceCertificate.Certificate =
-                            new X509Certificate2("mycertificate.p12", "myPassword");
+                            new X509Certificate2("mycertificate.p12", CertificatePassword);
                         logger.Debug("mycertificate.p12 used");
                     }
                     myServiceHost.Credentials.UserNameAuthentication.UserNamePasswordValidationMode =
