@@ -320,21 +320,13 @@ namespace CANdef.Tests
                 t.GetField("LanguageIds").SetValue(arg, new List<string> { "en" });
                 t.GetField("EventIdInHex").SetValue(arg, true);
                 Call(dialog, "_BG_Exporter_DoWork", null, new DoWorkEventArgs(arg));
-            }
 
-            CollectionAssert.AreEquivalent(new uint[] { 0x1F, 0xA0 }, table.Keys.ToArray());
-            Assert.AreEqual("Oil low", table[0x1F]["en"]);
-            Assert.AreEqual(2, table[0x1F].LookupSeverity);
+                CollectionAssert.AreEquivalent(new uint[] { 0x1F, 0xA0 }, table.Keys.ToArray());
+                Assert.AreEqual("Oil low", table[0x1F]["en"]);
+                Assert.AreEqual(2, table[0x1F].LookupSeverity);
 
-            // An id past 65535 ends the import with the parse error.
-            File.WriteAllLines(csv, new[] { "1,1,Ok", "70000,2,Too big" });
-            using (var dialog = new ImportLookupTable())
-            {
-                Type t = typeof(ImportLookupTable).GetNestedType("ExportArg", BindingFlags.NonPublic);
-                object arg = Activator.CreateInstance(t);
-                t.GetField("Filename").SetValue(arg, csv);
-                t.GetField("LookupTable").SetValue(arg, "events");
-                t.GetField("LanguageIds").SetValue(arg, new List<string> { "en" });
+                // An id past 65535 ends the import with the parse error.
+                File.WriteAllLines(csv, new[] { "1,1,Ok", "70000,2,Too big" });
                 var work = new DoWorkEventArgs(arg);
                 Call(dialog, "_BG_Exporter_DoWork", null, work);
                 Assert.AreEqual("SFC_ERR_EVT_PARSE", work.Result.GetType().GetField("ResultCode").GetValue(work.Result));
