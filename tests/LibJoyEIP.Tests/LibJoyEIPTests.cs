@@ -202,6 +202,17 @@ namespace LibJoyEIP.Tests
         }
 
         [Test]
+        public void ReceivedBooleanLeavesItsScripts()
+        {
+            EIPBoolean running = new EIPBoolean { VariableName = "Running", StartBit = 13, ConversionScript = "{Run}" };
+            running.ExportScript = "{Run} == 1";
+            new ImplicitAssembly { running }.UpdateAssemblyData(new byte[] { 0, 0x20 });
+            Assert.IsTrue(running.Value);
+            Assert.AreEqual("{Run}", running.ConversionScript);
+            Assert.AreEqual("{Run} == 1", running.ExportScript);
+        }
+
+        [Test]
         public void DeviceMapCarriesExportScriptsScannerMapOnlyLayout()
         {
             new EIPMappingExporter(_File).ExportEIPMapping(Project(), eEIPMapType.DEVICE);

@@ -63,9 +63,6 @@ namespace com.callevio.joy.eip
                     {
                         bool bd = ((data[byteIndex] >> bit & 1) == 1);
                         (var as EIPBoolean).Value = bd;
-                        // The decoded boolean's text also goes into ExportScript through the
-                        // ConversionScript setter.
-                        var.ConversionScript = bd.ToString();
                     }
                 }
                 else if (var.VariableType == EIPVariableType.INT8)
