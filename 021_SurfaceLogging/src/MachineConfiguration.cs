@@ -176,11 +176,11 @@ namespace SurfaceLogging
         /// <returns>Returns machine configuration model with parsed key/value data</returns>
         public MachineConfigurationModel ParseMachineConfiguration(string machineConfigurationString)
         {
-            // Each pair must end in "\n", so a last line without one is not matched. Both groups
-            // are greedy, so a line splits at its last "=": "A=b=c" gives key "A=b" and value "c".
+            // Each pair must end in "\n", so a last line without one is not matched. The key group
+            // is lazy, so a line splits at its first "=": "A=b=c" gives key "A" and value "b=c".
             // \b skips whitespace before the key, but spaces around "=" stay: "W_SSID = x" gives
             // key "W_SSID " and value " x".
-            Regex wordPattern = new Regex(@"\b(.+)=(.+)\n", RegexOptions.IgnoreCase | RegexOptions.Compiled);
+            Regex wordPattern = new Regex(@"\b(.+?)=(.+)\n", RegexOptions.IgnoreCase | RegexOptions.Compiled);
 
             MatchCollection matches = wordPattern.Matches(machineConfigurationString);
 

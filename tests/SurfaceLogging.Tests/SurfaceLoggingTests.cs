@@ -242,8 +242,8 @@ namespace SurfaceLogging.Tests
         {
             Export(sl + "mcg/", "S2");
             int before = Count(sl + "mcg/", "S2");
-            Admin().SetConfig("M_Type=Drill\r\nM_Model=D1\r\nM_Serial=S2\r\nW_SSID=mine7\r\nTimeZone=0\r\n");
-            StringAssert.Contains("W_SSID,mine7", Export(sl + "mcg/", "S2", before));
+            Admin().SetConfig("M_Type=Drill\r\nM_Model=D1\r\nM_Serial=S2\r\nW_SSID=mine=7\r\nTimeZone=0\r\n");
+            StringAssert.Contains("W_SSID,mine=7", Export(sl + "mcg/", "S2", before));
             Assert.AreEqual(before, Count(sl + "mcg/", "S2") - 1);
         }
 

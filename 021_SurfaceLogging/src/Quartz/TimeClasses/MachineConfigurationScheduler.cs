@@ -134,14 +134,14 @@ namespace SurfaceLogging.Quartz.TimeClasses
         /// </summary>
         public MachineConfigurationModel ParseMachineConfiguration(string machineConfigurationString)
         {
-            // Both groups use greedy .+, and . does not match \n, so a match stays inside one line
-            // and the key ends at the line's last '='. For "W_SSID=ab=c\r\n" the key becomes
-            // "W_SSID=ab", so that line is ignored. Only lines ending in \n match, so a final line
+            // The key group is lazy and . does not match \n, so a match stays inside one line and
+            // the key ends at the line's first '='. For "W_SSID=ab=c\r\n" the key is "W_SSID" and
+            // the value "ab=c". Only lines ending in \n match, so a final line
             // without one is dropped. "Key=\n" is skipped, but with CRLF endings "Key=\r\n"
             // matches and sets an empty string. \b lets a match start at the first word character,
             // so "#W_SSID=x\n" still sets W_SSID. Key matching is done by the exact,
             // case-sensitive Equals below, whatever the regex options.
-            Regex r = new Regex(@"\b(.+)=(.+)\n", RegexOptions.IgnoreCase | RegexOptions.Compiled);
+            Regex r = new Regex(@"\b(.+?)=(.+)\n", RegexOptions.IgnoreCase | RegexOptions.Compiled);
             MatchCollection mc;
 
             // These locals only carry each cleaned value to the model property of the same name.
