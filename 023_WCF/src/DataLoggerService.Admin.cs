@@ -68,10 +68,9 @@ namespace WCF
                 Type = m.MachineType,
                 Model = m.MachineModel,
                 Serial = m.MachineSerial,
-                // Machine's setters take no null
-                LastOnline = m.MachineLastOnline ?? DateTime.MinValue,
-                LogDataFirstEntry = m.MachineLogDataFirstEntry ?? DateTime.MinValue,
-                LogDataLastEntry = m.MachineLogDataLastEntry ?? DateTime.MinValue,
+                LastOnline = m.MachineLastOnline,
+                LogDataFirstEntry = m.MachineLogDataFirstEntry,
+                LogDataLastEntry = m.MachineLogDataLastEntry,
                 Status = status
             };
         }

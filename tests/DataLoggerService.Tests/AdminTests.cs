@@ -119,7 +119,10 @@ namespace DataLoggerService.Tests
             }
             Assert.IsTrue(File.Exists(host.logDest + "/ftp/config/Drill/D2/C1/joy.cfg"));
 
-            Guid id = c.GetMachines().Single(x => x.Serial == "C1").MachineId;
+            Machine configured = c.GetMachines().Single(x => x.Serial == "C1");
+            // a machine known only by its config has no log data dates
+            Assert.IsNull(configured.LogDataLastEntry);
+            Guid id = configured.MachineId;
             string config = c.GetConfig(id);
             foreach (string line in new[] { "M_Type=Drill", "M_Model=D2", "M_Serial=C1", "W_SSID=plant", "FTP_User=ftp", "LOG_BUFF=64" })
                 CollectionAssert.Contains(config.Split(new[] { "\r\n" }, StringSplitOptions.None), line);

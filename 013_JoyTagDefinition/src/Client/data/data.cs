@@ -5,8 +5,8 @@ using System.Runtime.Serialization;
 namespace Joy.TagDefinition.Client.data
 {
     /// <summary>
-    /// A machine record exchanged with the service. The three timestamps are nullable on the
-    /// contract but are stored as plain DateTime, so they can never read back as null.
+    /// A machine record exchanged with the service. The three timestamps are null while the
+    /// machine has never been online or has no log data.
     /// </summary>
     [DataContract]
     public class Machine
@@ -19,13 +19,13 @@ namespace Joy.TagDefinition.Client.data
         private string _Type;
         private string _Model;
         /// <summary>
-        /// Backing fields for the nullable timestamp properties. They hold DateTime.MinValue until
-        /// a value is set.
+        /// Backing fields for the nullable timestamp properties. They hold null until a value is
+        /// set.
         /// </summary>
-        private DateTime _LastOnline;
+        private DateTime? _LastOnline;
         private MachineStatus _Status;
-        private DateTime _LogDataFirstEntry;
-        private DateTime _LogDataLastEntry;
+        private DateTime? _LogDataFirstEntry;
+        private DateTime? _LogDataLastEntry;
 
          [DataMember]
         public Guid MachineId
@@ -51,34 +51,23 @@ namespace Joy.TagDefinition.Client.data
             get { return _Model; }
             set { _Model = value; }
         }
-         /// <summary>
-         /// The getter always returns a value, because it wraps a non-nullable field. Setting this
-         /// to null throws InvalidOperationException from value.Value, including when a
-         /// deserialized message carries a null element.
-         /// </summary>
          [DataMember]
         public DateTime? LastOnline
         {
             get { return _LastOnline; }
-            set { _LastOnline = value.Value;}
+            set { _LastOnline = value;}
         }
-         /// <summary>
-         /// Same rule as LastOnline: it is never null when read, and assigning null throws.
-         /// </summary>
          [DataMember]
         public DateTime? LogDataFirstEntry
         {
             get { return _LogDataFirstEntry; }
-            set { _LogDataFirstEntry = value.Value;}
+            set { _LogDataFirstEntry = value;}
         }
-         /// <summary>
-         /// Same rule as LastOnline: it is never null when read, and assigning null throws.
-         /// </summary>
          [DataMember]
         public DateTime? LogDataLastEntry
         {
             get { return _LogDataLastEntry; }
-            set { _LogDataLastEntry = value.Value;}
+            set { _LogDataLastEntry = value;}
         }
          /// <summary>
          /// Enum member. An incoming value that has no matching member in MachineStatus fails
