@@ -386,6 +386,7 @@ namespace WCF
             catch (Exception e)
             {
                 Console.WriteLine(e.Message);
+                throw;
             }
         }
         #endregion

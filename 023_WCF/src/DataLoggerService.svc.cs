@@ -29,7 +29,8 @@ namespace WCF
             List<string> filedip = DirConfSearch(getFtpPath() + "/config");
             foreach (string param in filedip)
             {
-
+              try
+              {
                 FileInfo fi = new FileInfo(param);
 
                 if (fi.Extension == ".cfg")
@@ -62,7 +63,7 @@ namespace WCF
                         {
                             string strcfg = File.ReadAllText(param);
                             // The config is applied before the old file is replaced. If SetConfig
-                            // throws, the stored joy.cfg and the upload both stay in place.
+                            // throws, the stored joy.cfg stays in place.
                             SetConfig(strcfg);
                             // The old file must be deleted first because File.Move fails when the
                             // destination already exists.
@@ -258,6 +259,14 @@ namespace WCF
                 {
                     File.Delete(param);
                 }
+              }
+              catch (Exception e)
+              {
+                // An upload that cannot be applied is logged and removed, as a failed log file
+                // is, so it does not stop the sync of the logs and uploads after it.
+                logger.Error("FTP Sync config " + param + ": " + e.Message);
+                try { File.Delete(param); } catch (IOException) { }
+              }
             }
         }
 
@@ -416,8 +425,8 @@ namespace WCF
                                     bool compr = false;
                                     // The write is repeated until the destination exists. A .gz or
                                     // .jlg file is stored byte for byte. Other files are
-                                    // compressed once, and then the plain copy overwrites destFile
-                                    // with the uncompressed source.
+                                    // compressed once; only if that left no destFile is the
+                                    // source copied as it is.
                                     while (!System.IO.File.Exists(destFile))
                                     {
                                         
@@ -438,8 +447,8 @@ namespace WCF
                                                 compr = true;
 
                                             }
-
-                                            System.IO.File.Copy(str, destFile, true);
+                                            else
+                                                System.IO.File.Copy(str, destFile, true);
                                      }
                                        
                                     }
@@ -753,8 +762,8 @@ namespace WCF
 
                                         bool compr = false;
                                         // Same rule as in FTPSyncFolder: .gz and .jlg are copied
-                                        // byte for byte. Other files go through Compress once,
-                                        // then File.Copy with overwrite replaces destFile.
+                                        // byte for byte. Other files go through Compress once;
+                                        // File.Copy runs only if that left no destFile.
                                         while (!System.IO.File.Exists(destFile))
                                         {
 
@@ -772,8 +781,8 @@ namespace WCF
                                                     Compress(str, destFile);
                                                     compr = true;
                                                 }
-
-                                                System.IO.File.Copy(str, destFile, true);
+                                                else
+                                                    System.IO.File.Copy(str, destFile, true);
 
                                             }
                                         }

@@ -119,6 +119,15 @@ namespace DataLoggerService.Tests
                 // the same sequence again is not filed a second time
                 FileLog(c, 5, 1600000100);
                 Assert.AreEqual(1, c.GetLogsFromSeq("Hauler", "H1", "S3", 0, new DateTime(2000, 1, 1)).Count);
+
+                // a plain-text log is stored gzip-compressed
+                var text = new MemoryStream();
+                using (var gz = new GZipStream(new MemoryStream(Log(6, 1600000200)), CompressionMode.Decompress)) gz.CopyTo(text);
+                File.WriteAllBytes(logDest + "/ftp/temp/6_upload.txt", text.ToArray());
+                c.FTPSyncFolder(logDest + "/ftp/temp/");
+                var stored6 = new MemoryStream();
+                using (var gz = new GZipStream(File.OpenRead(logDest + "/Hauler/H1/S3/2020/09/13/6_202009131230.jlg"), CompressionMode.Decompress)) gz.CopyTo(stored6);
+                CollectionAssert.AreEqual(text.ToArray(), stored6.ToArray());
             }
             finally
             {
@@ -174,7 +183,14 @@ namespace DataLoggerService.Tests
             StringAssert.Contains("TimeZone=2\r\n", site);
             StringAssert.Contains("LOG_BUFF=64", site);
 
+            // an uploaded config that names no machine does not stop the sync
+            string machineDir = logDest + "/ftp/config/Hauler/H1/S3/";
+            Directory.CreateDirectory(machineDir + "NC");
+            File.WriteAllText(machineDir + "joy.cfg", "M_Type=Hauler\r\nM_Model=H1\r\nM_Serial=S3\r\n");
+            File.WriteAllText(machineDir + "NC/joy.cfg", "W_SSID=other\r\n");
             FileLog(c, 7, 1600003600);
+            Assert.IsFalse(File.Exists(machineDir + "NC/joy.cfg"));
+            Assert.AreEqual("M_Type=Hauler\r\nM_Model=H1\r\nM_Serial=S3\r\n", File.ReadAllText(machineDir + "joy.cfg"));
             FileLog(c, 8, 1600007200);
             c.SetEventTags(new List<EventTag> { new EventTag("Hauler", "H1", "S6", "Eng.speed") });
             Assert.AreEqual(0, c.GetEventMachines().Count(x => x.Serial == "S6"));
