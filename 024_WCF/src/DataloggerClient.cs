@@ -792,10 +792,11 @@ namespace WCF {
                 Int32 totalrowsread = 0;
                 const Int32 limit = 10000;
                 while (windowEnd <= to) {
-                    leResult = client.GetTagDataIntervalled(from, to, type, model, serial, stags, milliseconds, totalrowsread, limit, null);
+                    leResult = client.GetTagDataIntervalled(windowStart, windowEnd, type, model, serial, stags, milliseconds, totalrowsread, limit, null);
                     if (leResult.Count == 0) {
                         windowStart = windowEnd;
                         windowEnd = windowStart.AddMinutes(1);
+                        totalrowsread = 0;
                     }
                     rowsread = leResult.Count;
 

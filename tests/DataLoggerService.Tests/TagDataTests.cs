@@ -130,6 +130,18 @@ namespace DataLoggerService.Tests
             CollectionAssert.AreEqual(new ushort[] { 1000, 1200, 800 }, Values(changedSteps));
             Assert.AreEqual(Day1.AddSeconds(3), changedSteps[1].TagUTCTime);
             Assert.AreEqual(3UL, c.GetTagDataOnChangeIntervalledCount(from, to, T1, Speed, 1000));
+
+            // the async fetch hands the rows of each one-minute window to its own callback
+            var windows = new List<ushort[]>();
+            var done = new System.Threading.ManualResetEvent(false);
+            int calls = 0;
+            c.GetTagDataIntervalledAsync(from, to, T1, new List<TagDetails> { new TagDetails { TagName = "Drive.speed" } }, 1000, rows =>
+            {
+                if (rows.Count > 0) windows.Add(Values(rows));
+                if (++calls == 4) done.Set();
+            });
+            Assert.IsTrue(done.WaitOne(30000));
+            CollectionAssert.AreEqual(new[] { new ushort[] { 1000, 1000, 1200 }, new ushort[] { 1200, 800 } }, windows);
         }
 
         [Test]
