@@ -278,6 +278,12 @@ namespace DorbeDex.Tests
             CANMessageSingle flag = new CANMessageSingle();
             ((CANBoolean)Add(flag, flag.MessageVariables, new CANBoolean(), "f", 8).Variable).VariableValue = true;
             Assert.AreEqual("00-01", BitConverter.ToString(flag.ToByteArray()));
+
+            // a 4-bit field at bit 6 reaches into the next byte
+            CANMessageSingle frag = new CANMessageSingle();
+            CANFragmentedUInt nibble = (CANFragmentedUInt)Add(frag, frag.MessageVariables, new CANFragmentedUInt(4), "n", 6).Variable;
+            frag.UpdateVariableData(new byte[] { 0xC0, 0x03 });
+            Assert.AreEqual(0xF, nibble.VariableValue);
         }
 
         [Test]
@@ -292,10 +298,14 @@ namespace DorbeDex.Tests
                 Add(m, seg.MessageVariables, new CANInt16(), "t", 8);
                 Add(m, seg.MessageVariables, new CANUInt32(), "h", 24);
             }
+            // the 32-bit value is big-endian on the wire
+            foreach (CANMessageMulti m in new[] { tx, rx })
+                m.MessageSegments[1].MessageVariables[2].Variable.VariableEndianness = CANVariable.VariableDataEndianness.BIG;
             ((CANUInt16)tx.MessageSegments[0].MessageVariables[1].Variable).VariableValue = 0x1234;
             ((CANInt16)tx.MessageSegments[1].MessageVariables[1].Variable).VariableValue = -300;
             ((CANUInt32)tx.MessageSegments[1].MessageVariables[2].Variable).VariableValue = 0xDEADBEEF;
 
+            Assert.AreEqual("01-D4-FE-DE-AD-BE-EF", BitConverter.ToString(tx.ToByteArray(1)));
             rx.UpdateVariableData(tx.ToByteArray(1));
             rx.UpdateVariableData(tx.ToByteArray(0));
 
@@ -349,6 +359,10 @@ namespace DorbeDex.Tests
             rx.UpdateVariableData(tx.ToByteArray(0));
 
             Assert.AreEqual("KSES-ELECTROEL", rxText.VariableValue);
+            // a shorter text after it leaves nothing of the longer one
+            txText.VariableValue = "KSES";
+            rx.UpdateVariableData(tx.ToByteArray(0));
+            Assert.AreEqual("KSES", rxText.VariableValue);
 
             // one byte a character, so a frame keeps to 8 bytes with non-ASCII text too
             CANMessageString txUmlaut = new CANMessageString(new CANString(21) { VariableValue = "Müller-Bäcker" });

@@ -134,8 +134,9 @@ namespace com.callevio.joy.can
         }
 
         /// <summary>
-        /// Packs one segment's variables into a little-endian 64-bit value and returns only the
-        /// bytes used. Returns null when the segment index is out of range.
+        /// Packs one segment's variables into a little-endian 64-bit value, with a big-endian
+        /// variable's bytes reversed in its slot, and returns only the bytes used. Returns null
+        /// when the segment index is out of range.
         /// </summary>
         public byte[] ToByteArray(int segment)
         {
@@ -195,6 +196,7 @@ namespace com.callevio.joy.can
                     Console.WriteLine("CANInt16 value: " + var.VariableValue + " startbit: " + variable.VariableStartBit);
                     // Masking to 16 bits drops the sign extension, e.g. -2 becomes 0xFFFE.
                     UInt64 value = (UInt64)var.VariableValue & 0xFFFF;
+                    if (variable.Variable.VariableEndianness == CANVariable.VariableDataEndianness.BIG) value = BitShuffler.SwapBytes(value, 2);
                     Console.WriteLine("CANInt16 converted : " + String.Format("{0:X}", value));
                     UInt64 valueConverted = value << variable.VariableStartBit;
                     Console.WriteLine("CANInt16 converted : " + String.Format("{0:X}", valueConverted));
@@ -210,6 +212,7 @@ namespace com.callevio.joy.can
                     Console.WriteLine("CANInt32 value: " + var.VariableValue);
                     //we want to configure our value by masking the negative part off
                     UInt64 value = (UInt64)var.VariableValue & 0xFFFFFFFF;
+                    if (variable.Variable.VariableEndianness == CANVariable.VariableDataEndianness.BIG) value = BitShuffler.SwapBytes(value, 4);
                     UInt64 valueConverted = value << variable.VariableStartBit;
                     UInt64 mask = ~((UInt64)0xFFFFFFFF << variable.VariableStartBit); /* zeroes at the bits we are inserting, ones elsewhere */
                     Console.WriteLine("mask: " + String.Format("{0:X}", mask));
@@ -234,6 +237,7 @@ namespace com.callevio.joy.can
                     CANUInt16 var = (CANUInt16)variable.Variable;
                     Console.WriteLine("CANUint16 value: " + var.VariableValue);
                     UInt64 value = (UInt64)var.VariableValue & 0xFFFF;
+                    if (variable.Variable.VariableEndianness == CANVariable.VariableDataEndianness.BIG) value = BitShuffler.SwapBytes(value, 2);
                     UInt64 valueConverted = value << variable.VariableStartBit;
                     UInt64 mask = ~((UInt64)0xFFFF << variable.VariableStartBit); /* zeroes at the bits we are inserting, ones elsewhere */
 
@@ -245,6 +249,7 @@ namespace com.callevio.joy.can
                     CANUInt32 var = (CANUInt32)variable.Variable;
                     Console.WriteLine("CANUInt32 value: " + var.VariableValue);
                     UInt64 value = var.VariableValue & 0xFFFFFFFF;
+                    if (variable.Variable.VariableEndianness == CANVariable.VariableDataEndianness.BIG) value = BitShuffler.SwapBytes(value, 4);
                     UInt64 valueConverted = value << variable.VariableStartBit;
                     UInt64 mask = ~((UInt64)0xFFFFFFFF << variable.VariableStartBit); /* zeroes at the bits we are inserting, ones elsewhere */
                     rawdata &= mask;
@@ -256,6 +261,7 @@ namespace com.callevio.joy.can
                     Console.WriteLine("CANUInt32 value: " + var.VariableValue);
                     Byte[] converttmp = BitConverter.GetBytes(var.VariableValue);
                     UInt64 value = BitConverter.ToUInt32(converttmp, 0); /* IEEE single bits */
+                    if (variable.Variable.VariableEndianness == CANVariable.VariableDataEndianness.BIG) value = BitShuffler.SwapBytes(value, 4);
                     Console.WriteLine("Convert UINT32 value: " + String.Format("{0:X}",value));
                     UInt64 valueConverted = value << variable.VariableStartBit;
                     UInt64 mask = ~((UInt64)0xFFFFFFFF << variable.VariableStartBit); /* zeroes at the bits we are inserting, ones elsewhere */

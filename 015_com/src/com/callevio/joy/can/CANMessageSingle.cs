@@ -70,8 +70,8 @@ namespace com.callevio.joy.can
 
         /// <summary>
         /// Packs every variable into a 64-bit value at its start bit and returns only the low bytes
-        /// that hold the highest used bit, little-endian as BitConverter gives them on x86. A
-        /// variable whose start bit plus size exceeds 64 is lost, because C# takes a ulong shift
+        /// that hold the highest used bit, little-endian as BitConverter gives them on x86; a
+        /// big-endian variable's bytes are reversed in its slot. A variable whose start bit plus size exceeds 64 is lost, because C# takes a ulong shift
         /// count modulo 64.
         /// </summary>
         public byte[] ToByteArray()
@@ -124,6 +124,7 @@ namespace com.callevio.joy.can
                     // Masking to 16 bits drops the sign extension of a negative value, e.g. -2
                     // becomes 0xFFFE before shifting.
                     converted = (ulong)(intVar.VariableValue & 0xFFFF); //Numeric part
+                    if (variable.Variable.VariableEndianness == CANVariable.VariableDataEndianness.BIG) converted = BitShuffler.SwapBytes(converted, 2);
                     Console.WriteLine("CANInt16 converted : " + string.Format("{0:X}", converted));
                     shifted = converted << variable.VariableStartBit;
                     Console.WriteLine("CANInt16 converted : " + string.Format("{0:X}", shifted));
@@ -142,6 +143,7 @@ namespace com.callevio.joy.can
                     // Negative values are masked to their 32-bit two's complement form, e.g. -1
                     // becomes 0xFFFFFFFF.
                     converted = (ulong)(uintVar.VariableValue & 0xFFFFFFFF);//Numeric part
+                    if (variable.Variable.VariableEndianness == CANVariable.VariableDataEndianness.BIG) converted = BitShuffler.SwapBytes(converted, 4);
                     shifted = converted << variable.VariableStartBit;
 
                     mask = ~(0xFFFFFFFFUL << variable.VariableStartBit); //Zeroes at the slot, ones elsewhere
@@ -168,6 +170,7 @@ namespace com.callevio.joy.can
                     CANUInt16 intVar = (CANUInt16)variable.Variable;
                     Console.WriteLine("CANUint16 value: " + intVar.VariableValue);
                     converted = (ulong)(intVar.VariableValue & 0xFFFF);//Numeric part
+                    if (variable.Variable.VariableEndianness == CANVariable.VariableDataEndianness.BIG) converted = BitShuffler.SwapBytes(converted, 2);
                     shifted = converted << variable.VariableStartBit;
 
                     mask = ~(0xFFFFUL << variable.VariableStartBit); //Zeroes at the slot, ones elsewhere
@@ -180,6 +183,7 @@ namespace com.callevio.joy.can
                     CANUInt32 intVar = (CANUInt32)variable.Variable;
                     Console.WriteLine("CANUInt32 value: " + intVar.VariableValue);
                     converted = (ulong)(intVar.VariableValue & 0xFFFFFFFF);//Numeric part
+                    if (variable.Variable.VariableEndianness == CANVariable.VariableDataEndianness.BIG) converted = BitShuffler.SwapBytes(converted, 4);
                     shifted = converted << variable.VariableStartBit;
 
                     mask = ~(0xFFFFFFFFUL << variable.VariableStartBit); //Zeroes at the slot, ones elsewhere
@@ -194,6 +198,7 @@ namespace com.callevio.joy.can
 
                     byte[] floatBytes = BitConverter.GetBytes(floatVar.VariableValue);
                     converted = (ulong)BitConverter.ToUInt32(floatBytes, 0); //IEEE single bits
+                    if (variable.Variable.VariableEndianness == CANVariable.VariableDataEndianness.BIG) converted = BitShuffler.SwapBytes(converted, 4);
                     Console.WriteLine("Convert UINT32 value: " + string.Format("{0:X}",converted));
                    
                     shifted = converted << variable.VariableStartBit;
@@ -385,21 +390,12 @@ namespace com.callevio.joy.can
 
                     int varBitSize = variable.Variable.VariableSize;
 
-                    // Bytes spanned; e.g. 12 bits at start bit 4 gives 2 bytes. A non-multiple of
-                    // 8 gets only one extra byte, so 12 bits at start bit 6 (bits 6 to 17) still
-                    // reads 2 bytes.
-                    int varByteSize = (varBitSize / 8);
+                    // Bytes spanned from the start bit's offset in its byte; e.g. 12 bits at start
+                    // bit 4 gives 2 bytes, and 12 bits at start bit 6 (bits 6 to 17) gives 3.
+                    int varByteSize = ((variable.VariableStartBit % 8 + varBitSize) / 8);
 
-                    if (varBitSize % 8 != 0)
+                    if ((variable.VariableStartBit % 8 + varBitSize) % 8 != 0)
                         varByteSize++;
-                    else
-                    {
-                        if (variable.VariableStartBit % 8 != 0)
-                        {
-                            varByteSize++;
-
-                        }
-                    }
 
                     int varShiftOffset = variable.VariableStartBit % 8;
 

@@ -148,17 +148,21 @@ namespace com.callevio.joy.can
                         }
 
                         // Bytes are read from index 1 on and taken as single chars, so only
-                        // one-byte characters come through unchanged; a zero byte ends the segment
-                        // early.
+                        // one-byte characters come through unchanged; a zero byte ends the text.
                         for (int i = 0; i < data.Length-1; i++)
                         {
                             ch = (char)data[i+1];
                             if (ch == '\0')
                             {
+                                sb.Length = dataPos + i;
                                 break;
                             }
                             sb[dataPos + i] = ch;
                         }
+                        // A segment of fewer than seven characters is the last one, so a longer
+                        // text received before ends with it.
+                        if (data.Length < 8 && sb.Length > dataPos + data.Length - 1)
+                            sb.Length = dataPos + data.Length - 1;
                         ((CANString)variable.Variable).VariableValue = sb.ToString();
                     }
                     catch(IndexOutOfRangeException e)

@@ -10,6 +10,18 @@ namespace com.callevio.joy.helpers
             BIG = 1
         }
 
+        /// <summary>
+        /// The low size bytes of value in reverse order, which packs a big-endian variable the way
+        /// the To* methods read it back.
+        /// </summary>
+        public static UInt64 SwapBytes(UInt64 value, int size)
+        {
+            UInt64 result = 0;
+            for (int i = 0; i < size; i++, value >>= 8)
+                result = (result << 8) | (value & 0xFF);
+            return result;
+        }
+
         public static UInt16 ToUInt16(Byte[] data, int startindex, Endianness endian)
         {
             UInt16 result = (UInt16)0;
