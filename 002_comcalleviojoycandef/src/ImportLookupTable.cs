@@ -292,8 +292,8 @@ namespace com.callevio.joy.candef {
 
             while ((line = sr.ReadLine()) != null && !foundError) {
               // Trailing spaces and line breaks are stripped, then fields are split at every
-              // comma.
-              string[] items = line.TrimEnd(new char[] { ' ', '\n', '\r' }).Split(new char[] { ',' });
+              // comma outside double quotes.
+              string[] items = System.Text.RegularExpressions.Regex.Split(line.TrimEnd(new char[] { ' ', '\n', '\r' }), ",(?=(?:[^\"]*\"[^\"]*\")*[^\"]*$)");
               ushort eventId = 0;
 
               try {

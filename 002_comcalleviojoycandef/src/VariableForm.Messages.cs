@@ -32,8 +32,10 @@ namespace com.callevio.joy.candef
                 Int32.TryParse(stepVariableStartBit.Value.ToString(), out startBit);
                 messageVariable.VariableStartBit = startBit;
 
-                float conversionFactor = 1;
-                float.TryParse(txtVariableScaling.Text, out conversionFactor);
+                float conversionFactor;
+                // An empty or unparsable scaling keeps the factor 1.
+                if (!float.TryParse(txtVariableScaling.Text, out conversionFactor))
+                    conversionFactor = 1;
                 messageVariable.Variable.ConversionFactor = conversionFactor;
 
                 int conversionOffset = 0;

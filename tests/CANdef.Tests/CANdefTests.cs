@@ -114,8 +114,10 @@ namespace CANdef.Tests
 
                 // The UINT16 is the active variable: rename it in the detail panel.
                 Field<TextBox>(vf, "txtVariableName").Text = "aaa";
+                Field<TextBox>(vf, "txtVariableScaling").Text = "";
                 Click(vf, "btnSaveVariable_Click");
                 Assert.AreEqual("aaa", msg.MessageVariables[1].Variable.VariableName);
+                Assert.AreEqual(1f, msg.MessageVariables[1].Variable.ConversionFactor);
 
                 Click(vf, "tsmiSortByName_Click");
                 Assert.AreEqual("aaa", msg.MessageVariables[0].Variable.VariableName);
@@ -307,7 +309,7 @@ namespace CANdef.Tests
         public void ImportEventMessagesCsv()
         {
             string csv = Path.Combine(dir, "events.csv");
-            File.WriteAllLines(csv, new[] { "1F,2,Oil low", "A0,1,Door open" });
+            File.WriteAllLines(csv, new[] { "1F,2,Oil low", "A0,1,\"Door open, left\"" });
             var table = new LookupTable();
             ProjectController.Get().ActiveProject.Lookups.Add("events", table);
 
@@ -324,6 +326,7 @@ namespace CANdef.Tests
                 CollectionAssert.AreEquivalent(new uint[] { 0x1F, 0xA0 }, table.Keys.ToArray());
                 Assert.AreEqual("Oil low", table[0x1F]["en"]);
                 Assert.AreEqual(2, table[0x1F].LookupSeverity);
+                Assert.AreEqual("Door open, left", table[0xA0]["en"]);
 
                 // An id past 65535 ends the import with the parse error.
                 File.WriteAllLines(csv, new[] { "1,1,Ok", "70000,2,Too big" });
