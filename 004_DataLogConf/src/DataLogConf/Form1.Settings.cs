@@ -49,12 +49,11 @@ namespace DataLogConf
                     // The TZ string uses the inverted sign convention: hours are negated, so UTC+2
                     // becomes "DLT-2:0:0". With an active rule it also appends the daylight offset
                     // and the ",Mmonth.week.day" start and end transitions.
-                    if (ajr.Count() != 0)
+                    if (ajr.Any(ar => ar.DateEnd > DateTime.Now && ar.DateStart < DateTime.Now))
                     {
                         foreach (TimeZoneInfo.AdjustmentRule ar in ajr)
                         {
-                            // Only a rule whose date span contains the current moment is used. If
-                            // none matches, k stays empty even though the zone has rules.
+                            // Only a rule whose date span contains the current moment is used.
                             if (ar.DateEnd > DateTime.Now && ar.DateStart < DateTime.Now)
                             {
                                 // The daylight offset is the base offset plus the rule's delta.
@@ -66,14 +65,13 @@ namespace DataLogConf
                                 break;
                             }
                         }
-                        // Leaves the zone loop once the matching zone is handled, whether or not a
-                        // rule covered today.
+                        // Leaves the zone loop once the matching zone is handled.
                         break;
                     }
                     else
                     {
-                        // Zones without adjustment rules get only the standard part, with no DST
-                        // section.
+                        // Zones with no adjustment rule covering today get only the standard part,
+                        // with no DST section.
                         k = "DLT" + (t.BaseUtcOffset.Hours * -1) + ":" + Math.Abs(t.BaseUtcOffset.Minutes) + ":" + Math.Abs(t.BaseUtcOffset.Seconds);
                         break;
                     }

@@ -637,7 +637,8 @@ namespace DataLogConf
 
         /// <summary>
         /// Copies each .txt log from the drive into a folder tree under LogDestPath built from
-        /// parts of the file name. Files already at the destination are not copied again.
+        /// parts of the file name. Files already at the destination are not copied again. An error
+        /// is written to the console and passed on to the caller, as readsettings does.
         /// </summary>
         private void readLog(string drive)
         {
@@ -651,8 +652,8 @@ namespace DataLogConf
                     string Filename = SubPath[SubPath.Count() - 1];
                     SubPath = Filename.Split('_');
                     // Folder levels come from name characters 0-1, 2-7, 9-12, 13-14 and 15-16, so
-                    // a name shorter than 17 characters throws. That exception lands in the outer
-                    // catch and stops all remaining files.
+                    // a name shorter than 17 characters throws. That exception stops the remaining
+                    // files and is passed on to the caller.
                     LogDir = @"\" + Filename.Substring(0, 2) + @"\" + Filename.Substring(2, 6) + @"\" + Filename.Substring(9, 4) +
                         @"\" + Filename.Substring(13, 2) + @"\" + Filename.Substring(15, 2) + @"\";
 
@@ -675,6 +676,8 @@ namespace DataLogConf
             }
             catch (Exception e1)
             {
+                Console.WriteLine(e1.Message);
+                throw;
             }
         }
 
